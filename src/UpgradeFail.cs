@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Uses the base cut scene setup with no extra fields.
+/// </summary>
+public class UpgradeFail : UpgradeCharacter
+{	
+    
+}
