@@ -1,0 +1,2 @@
+// Stand-ins for the SDKs the game calls: placeholder.
+namespace Plugins { }
