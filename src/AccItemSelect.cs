@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using FutureUI;
 
 /// <summary>
 /// Popup that follows the selected accessory and shows its tooltip plus optional craft and action

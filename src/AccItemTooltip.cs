@@ -1,5 +1,4 @@
 using System;
-using FutureUI;
 using UnityEngine;
 using UnityEngine.UI;
 

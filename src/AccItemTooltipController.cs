@@ -1,5 +1,4 @@
 using UnityEngine;
-using FutureUI;
 
 public class AccItemTooltipController : MonoBehaviour
 {

@@ -309,7 +309,7 @@ public class AccScrollViewPanel : ScrollViewRecycleList, IBeginDragHandler
 			}
 			if (mSelectedAccItem.aAccSN == 0L)
 			{
-				mAccItemSelectMenu.SetButtons(true, OnClickCraft, false, string.Empty);
+				mAccItemSelectMenu.SetButtons(true, OnClickCraft, false, string.Empty, null);
 			}
 			else
 			{
@@ -528,7 +528,7 @@ public class AccScrollViewPanel : ScrollViewRecycleList, IBeginDragHandler
 		mUserHaveAccIdDic.Clear();
 		List<GameUserData.GameUserAcc> list = new List<GameUserData.GameUserAcc>();
 		// Right-ring filters match left-ring specs, so both ring slots list the same items.
-		JumpAccSpec.Parts pModifiedParts = ((mFilter.aParts == JumpAccSpec.Parts.Ring_Right) ? JumpAccSpec.Parts.Ring_Left : mFilter.aParts);
+		JumpAccSpec.Parts pModifiedParts = ((mFilter.aParts == JumpAccSpec.Parts.Ring_Right) ? JumpAccSpec.Parts.Ring : mFilter.aParts);
 		foreach (KeyValuePair<long, GameUserData.GameUserAcc> item in GameManager.main.vUserData.aAccDic)
 		{
 			if (!CheckSimpleFilter(item.Value.aSpec, pModifiedParts))
@@ -592,7 +592,7 @@ public class AccScrollViewPanel : ScrollViewRecycleList, IBeginDragHandler
 	private void InitAllAccSpecList()
 	{
 		List<JumpAccSpec> list = new List<JumpAccSpec>();
-		JumpAccSpec.Parts pModifiedParts = ((mFilter.aParts == JumpAccSpec.Parts.Ring_Right) ? JumpAccSpec.Parts.Ring_Left : mFilter.aParts);
+		JumpAccSpec.Parts pModifiedParts = ((mFilter.aParts == JumpAccSpec.Parts.Ring_Right) ? JumpAccSpec.Parts.Ring : mFilter.aParts);
 		foreach (KeyValuePair<int, JumpAccSpec> item in CSVTableSingleton<JumpAccSpecTable>.get.aAccSpecDic)
 		{
 			if (!CheckSimpleFilter(item.Value, pModifiedParts))

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using GameContentsProtocol;
-using GamePlatformProtocol;
+using static GamePlatformProtocol;
 
 /// <summary>
 /// Alarm executor that turns the listed buttons on or off when a Button_Enable alarm with a

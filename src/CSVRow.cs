@@ -1,4 +1,3 @@
-using ExtensionMethods;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -93,7 +92,7 @@ public class CSVRow
     /// Otherwise the raw text is returned unvalidated. An empty string has no [0], so it throws and
     /// is logged as a missing column.
     /// </summary>
-    public bool TryStringValue(string pValueColumnName, out string oValue, string pDefault)
+    public bool TryStringValue(string pValueColumnName, out string oValue, string pDefault = null)
     {
         try
         {
@@ -382,7 +381,7 @@ public class CSVRow
         }
     }
 
-    public bool TryIntValue(string pValueColumnName, out int oValue, int pDefault)
+    public bool TryIntValue(string pValueColumnName, out int oValue, int pDefault = 0)
     {
         try
         {

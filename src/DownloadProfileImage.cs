@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using GamePlatformProtocol;
+using static GamePlatformProtocol;
 
 [RequireComponent(typeof(RawImage))]
 public class DownloadProfileImage : MonoBehaviour

@@ -55,7 +55,7 @@ public class FindFriendPopup : PopUpManagerObject {
 
 					// After the server accepts, the socket is told so the other player is
 					// notified.
-					GameSocketNetwork.main.Request_AddFriend(lInputTrim);
+					GameSocketNetwork.main.Request_AddFriend(lInputTrim, 0);
 				} else if (pError == 702) {					// "존재하는 계정이 없습니다."
 					CommonPopup.MessageBox("존재하는 계정이 없습니다.", "Popup_NotFound_Friend", UIPopupState.OK, UIPopupImageList.WARNING);
 				}

@@ -61,7 +61,7 @@ public class GameEndPlayerInfo : MonoBehaviour {
 	}
 
 	//! public Function
-	public void Init(string pUserName, string pHeight, bool pIsMine, string pPlatformId, GamePlatformProtocol.PLATFORM_TYPE pPlatformType, Sprite pFlag, string pProfileUrl ) {
+	public void Init(string pUserName, string pHeight, bool pIsMine, string pPlatformId, GamePlatformProtocol.PLATFORM_TYPE pPlatformType, Sprite pFlag, string pProfileUrl = null ) {
 
 		if ( pFlag != null) 	{
 			vFlag.sprite = pFlag;

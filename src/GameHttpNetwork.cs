@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 
 using LibShare;
-using KitchenKnightPVP;
 
 /// <summary>
 /// Queues game server requests and sends them one at a time through HttpConnector. It also tracks
@@ -1074,7 +1073,7 @@ public class GameHttpNetwork : MonoBehaviour, IGameNetworkProtocol
 
             int lErrCode = 0;
 
-            if(pErrorCode == HttpConnector.ErrorCode.Success)
+            if(pErrorCode == HttpConnector.ErrorCode.None)
             {
                 mIsServerOnline = true;
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using GameNetworkProtocol;
+using static GameNetworkProtocol;
 
 /// <summary>
 /// Developer test screen that writes server login and record results onto an on-screen console,

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using GameNetworkProtocol;
+using static GameNetworkProtocol;
 
 /// <summary>
 /// Catalogue of request records sent to the server, each tagged with its LogType.

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using System.Collections;
 using System.Collections.Generic;
-using System.Botanee.SocialServiceApi;
 using System;
 using System.Text.RegularExpressions;
 using System.Diagnostics;

@@ -101,7 +101,7 @@ public class GamePatchManager : MonoBehaviour
 				StartCoroutine(
 					GameManager.main.vHttpNetwork.vHttpConnector.Request(lForm, "maintenance", (HttpConnector.OnResponseDelegate)delegate(Dictionary<string, object> result, HttpConnector.ErrorCode err)
                 {
-                    if (err != HttpConnector.ErrorCode.RESULT_SUCCESS)
+                    if (err != HttpConnector.ErrorCode.None)
                         Application.Quit();
 
                     if (result.ContainsKey("errcode") && int.Parse(result["errcode"].ToString()) == (int)ErrorCode.SUCCESS)

@@ -401,7 +401,7 @@ public class GameSocketNetwork : MonoBehaviour
         var lConnectionServer = GameManager.main.vHttpNetwork.vConnectionServer;
         string lServerUrl = string.Empty;
         if (lConnectionServer == GameHttpNetwork.ConnectionServer.PVPLocal
-            || lConnectionServer == GameHttpNetwork.ConnectionServer.PVPReal) {
+            || lConnectionServer == GameHttpNetwork.ConnectionServer.PVPLive) {
             // 배틀 로비용 socket서버 : ws프로토콜로 변경
             lServerUrl = GameManager.main.vHttpNetwork.vHttpConnector.aUrl.Replace("http", "ws") + cSocketIoPostfix;
         } else {

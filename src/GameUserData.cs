@@ -2563,7 +2563,7 @@ public class GameUserData : MonoBehaviour
     public void UpdateQuestReset()
     {
         if (aFirstAppPlay && GameManager.main.vUserData.IsClearTutorial() &&
-          GameManager.main.vUserData.GetTutorialClearInfo((int)TUTORIAL_ID.TUTORIAL_END) == true)
+          GameManager.main.vUserData.GetTutorialClearInfo((int)TUTORIAL_ID.SELECT_FREE_CHARACTER) == true)
         {
             this.SetReset(true);
             aFirstAppPlay = false;

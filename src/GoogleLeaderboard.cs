@@ -20,17 +20,17 @@ public class GoogleLeaderboard : MonoBehaviour, IGameCenter
 		// Sized from the Achievement enum so any enum value indexes a slot; a value added to the
 		// enum but not assigned below stays null and is logged.
 		vAchievementIds = new string[System.Enum.GetValues(typeof(GameCenter.Achievement)).Length];
-		vAchievementIds[(int)GameCenter.Achievement.Coin] = "YOUR_ACHIEVEMENT_ID_COIN";
-		vAchievementIds[(int)GameCenter.Achievement.Rocket] = "YOUR_ACHIEVEMENT_ID_ROCKET";
-		vAchievementIds[(int)GameCenter.Achievement.Token] = "YOUR_ACHIEVEMENT_ID_TOKEN";
-		vAchievementIds[(int)GameCenter.Achievement.KeyHook] = "YOUR_ACHIEVEMENT_ID_KEY_HOOK";
-		vAchievementIds[(int)GameCenter.Achievement.Invite] = "YOUR_ACHIEVEMENT_ID_INVITE";
-		vAchievementIds[(int)GameCenter.Achievement.DontBreakTheMatch] = "YOUR_ACHIEVEMENT_ID_DONT_BREAK_THE_MATCH";
-		vAchievementIds[(int)GameCenter.Achievement.SweetChaser] = "YOUR_ACHIEVEMENT_ID_SWEET_CHASER";
-		vAchievementIds[(int)GameCenter.Achievement.GoodGame] = "YOUR_ACHIEVEMENT_ID_GOOD_GAME";
-		vAchievementIds[(int)GameCenter.Achievement.DifficultyJump] = "YOUR_ACHIEVEMENT_ID_DIFFICULTY_JUMP";
-		vAchievementIds[(int)GameCenter.Achievement.DonbalMaster] = "YOUR_ACHIEVEMENT_ID_DONBAL_MASTER";
-		vAchievementIds[(int)GameCenter.Achievement.DonbalKing] = "YOUR_ACHIEVEMENT_ID_DONBAL_KING";
+		vAchievementIds[(int)GameCenter.Achievement.Win_1] = "YOUR_ACHIEVEMENT_ID_COIN";
+		vAchievementIds[(int)GameCenter.Achievement.Win_40] = "YOUR_ACHIEVEMENT_ID_ROCKET";
+		vAchievementIds[(int)GameCenter.Achievement.Win_90] = "YOUR_ACHIEVEMENT_ID_TOKEN";
+		vAchievementIds[(int)GameCenter.Achievement.Win_150] = "YOUR_ACHIEVEMENT_ID_KEY_HOOK";
+		vAchievementIds[(int)GameCenter.Achievement.Win_300] = "YOUR_ACHIEVEMENT_ID_INVITE";
+		vAchievementIds[(int)GameCenter.Achievement.Win_600] = "YOUR_ACHIEVEMENT_ID_DONT_BREAK_THE_MATCH";
+		vAchievementIds[(int)GameCenter.Achievement.Win_1000] = "YOUR_ACHIEVEMENT_ID_SWEET_CHASER";
+		vAchievementIds[(int)GameCenter.Achievement.Win_1500] = "YOUR_ACHIEVEMENT_ID_GOOD_GAME";
+		vAchievementIds[(int)GameCenter.Achievement.Win_2000] = "YOUR_ACHIEVEMENT_ID_DIFFICULTY_JUMP";
+		vAchievementIds[(int)GameCenter.Achievement.Win_3000] = "YOUR_ACHIEVEMENT_ID_DONBAL_MASTER";
+		vAchievementIds[(int)GameCenter.Achievement.Win_4000] = "YOUR_ACHIEVEMENT_ID_DONBAL_KING";
 
 		for (int iAchivement = 0; iAchivement < vAchievementIds.Length; iAchivement++) {
 			if(vAchievementIds[iAchivement] == null) {

@@ -536,11 +536,11 @@ public class JumpObject : PoolingObject, IJumpBackup
         {
             if (aPlayingSkillSpec.aVisualHandlerName == "SuperJump")
             {
-                mAccEffectJumpUpDistance = GetAccOptionEffect(JumpAccSpec.WorkCategory.Cannon, JumpAccOptionEffect.EffectType.JumpDistance);
+                mAccEffectJumpUpDistance = GetAccOptionEffect(JumpAccSpec.WorkCategory.SkillA, JumpAccOptionEffect.EffectType.JumpDistance);
             }
             else
             {
-                mAccEffectJumpUpDistance = GetAccOptionEffect(JumpAccSpec.WorkCategory.BalloonJump, JumpAccOptionEffect.EffectType.JumpDistance);
+                mAccEffectJumpUpDistance = GetAccOptionEffect(JumpAccSpec.WorkCategory.SkillB, JumpAccOptionEffect.EffectType.JumpDistance);
             }
         }
     }
@@ -756,7 +756,7 @@ public class JumpObject : PoolingObject, IJumpBackup
         int jumpSpeedScale = aBuffJumpSpeedScale;
         // The option effect is in percent and is multiplied by 10 to match the per-mille speed
         // scale. For example, 5 percent adds 50 to a scale of 1000.
-        int optionEffect = GetAccOptionEffect(JumpAccSpec.WorkCategory.NormalJump, (aBottomPlatform.aType != JumpMapPlatformType.Spring) ? JumpAccOptionEffect.EffectType.NormalJump : JumpAccOptionEffect.EffectType.SpringJump) * 10;
+        int optionEffect = GetAccOptionEffect(JumpAccSpec.WorkCategory.NormalJump, (aBottomPlatform.aType != JumpMapPlatformType.Spring) ? JumpAccOptionEffect.EffectType.JumpSpeedPercent : JumpAccOptionEffect.EffectType.SpringSpeedPercent) * 10;
         jumpSpeedScale += optionEffect;
 
         baseJumpSpeed = baseJumpSpeed * jumpSpeedScale / 1000;
@@ -1254,9 +1254,9 @@ public class JumpObject : PoolingObject, IJumpBackup
 
                     mIsJumpHoldMoveTimer = aPlayingSkillSpec != null && aPlayingSkillSpec.aIsLandingMovement;
 
-                    // A rewind blocked by a skill jump becomes ready on landing. Any other state
-                    // goes back to none.
-                    aRoom.aRewindState = aRoom.aRewindState == JumpRoom.RewindState.Prohibit ? JumpRoom.RewindState.Ready : JumpRoom.RewindState.None;
+                    // A rewind blocked by a skill jump is processed on landing. Any other state
+                    // goes back to allowed.
+                    aRoom.aRewindState = aRoom.aRewindState == JumpRoom.RewindState.Prohibit ? JumpRoom.RewindState.ProcessDelayed : JumpRoom.RewindState.Allow;
 
                     if (aOnLandingDelegate != null)
                     {

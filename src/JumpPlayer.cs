@@ -18,6 +18,7 @@ public class JumpPlayer : PoolingObject, IJumpBackup
         JustRemove,
         BuffEnd,
         BuffInvoke,
+        None,
     }
 
     public enum SlowState
@@ -1127,10 +1128,10 @@ public class JumpPlayer : PoolingObject, IJumpBackup
             return null;
         }
 
-		// The condition values are indexed by ConditionType. Max sizes the array, so every type
-		// below Max gets a slot, and the ones not set here stay 0.
-		int[] aValue = new int[(int)JumpAccOptionCondition.ConditionType.Max];
-		aValue[(int)JumpAccOptionCondition.ConditionType.HeightM] = aRecordHeight;
+		// The condition values are indexed by ConditionType. Num sizes the array, so every type
+		// below Num gets a slot, and the ones not set here stay 0.
+		int[] aValue = new int[(int)JumpAccOptionCondition.ConditionType.Num];
+		aValue[(int)JumpAccOptionCondition.ConditionType.Height] = aRecordHeight;
 		aValue[(int)JumpAccOptionCondition.ConditionType.ComboCount] = aComboCount;
 		aValue[(int)JumpAccOptionCondition.ConditionType.ComboBarrierCount] = aComboBarrierCount;
 		aValue[(int)JumpAccOptionCondition.ConditionType.NormalJumpCount] = aNormalJumpCount;

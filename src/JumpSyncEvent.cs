@@ -1,25 +1,6 @@
 using UnityEngine;
 
 using System.Collections.Generic;
-public enum SyncEventType
-{
-    /// <summary>
-    /// Enum values are sent as 16-bit numbers, so reordering them changes the wire format.
-    /// </summary>
-    Record = 0,	//pNumericalrecordType 숫자 기록 타입,0 m, 1 level
-    Dead,       //pType 
-    Jump,       //pType 
-    TouchInput, //pTouchCount 어뷰징에 걸리지 않는 범위의 touch 개수 
-    Slow,       //pType None 0,Start 1, End 2
-    BotRecord,  //pItemIndex bot 신기록 
-    BotComplete,//pItemIndex bot 완료 
-    BotDead,    //pItemIndex bot 사망
-    Finish,     //pType 1P vs bot 승리 ,2P vs bot 승리
-    HackCombo,  //pItemIndex 1P vs bot 승리
-
-    Max,
-
-};
 
 public class JumpSyncEventReceive
 {

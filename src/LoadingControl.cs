@@ -293,9 +293,9 @@ public class LoadingControl : MonoBehaviour
 
         GameManager.main.OnDataTableLoaded();        
 
-		// New accounts, except BRIBEVEL ones, pick a platform in the login popup; every other account
+		// New accounts, except ONLINE ones, pick a platform in the login popup; every other account
 		// signs in again with its stored platform type.
-		if (GameManager.main.aIsNewAccount && GameManager.main.aAccountType != PlatformAccountInfoData.ACCOUNT_TYPE.BRIBEVEL)
+		if (GameManager.main.aIsNewAccount && GameManager.main.aAccountType != PPFAccount.ACCOUNT_TYPE.ONLINE)
 		{
 			yield return StartCoroutine(this._ShwoLoginPopup());
 		}

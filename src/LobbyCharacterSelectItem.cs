@@ -68,7 +68,7 @@ public class LobbyCharacterSelectItem : MonoBehaviour
 		vLock.SetActive(false);
 	}
 
-	public void Move(GameObject pTargetObj, bool pActive, bool pEffect)
+	public void Move(GameObject pTargetObj, bool pEffect = true, bool pActive = true)
 	{
 		// Coroutines cannot start on an inactive object, so an inactive item never moves.
 		if (gameObject.activeSelf == true)

@@ -1,7 +1,4 @@
-using GameDefine;
-using GameNetworkProtocol;
-using Logic;
-using MiniJSON;
+using static GameNetworkProtocol;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System.Collections;
-using SimpleUI;
-using WellFired;
 public class LobbyMenuMatch : MonoBehaviour, PVPLobbyMgr.ILobbyMenuPanel
 {
     [Header("#####  LobbyMenuStageContents")]

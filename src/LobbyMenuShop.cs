@@ -1,4 +1,3 @@
-using Fyber;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -326,7 +326,7 @@ public class LobbyMenuStage : MonoBehaviour, IGameAlarmExecutor
         {
             if (aCurrentStageIndex == i)
             {
-                vContents.stagePortraits[i].Move(vContents.stagePortraitRoot);
+                vContents.stagePortraits[i].Move(vContents.stagePortraitRoot, true);
             }
             else if (aCurrentStageIndex - 1 == i)
             {

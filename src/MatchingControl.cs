@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using GameUserData;
+using static GameUserData;
 using CombatJson;
 
 /// <summary>

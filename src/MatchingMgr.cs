@@ -593,7 +593,7 @@ public class MatchingMgr : MonoBehaviour
         // has given no answer yet.
         yield return new WaitForSeconds(Random.Range(2.0f, 5.0f));
         
-        if(matchingState == MatchingState.Rematch && aOppInfo.aRematchingState == MatchingUserInfo.ReMatchingState.None)
+        if(matchingState == MatchingState.Rematch && aOppInfo.aRematchingState == MatchingUserInfo.ReMatchingState.Idle)
         {
             // Passed as not coming from the server, so RematchingResponse keeps it. Server events
             // for a bot opponent are dropped there.
@@ -989,11 +989,11 @@ public class MatchingMgr : MonoBehaviour
     public void CheckUserState()
     {
         if (aMyInfo.aRematchingState == MatchingUserInfo.ReMatchingState.Request &&
-            aOppInfo.aRematchingState == MatchingUserInfo.ReMatchingState.None)
+            aOppInfo.aRematchingState == MatchingUserInfo.ReMatchingState.Idle)
         {
             aMyInfo.ShowBubbleMessage();
         }
-        else if (aMyInfo.aRematchingState == MatchingUserInfo.ReMatchingState.None &&
+        else if (aMyInfo.aRematchingState == MatchingUserInfo.ReMatchingState.Idle &&
             aOppInfo.aRematchingState == MatchingUserInfo.ReMatchingState.Request)
         {
             aOppInfo.ShowBubbleMessage();
@@ -1015,7 +1015,7 @@ public class MatchingMgr : MonoBehaviour
                 StartCoroutine(StartAutoFindPlayer());
             }
         }
-        else if (aMyInfo.aRematchingState == MatchingUserInfo.ReMatchingState.None &&
+        else if (aMyInfo.aRematchingState == MatchingUserInfo.ReMatchingState.Idle &&
             aOppInfo.aRematchingState == MatchingUserInfo.ReMatchingState.Exit)
         {
             aOppInfo.aResultType = ResultType.Clear;

@@ -625,7 +625,7 @@ public class OfferWallPopup : PopUpManagerObject
 
 		// With no platform login the login prompt is offered; otherwise the share prompt is
 		// offered while the share reward is available or has no data yet.
-		if (GameManager.main.aPlatformType == GamePlatformProtocol.PLATFORM_TYPE.NONE)
+		if (GameManager.main.aPlatformType == GamePlatformProtocol.PLATFORM_TYPE.GUEST)
 		{
 			// 페이스북 로그인이 안되어 있는 경우 로그인 뷰를
 			// 로그인이 되어있으나 공유를 하지 않은 경우

@@ -1,9 +1,8 @@
-using Logic;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using System.Collections;
-using GameNetworkProtocol;
+using static GameNetworkProtocol;
 
 /// <summary>
 /// One stage card in the lobby: shows the unlocked or locked details, the repeat quest, and the
@@ -379,7 +378,7 @@ public class PvpLobbyStageInfo : MonoBehaviour
     {
         vQuestInfo.vPopupReceiveReward.SetActive(false);
         int lStartCount = 0;
-        if (vQuestInfo.aQuestSpec.aRewardType == global::JumpQuestSpec.QuestRewardType.GOLD)
+        if (vQuestInfo.aQuestSpec.aRewardType == GiftItem.GIFT_TYPE.GOLD)
         {
             lStartCount = GameManager.main.vUserData.aGold;
             GameManager.main.vUserData.ChangeGold(GameNetworkProtocol.GoldChangeType.PVPQuest, vQuestInfo.aQuestSpec.aRewardValue);

@@ -1,4 +1,4 @@
-using GameShopData;
+using static GameShopData;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -8,7 +8,7 @@ using UnityEngine.UI;
 /// </summary>
 public class ShopItemContent : MonoBehaviour
 {
-    public ShopItem aShopItem { get; private set; }
+    public GameShopData.ShopItem aShopItem { get; private set; }
     public bool aIsFreeGold { get; private set; }
 
     public Image vIcon;
@@ -33,7 +33,7 @@ public class ShopItemContent : MonoBehaviour
         _UpdateFreeGoldItem();
     }
 
-    public void Init(ShopItem pShopItem)
+    public void Init(GameShopData.ShopItem pShopItem)
     {
         // Reset per-item state first so a reused slot does not keep the free-gold flag or gray
         // overlay from a previous item.
@@ -72,9 +72,9 @@ public class ShopItemContent : MonoBehaviour
         if (vIcon == null) { Logger.LogError("vIcon is empty - " + this); }
         vIcon.sprite = Spawner.sGetShopIcon("slot_" + aShopItem.aJumpShopItemSpec.aItemIconCode);
 
-        // Free gold is a Piggy-category gold item priced at zero or below; only this case gets the
+        // Free gold is a Gold-category gold item priced at zero or below; only this case gets the
         // live countdown in Update.
-        if (aShopItem.aShopCategory == GameShopData.E_SHOP_CATEGORY.Piggy &&
+        if (aShopItem.aShopCategory == GameShopData.E_SHOP_CATEGORY.Gold &&
             aShopItem.aShopItemType == E_SHOP_ITEM_TYPE.Gold &&
             aShopItem.aPrice <= 0)
         {

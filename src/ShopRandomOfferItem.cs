@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using GameNetworkProtocol;
-using GameShopData;
+using static GameNetworkProtocol;
+using static GameShopData;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -10,7 +10,7 @@ using UnityEngine.UI;
 /// </summary>
 public class ShopRandomOfferItem : MonoBehaviour
 {	
-	public ShopItem aShopItem { get; private set; }
+	public GameShopData.ShopItem aShopItem { get; private set; }
 	public LobbyMenuShop aLobbyMenuShop { get; private set; }
 	public JumpRandomBoxSpecInfo aJumpRandomBoxSpecInfo { get; private set; }
 	public bool aIsPurchasing { get; private set; }
@@ -73,7 +73,7 @@ public class ShopRandomOfferItem : MonoBehaviour
 	/// Init must run before the first Update, since Update and the purchase handlers read aShopItem
 	/// and aLobbyMenuShop.
 	/// </summary>
-	public void Init(ShopItem pShopItem, LobbyMenuShop pLobbyMenuShop)
+	public void Init(GameShopData.ShopItem pShopItem, LobbyMenuShop pLobbyMenuShop)
 	{
 		aIsPurchasing = false;
 		aShopItem = pShopItem;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using GameNetworkProtocol;
-using GameShopData;
+using static GameNetworkProtocol;
+using static GameShopData;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -11,7 +11,7 @@ using UnityEngine.UI;
 public class SpecialOfferItem : MonoBehaviour
 {	
 	public E_SPECIAL_OFFER_TYPE aOfferType { get; private set; }
-	public ShopItem aShopItem { get; private set; }
+	public GameShopData.ShopItem aShopItem { get; private set; }
 	public SpecialOfferPopup aSpecialOfferPopup { get; private set; }
 	public JumpRandomBoxSpecInfo aJumpRandomBoxSpecInfo { get; private set; }
 	public OnResponseDelegate aOnResponseDelegate { get; private set; }
@@ -150,7 +150,7 @@ public class SpecialOfferItem : MonoBehaviour
 		_RequestDRAREBEXPurchase();
 	}
 
-	public void Init(E_SPECIAL_OFFER_TYPE pOfferType, ShopItem pShopItem, SpecialOfferPopup pSpecialOfferPopup)
+	public void Init(E_SPECIAL_OFFER_TYPE pOfferType, GameShopData.ShopItem pShopItem, SpecialOfferPopup pSpecialOfferPopup)
 	{
 		aOfferType = pOfferType;
 		aShopItem = pShopItem;

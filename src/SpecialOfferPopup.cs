@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using GameShopData;
+using static GameShopData;
 /// <summary>
 /// Popup holding several special offers of one type; tracks whether one was bought so closing it
 /// can log and chain the next flow.
@@ -69,7 +69,7 @@ public class SpecialOfferPopup : PopUpManagerObject
 			aSpecialOfferView.SetLastViewDate();
 		}
 
-		List<ShopItem> shopItemList = GameManager.main.vGameShopData.GetSpecialOfferItemList(pSpecialOfferType);
+		List<GameShopData.ShopItem> shopItemList = GameManager.main.vGameShopData.GetSpecialOfferItemList(pSpecialOfferType);
 		// Expects the item list to hold at least as many items as there are slots; extra items are
 		// ignored.
 		for (int i = 0; i < vSpeicalOfferItems.Length; i++)
@@ -80,7 +80,7 @@ public class SpecialOfferPopup : PopUpManagerObject
 		mPurchased = false;
 	}
 
-	public void OnRecvPurchaseResult(ShopItem pShopItem, object pResult)
+	public void OnRecvPurchaseResult(GameShopData.ShopItem pShopItem, object pResult)
 	{
 		PurchaseResultData data = PurchaseResultData.GetInstance(pResult);
 

@@ -175,7 +175,7 @@ public class TutorialManager : MonoBehaviour
 
     public void LoadTutorialPrefab()
     {
-        List<int> lIDList = JumpTutorialSpecTable.I.GetAllTutorialID();
+        List<int> lIDList = JumpTutorialSpecTable.get.GetAllTutorialID();
 
         for ( int i = 0 ; i < lIDList.Count; ++i ) {
             string lPrefebName = "Tutorial/Tutorial_Prefab_" + lIDList[i];
@@ -302,7 +302,7 @@ public class TutorialManager : MonoBehaviour
             // Two revive variants are chosen by aUseBETutorialVersion2. Version 0 needs the first
             // tutorial; version 1 needs the tutorial to be unfinished. The phase always advances,
             // even when neither variant applies.
-            if ( lStage.aJumpRoom.aGameMode == GameMode.Tutorial && GameManager.main.vUserData.IsFirstTutorial() && GameConfig.I.aUseBETutorialVersion2 == 0 ) { // v1 트루투  3번 맞고 회복
+            if ( lStage.aJumpRoom.aGameMode == GameMode.Tutorial && GameManager.main.vUserData.IsFirstTutorial() && GameConfig.get.aUseBETutorialVersion2 == 0 ) { // v1 트루투  3번 맞고 회복
                 GameManager.main.vUserData.SetTempClearTutorialID(TUTORIAL_ID.BE_TUTORIAL_FIRST_DIE, true);
                 lStage.aControlPlayer.aJumpPlayer.OnTutorialRevive();
 
@@ -310,7 +310,7 @@ public class TutorialManager : MonoBehaviour
                 lStage.aTutorialFirstDie = true;
 
             }
-            else if ( lStage.aJumpRoom.aGameMode == GameMode.Tutorial && !GameManager.main.vUserData.IsClearTutorial() && GameConfig.I.aUseBETutorialVersion2 == 1 ) { // v2 트루투 2번 맞고 회복
+            else if ( lStage.aJumpRoom.aGameMode == GameMode.Tutorial && !GameManager.main.vUserData.IsClearTutorial() && GameConfig.get.aUseBETutorialVersion2 == 1 ) { // v2 트루투 2번 맞고 회복
                 GameManager.main.vUserData.SetTempClearTutorialID(TUTORIAL_ID.TUTORIAL_V2_BE_REVIVAL, true);
                 lStage.aControlPlayer.aJumpPlayer.OnTutorialRevive();
 
@@ -856,7 +856,7 @@ public class TutorialManager : MonoBehaviour
 
     public string GetTutorialBotInfo_JumpRecord()
     {
-        if(GameConfig.I.aUseBETutorialVersion2 == 0 && GameManager.main.vUserData.IsFirstTutorial() == true)
+        if(GameConfig.get.aUseBETutorialVersion2 == 0 && GameManager.main.vUserData.IsFirstTutorial() == true)
         {
             string[] lJumpRecord = { "2864,3552,4640,5456,7104,8240,9504,10448,11440,12080,14704,16544,17504,18496,19472,20224,20992,21792,22656,23312,24128,29648,30976,31760," };
             return lJumpRecord[0];
@@ -878,7 +878,7 @@ public class TutorialManager : MonoBehaviour
 
     public int GetTutorialRandomSeed()
     {
-        if(GameConfig.I.aUseBETutorialVersion2 == 0 && GameManager.main.vUserData.IsFirstTutorial() == true)
+        if(GameConfig.get.aUseBETutorialVersion2 == 0 && GameManager.main.vUserData.IsFirstTutorial() == true)
         {
             return 355;
         }else
@@ -893,7 +893,7 @@ public class TutorialManager : MonoBehaviour
 
     public JumpCharacter GetTutorialBotInfo_Character()
     {
-        return JumpCharacter.NewIntance(JumpCharacterSpecTable.I.FindSpec(GetTutorialBotInfo_CharacterID(0)));
+        return JumpCharacter.NewIntance(JumpCharacterSpecTable.get.FindSpec(GetTutorialBotInfo_CharacterID(0)));
     }
     public int GetTutorialBotInfo_CharacterID(int pAddIdx = 0)
     {

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using ExtensionMethod;
 
 /// <summary>
 /// Plays the TutorialPhase children in order, with an optional camera and canvas zoom per phase,
