@@ -23,8 +23,7 @@ namespace StandIn
 
 	public class Quest
 	{
-		public int Id, Group, Category, Type, Count, Complete, CompleteCount, Goal, Reward;
-		public string OptionalData = "";
+		public int Id, Group, Category, Type, Count, Complete, CompleteCount, Goal, Reward, OptionalData;
 	}
 
 	public class Friend

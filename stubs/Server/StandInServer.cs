@@ -34,6 +34,7 @@ public partial class StandInServer
 		lBuilder.WebHost.ConfigureKestrel(o => o.Listen(IPAddress.Loopback, pHttpPort));
 		lServer.mApp = lBuilder.Build();
 		lServer.OnStart(lServer.mApp);
+		lServer.MapHttp(lServer.mApp);
 		lServer.mApp.StartAsync().GetAwaiter().GetResult();
 		string lAddress = lServer.mApp.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
 		lServer.HttpPort = new System.Uri(lAddress).Port;
