@@ -20,12 +20,10 @@ public partial class StandInServer
 		cBoxCooltime = 4005, cBoxIdx = 4006, cNoShopItem = 8002, cLimitBuy = 8006, cInApp = 8007, cDailyReset = 9003;
 	static readonly int[] sTutorialIds = { 10, 11, 12, 13, 14, 15, 16, 17, 18, 19, 20, 21, 31, 40, 50, 61, 71, 81, 90, 9997, 9998, 9999, 10000, 20000, 30000, 30001 };
 	static readonly int[] sMatchTutorialIds = { 10, 21, 31, 71, 81 };
-	static readonly string[] sMapTables = { "JumpMapSpecTableCSV", "MapTableCSV", "MapCSV", "JumpMapSpecTable" };
-	static readonly string[] sQuestTables = { "JumpQuestSpecTableCSV", "QuestTableCSV", "QuestCSV", "JumpQuestSpecTable" };
-	static readonly string[] sShopTables = { "JumpShopItemSpecTableCSV", "ShopItemTableCSV", "ShopItemCSV", "ShopCSV", "JumpShopItemSpecTable" };
+	static readonly string[] sMapTables = { "MapTableCSV" };
+	static readonly string[] sQuestTables = { "QuestCSV" };
+	static readonly string[] sShopTables = { "ShopItemCSV" };
 	static readonly string[] sDailyTables = { "DailyRewardCSV", "DailyRewardTableCSV", "AttendanceCSV", "AttendanceTableCSV" };
-	static readonly string[] sUpgradeGoldTables = { "JumpUpgradePriceGoldSpecTableCSV", "UpgradePriceGoldTableCSV", "UpgradePriceGoldCSV" };
-	static readonly string[] sUpgradeCashTables = { "JumpUpgradePriceCashSpecTableCSV", "UpgradePriceCashTableCSV", "UpgradePriceCashCSV" };
 	static readonly HashSet<string> sBare = new HashSet<string> { "alive", "login", "checkprevlogin", "logout", "maintenance" };
 	readonly Random mRandom = new Random();
 	Tables mTables;
@@ -164,8 +162,8 @@ public partial class StandInServer
 		a.Characters.Add(new Character { Number = a.SelectedChar });
 		foreach (int t in sTutorialIds) a.Tutorials[t] = 0;
 		foreach (Row q in Tables.Rows(sQuestTables))
-			a.Quests.Add(new Quest { Id = q.I(0, "ID", "Id", "QuestID", "quest_id"), Category = q.I(0, "Category", "QuestCategory", "quest_category"), Type = q.I(0, "Type", "QuestType", "quest_type"),
-				Group = q.I(0, "Group", "QuestGroup", "quest_group"), Goal = q.I(1, "ConditionCount", "Condition_Count", "complete_goal") });
+			a.Quests.Add(new Quest { Id = q.I("ID"), Category = q.I("Category"), Type = q.I("Type"),
+				Group = q.I("Group"), Goal = q.I("ConditionCount", 1) });
 		for (int l = 0; l < 3; l++) a.Boxes.Add(new BoxLine { LineId = l });
 		foreach (Row d in Tables.Rows(sDailyTables))
 			a.Daily.Add(new DailyDay { Day = d.I(a.Daily.Count + 1, "Day", "DayCount", "day_count"), RewardType = d.I(1, "RewardType", "reward_type"), Reward = d.I(0, "Reward", "RewardValue", "reward") });
@@ -181,13 +179,13 @@ public partial class StandInServer
 			int lChannel = MapNo(m) - 1;
 			Channel c = a.GetChannel(lChannel);
 			if (c == null) a.Channels.Add(c = new Channel { Number = lChannel, RecvReward = lChannel == 0 ? 1 : 0 });
-			Channel lCond = a.GetChannel(m.I(0, "OpenConditionChannel", "Open_Condition_Channel"));
-			if (lChannel == 0 || lCond != null && lCond.Win >= m.I(0, "OpenConditionValue", "Open_Condition_Value")) c.Open = 1;
+			Channel lCond = a.GetChannel(m.I("OpenConditionChannel"));
+			if (lChannel == 0 || lCond != null && lCond.Win >= m.I("OpenConditionValue")) c.Open = 1;
 		}
 		if (a.Channels.Count == 0) a.Channels.Add(new Channel { Number = 0, Open = 1, RecvReward = 1 });
 	}
 
-	static int MapNo(Row m) { return m.I(0, "SpecNo", "No", "ID", "Id", "Index"); }
+	static int MapNo(Row m) { return m.I("SpecNo"); }
 	Row Map(int pSpecNo) { return Tables.Rows(sMapTables).FirstOrDefault(m => MapNo(m) == pSpecNo); }
 
 	J UserJ(Account a)
@@ -290,9 +288,9 @@ public partial class StandInServer
 		int lGold = 0, lDiamond = 0;
 		foreach (Quest q in lQuests)
 		{
-			Row r = Tables.Rows(sQuestTables).FirstOrDefault(x => x.I(0, "ID", "Id", "QuestID", "quest_id") == q.Id);
-			int v = r == null ? 0 : r.I(0, "RewardValue", "Reward_Value", "reward_value");
-			if (r != null && r.I(0, "RewardType", "Reward_Type", "reward_type") == 1) lDiamond += v; else lGold += v;
+			Row r = Tables.Rows(sQuestTables).FirstOrDefault(x => x.I("ID") == q.Id);
+			int v = r == null ? 0 : r.I("RewardValue");
+			if (r != null && r.I("RewardType") == 1) lDiamond += v; else lGold += v;
 			q.Reward = 1;
 		}
 		a.Gold += lGold;
@@ -304,7 +302,7 @@ public partial class StandInServer
 	J Insurance(Account a, Dictionary<string, string> f)
 	{
 		int lGold = I(f, "insurance");
-		if (!Tables.Rows(sMapTables).Any(m => m.I(-1, "InsuranceReward", "Insurance_Reward") == lGold)) return E(502);
+		if (!Tables.Rows(sMapTables).Any(m => m.I("InsuranceReward", -1) == lGold)) return E(502);
 		if (a.Insurance.AddHours(Tables.ConfigInt("InsuranceInterval", 24)) > DateTime.UtcNow) return E(502);
 		a.Insurance = DateTime.UtcNow;
 		a.Gold += lGold;
@@ -316,7 +314,7 @@ public partial class StandInServer
 		Channel c = a.GetChannel(I(f, "channel"));
 		Row m = c == null ? null : Map(c.Number + 1);
 		if (m == null || c.Open < 1 || c.RecvReward > 0) return E(cQuest);
-		int lGold = m.I(0, "OpenRewardValue", "Open_Reward_Value");
+		int lGold = m.I("OpenRewardValue");
 		a.Gold += lGold;
 		c.RecvReward = 1;
 		return new J { ["addgold"] = lGold, ["gold"] = a.Gold, ["channel"] = ChannelJ(c) };
@@ -638,9 +636,10 @@ public partial class StandInServer
 		if (c == null) return E(cNoCharacter);
 		int lLevel = c.Jump + c.Spring + c.SkillA + c.SkillB + c.Delay;
 		bool lCash = I(f, "upgrade_type") == 1;
-		Row p = Tables.Rows(lCash ? sUpgradeCashTables : sUpgradeGoldTables).FirstOrDefault(r => r.I(-1, "Level", "Upgrade", "Step", "Idx") == lLevel + 1);
-		if (p == null) return E(cMaxUpgrade);
-		if (!Pay(a, lCash ? 1 : 0, p.I(0, "Price", "Cost", "Value"))) return E(lCash ? cNotEnoughDiamond : cNotEnoughGold);
+		Row p = Tables.Find(lCash ? "UpgradePriceCashCSV" : "UpgradePriceGoldCSV", "CharNo", c.Number);
+		int lPrice = p == null ? -1 : p.I(-1, "Price_" + lLevel, "Level_" + lLevel, "Price" + lLevel);
+		if (lPrice < 0) return E(cMaxUpgrade);
+		if (!Pay(a, lCash ? 1 : 0, lPrice)) return E(lCash ? cNotEnoughDiamond : cNotEnoughGold);
 		switch (lLevel % 5) { case 0: c.Jump++; break; case 1: c.Spring++; break; case 2: c.SkillA++; break; case 3: c.SkillB++; break; default: c.Delay++; break; }
 		return new J { ["character"] = CharJ(c), ["gold"] = a.Gold, ["diamond"] = a.Diamond, ["pay_diamond"] = a.PayDiamond };
 	}
@@ -652,7 +651,7 @@ public partial class StandInServer
 		J r = new J();
 		if (sMatchTutorialIds.Contains(pId))
 		{
-			int lGold = Map(1)?.I(0, "MatchPrize", "Match_Prize") ?? 0;
+			int lGold = Map(1)?.I("MatchPrize") ?? 0;
 			a.Gold += lGold;
 			a.TutorialWinCount++;
 			r["tutorial_match_reward"] = new J { ["gold"] = lGold, ["tutorial_win_count"] = a.TutorialWinCount };
@@ -702,15 +701,15 @@ public partial class StandInServer
 	// Tops the gold up to the first map's minimum entrance.
 	J RefillGold(Account a)
 	{
-		int lAdd = Math.Max(0, (Map(1)?.I(0, "MinBettingEntrance", "Min_Betting_Entrance") ?? 0) - a.Gold);
+		int lAdd = Math.Max(0, (Map(1)?.I("MinBettingEntrance") ?? 0) - a.Gold);
 		a.Gold += lAdd;
 		return new J { ["gold"] = lAdd };
 	}
 
 	// ---- shop (rows: shop_category, item_type, item_index, price, PayType 0 gold / 1 diamond / 2 cash) ----
 	List<Row> ShopRows() { return Tables.Rows(sShopTables); }
-	static int ShopType(Row r) { return r.I(0, "item_type", "ItemType", "Item_Type"); }
-	static int ShopIdx(Row r) { return r.I(0, "item_index", "ItemIdx", "ItemIndex", "Item_Index"); }
+	static int ShopType(Row r) { return r.I("ItemType"); }
+	static int ShopIdx(Row r) { return r.I("ItemIndex"); }
 
 	J ShopItemJ(Account a, Row r)
 	{
@@ -735,12 +734,12 @@ public partial class StandInServer
 		Row r = ShopRows().FirstOrDefault(x => ShopType(x) == I(f, "item_type") && ShopIdx(x) == I(f, "item_index"));
 		if (r == null) return E(cNoShopItem);
 		J lItem = ShopItemJ(a, r);
-		int lPayType = r.I(0, "PayType", "pay_type", "Pay_Type"), lPrice = (int)lItem["price"], lCount = (int)lItem["item_kind1_count"], lType = ShopType(r);
+		int lPayType = r.I("PayType"), lPrice = (int)lItem["price"], lCount = (int)lItem["item_kind1_count"], lType = ShopType(r);
 		if (lPayType >= 2) return E(cInApp);
 		ShopBuy b = a.ShopBuys.FirstOrDefault(x => x.ItemType == lType && x.ItemIndex == ShopIdx(r));
 		if (b == null) a.ShopBuys.Add(b = new ShopBuy { ItemType = lType, ItemIndex = ShopIdx(r) });
 		int lMax = (int)lItem["buy_count"], lDay = (int)lItem["day_limit_count"];
-		int lCharNo = r.I(ShopIdx(r), "Item1Kind", "Item_1_Kind", "ItemKind1");
+		int lCharNo = r.I("Item1Kind", ShopIdx(r));
 		if (lMax > 0 && b.BuyCount >= lMax || lDay > 0 && b.TodayCount >= lDay || lType == 0 && a.GetCharacter(lCharNo) != null) return E(cLimitBuy);
 		if (!Pay(a, lPayType, lPrice)) return E(lPayType == 0 ? cNotEnoughGold : cNotEnoughDiamond);
 		b.BuyCount++;
@@ -750,7 +749,13 @@ public partial class StandInServer
 		if (lType == 0) { Character c = new Character { Number = lCharNo }; a.Characters.Add(c); lChar = CharJ(c); }
 		else if (lType == 1) lAddGold = lCount;
 		else if (lType == 2) lAddDiamond = lCount;
-		else lPackage = OpenBox(a, Tables.Find("BoxRewardCSV", "Box_Id", ShopIdx(r)));
+		else if (lType == 3) lPackage = OpenBox(a, Tables.Find("BoxRewardCSV", "Box_Id", ShopIdx(r)));
+		else
+		{
+			// RandomBoxCSV: the row with the highest BuyCount not above the earlier purchases.
+			Row x = Tables.Rows("RandomBoxCSV").Where(y => y.I("ShopItemIndex") == ShopIdx(r) && y.I("BuyCount") <= b.BuyCount - 1).OrderBy(y => y.I("BuyCount")).LastOrDefault();
+			if (x != null) { lAddGold = mRandom.Next(x.I("GoldMin"), Math.Max(x.I("GoldMin"), x.I("GoldMax")) + 1); lAddDiamond = mRandom.Next(x.I("DiamondMin"), Math.Max(x.I("DiamondMin"), x.I("DiamondMax")) + 1); }
+		}
 		a.Gold += lAddGold;
 		a.Diamond += lAddDiamond;
 		return new J
