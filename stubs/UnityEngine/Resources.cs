@@ -1,0 +1,107 @@
+// Stand-in for Unity's Resources folder (the output's Resources/: text files as TextAsset, <path>.prefab as GameObject
+// listing the root's component type names one a line), TextAsset, AssetBundle and Caching.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public static class Resources
+	{
+		static Dictionary<string, Object> sCache = new Dictionary<string, Object>();
+		internal static void Clear() { sCache.Clear(); }
+		static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
+
+		public static Object Load(string path) { return LoadFile(path); }
+		public static Object Load(string path, Type systemTypeInstance)
+		{
+			Object o = LoadFile(path);
+			if (o is GameObject g && typeof(Component).IsAssignableFrom(systemTypeInstance)) return g.ComponentOf(systemTypeInstance);
+			if (systemTypeInstance.IsInstanceOfType(o)) return o;
+			if (systemTypeInstance.IsAbstract) return null;
+			string lKey = path + "|" + systemTypeInstance.FullName;
+			if (!sCache.TryGetValue(lKey, out o))
+			{
+				if (systemTypeInstance == typeof(GameObject)) o = Engine.NewAssetObject(Path.GetFileName(path));
+				else { o = (Object)Activator.CreateInstance(systemTypeInstance, true); o.mName = Path.GetFileName(path); }
+				sCache[lKey] = o;
+			}
+			return o;
+		}
+		public static Object[] LoadAll(string path)
+		{
+			string lDir = Path.Combine(Root, path);
+			if (!Directory.Exists(lDir)) return new Object[0];
+			return Directory.GetFiles(lDir).Select(f => Path.GetFileNameWithoutExtension(f)).Distinct()
+				.Select(n => LoadFile(path.TrimEnd('/') + "/" + n)).Where(o => o != null).ToArray();
+		}
+
+		static Object LoadFile(string pPath)
+		{
+			Object o;
+			if (sCache.TryGetValue(pPath, out o)) return o;
+			string lFull = Path.Combine(Root, pPath);
+			string lDir = Path.GetDirectoryName(lFull);
+			if (File.Exists(lFull + ".prefab")) o = Engine.LoadPrefab(Path.GetFileName(pPath), File.ReadAllLines(lFull + ".prefab"));
+			else if (Directory.Exists(lDir))
+			{
+				string lFile = Directory.GetFiles(lDir, Path.GetFileName(pPath) + ".*").FirstOrDefault();
+				if (lFile != null) o = new TextAsset(File.ReadAllBytes(lFile)) { mName = Path.GetFileName(pPath) };
+			}
+			if (o != null) sCache[pPath] = o;
+			return o;
+		}
+	}
+
+	public class TextAsset : Object
+	{
+		internal byte[] mBytes = new byte[0];
+		internal TextAsset() { }
+		internal TextAsset(byte[] pBytes) { mBytes = pBytes; }
+		public string text { get { return new System.Text.UTF8Encoding(false).GetString(mBytes).TrimStart('\uFEFF'); } }
+	}
+
+	/// Bundles are not used here (the game runs in resource mode).
+	public class AssetBundle : Object
+	{
+		public Object LoadAsset(string name, Type type) { return null; }
+		public void Unload(bool unloadAllLoadedObjects) { }
+	}
+
+	public static class Caching
+	{
+		public static bool ready { get { return true; } }
+		public static bool ClearCache() { return true; }
+	}
+
+	public static partial class Engine
+	{
+		static void ResetResources() { Resources.Clear(); }
+
+		internal static GameObject NewAssetObject(string pName)
+		{
+			bool lWas = sCreatingAsset;
+			sCreatingAsset = true;
+			try { return new GameObject(pName); } finally { sCreatingAsset = lWas; }
+		}
+
+		internal static GameObject LoadPrefab(string pName, string[] pLines)
+		{
+			GameObject g = NewAssetObject(pName);
+			sLoadDepth++;
+			try
+			{
+				foreach (string lLine in pLines.Select(x => x.Trim()).Where(x => x.Length > 0))
+				{
+					Type t = FindType(lLine);
+					if (t == null) Debug.LogError("Prefab " + pName + ": no component type " + lLine);
+					else g.AddComponent(t);
+				}
+				FillTree(new List<GameObject> { g });
+			}
+			finally { sLoadDepth--; }
+			return g;
+		}
+	}
+}
