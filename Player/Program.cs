@@ -1,8 +1,89 @@
-// The start: does what Unity does when the built game starts (placeholder until the engine exists).
+// The start: does what Unity does when the built game starts. Loads Launch, runs frames at about 60 a second and
+// plays the console's commands (one a line, from stdin or a piped file) as the player's input.
+using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
 public static class Program
 {
+	static ConcurrentQueue<string> sLines = new ConcurrentQueue<string>();
+	static volatile bool sEndOfInput;
+
 	public static int Main(string[] pArgs)
 	{
+		string lData = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".game-player");
+		for (int i = 0; i + 1 < pArgs.Length; i++) if (pArgs[i] == "--data") lData = pArgs[i + 1];
+
+		Engine.Reset(lData);
+		// The stand-in server (stubs/Server) starts here, before the first scene.
+		Scenes.Register();
+		SceneManager.sceneLoaded += (pScene, pMode) => Console.WriteLine("[scene] " + pScene.name);
+		SceneManager.LoadScene("Launch");
+
+		Thread lReader = new Thread(() =>
+		{
+			string l;
+			while ((l = Console.In.ReadLine()) != null) sLines.Enqueue(l);
+			sEndOfInput = true;
+		}) { IsBackground = true };
+		lReader.Start();
+
+		Stopwatch lClock = Stopwatch.StartNew();
+		double lWaitUntil = 0;
+		while (!Engine.IsQuitting)
+		{
+			Engine.RunFor(1f / 60);
+			if (lClock.Elapsed.TotalSeconds < lWaitUntil) continue;
+			string lLine;
+			if (sLines.TryDequeue(out lLine))
+			{
+				float lWait = Run(lLine.Trim());
+				if (lWait > 0) lWaitUntil = lClock.Elapsed.TotalSeconds + lWait;
+			}
+			else if (sEndOfInput) Application.Quit();
+		}
+		return 0;
+	}
+
+	/// Plays one command; returns the seconds to wait for `wait`.
+	static float Run(string pLine)
+	{
+		if (pLine.Length == 0 || pLine.StartsWith("#")) return 0;
+		Console.WriteLine("> " + pLine);
+		string[] p = pLine.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+		string lRest = p.Length > 1 ? p[1].Trim() : null;
+		bool lOk = true;
+		switch (p[0])
+		{
+			case "click":
+				string[] c = (lRest ?? "").Split(' ', 2);
+				lOk = Engine.Click(c[0], c.Length > 1 ? c[1] : null);
+				break;
+			case "press": lOk = lRest != null && Engine.Press(lRest); break;
+			case "type":
+				string[] t = (lRest ?? "").Split(' ', 2);
+				lOk = Engine.Type(t[0], t.Length > 1 ? t[1] : "");
+				break;
+			case "key":
+				KeyCode k;
+				lOk = Enum.TryParse(lRest, true, out k);
+				if (lOk) Engine.Key(k);
+				break;
+			case "tap": lOk = Engine.Tap(); break;
+			case "wait":
+				float s;
+				if (float.TryParse(lRest, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out s)) return s;
+				lOk = false;
+				break;
+			case "show": Console.Write(Engine.Describe()); break;
+			case "quit": Application.Quit(); break;
+			default: lOk = false; break;
+		}
+		if (!lOk) Console.WriteLine("[input] not done: " + pLine);
 		return 0;
 	}
 }

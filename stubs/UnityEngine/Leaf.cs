@@ -239,3 +239,9 @@ namespace UnityEngine.Rendering
 {
 	public enum AmbientMode { Flat = 3 }
 }
+
+namespace UnityEngine.Audio
+{
+	// The game imports this namespace but uses nothing from it.
+	internal static class NamespaceMarker { }
+}

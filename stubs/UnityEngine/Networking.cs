@@ -71,3 +71,9 @@ namespace UnityEngine
 		public void Dispose() { }
 	}
 }
+
+namespace UnityEngine.Networking
+{
+	// The game imports this namespace but uses nothing from it.
+	internal static class NamespaceMarker { }
+}
