@@ -66,7 +66,7 @@ public class TutorialMission : MonoBehaviour
                 lTrans.gameObject.SetActive(false);
             }
         }
-        UserData lUserData = GameManager.main.vUserData;
+        GameUserData lUserData = GameManager.main.vUserData;
 
         // With the 20-combo step already cleared, both indices are parked at 2 and the gauge is
         // left inactive, so CheckCombo only tracks the max combo from here on.
