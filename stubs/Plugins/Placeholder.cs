@@ -1,2 +1,0 @@
-// Stand-ins for the SDKs the game calls: placeholder.
-namespace Plugins { }
