@@ -2,6 +2,7 @@
 // Each scene's build makes its root objects and components and sets the scene values; the engine then fills the
 // remaining serialised references with placeholders and runs Awake/OnEnable.
 using UnityEngine;
+using UnityEngine.UI;
 
 public static class Scenes
 {
@@ -17,8 +18,23 @@ public static class Scenes
 		Root<LaunchControl>("LaunchControl");
 	}
 
+	/// StoryMgr with three boards under storyRoot (each with its Animator; the animation event at a board's end is
+	/// StoryBoard.PlayNext) and the skip button wired to StoryMgr.SkipStory.
 	static void Story()
 	{
+		StoryMgr lMgr = Root<StoryMgr>("StoryMgr");
+		lMgr.storyRoot = new GameObject("storyRoot");
+		lMgr.storyRoot.transform.SetParent(lMgr.transform);
+		for (int i = 0; i < 3; i++)
+		{
+			GameObject lBoard = new GameObject("StoryBoard" + i);
+			lBoard.transform.SetParent(lMgr.storyRoot.transform);
+			lBoard.AddComponent<Animator>();
+			lBoard.AddComponent<StoryBoard>().isLast = i == 2;
+		}
+		lMgr.skipInput = new GameObject("skipInput");
+		lMgr.skipInput.transform.SetParent(lMgr.transform);
+		lMgr.skipInput.AddComponent<Button>().onClick.AddListener(lMgr.SkipStory);
 	}
 
 	static void Loading()
