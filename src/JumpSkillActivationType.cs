@@ -1,0 +1,7 @@
+public enum JumpSkillActivationType
+{
+	Passive,
+	Combo,
+	SuperSpring,
+	Barrier,
+}

@@ -1,0 +1,6 @@
+public enum JumpSkillEffectFunction
+{
+	None,
+	SkillJump,
+	JumpSpeedAdd,
+}

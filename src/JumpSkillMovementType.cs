@@ -1,0 +1,7 @@
+public enum JumpSkillMovementType
+{
+	Accelerated,
+	AcceleratedLanding,
+	Constant,
+	ConstantLanding,
+}
