@@ -137,8 +137,7 @@ public class JumpMapEnvironmentSpecTable
     for (int color_idx = 0; color_idx < JumpMapEnvironmentSpec.cAmbientColorCount; ++color_idx)
       lSpec.aAmbientColors[color_idx] = pCSVRow.GetFloatValue(aAmbientColumnNames[color_idx]);
 
-    // The path is passed before the bundle here, the reverse of the block prefab key.
-    lSpec.aBGMAssetKey = AssetManager.get.CreateAssetKey(pCSVRow.GetStringValue(cBGMPathName), pCSVRow.GetStringValue(cBGMBundleName));
+    lSpec.aBGMAssetKey = AssetManager.get.CreateAssetKey(pCSVRow.GetStringValue(cBGMBundleName), pCSVRow.GetStringValue(cBGMPathName));
 
     return lSpec;
   }
