@@ -1,0 +1,4 @@
+namespace FingerNetworkModule
+{
+	public delegate void OnPacket(InPacket iPacket);
+}
