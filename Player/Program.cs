@@ -19,7 +19,14 @@ public static class Program
 		for (int i = 0; i + 1 < pArgs.Length; i++) if (pArgs[i] == "--data") lData = pArgs[i + 1];
 
 		Engine.Reset(lData);
-		// The stand-in server (stubs/Server) starts here, before the first scene.
+		// The stand-in server (stubs/Server) on 127.0.0.1:38400 (HTTP, socket.io) and 38401 (match server); a second
+		// client finds the ports taken and plays against the first one's server.
+		try
+		{
+			StandInServer.Start(38400, 38401, Path.Combine(AppContext.BaseDirectory, "Resources", "Tables0"));
+			Console.WriteLine("[server] stand-in server on 127.0.0.1:38400, match server on 127.0.0.1:38401");
+		}
+		catch (Exception e) when (e is IOException || e is System.Net.Sockets.SocketException) { Console.WriteLine("[server] 127.0.0.1:38400 is taken: using the server already running there"); }
 		Scenes.Register();
 		SceneManager.sceneLoaded += (pScene, pMode) => Console.WriteLine("[scene] " + pScene.name);
 		SceneManager.LoadScene("Launch");
