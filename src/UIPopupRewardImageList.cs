@@ -1,0 +1,6 @@
+public enum UIPopupRewardImageList
+{
+	GOLD = 0,
+	DIAMOND,
+	CASH,
+}
