@@ -1,0 +1,5 @@
+public enum GameInputType
+{
+	Touch,
+	Charge,
+}

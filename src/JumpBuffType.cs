@@ -1,0 +1,8 @@
+public enum JumpBuffType
+{
+	Spring,
+	Slow,
+	ComboBoost,
+	Barrier,
+	JumpBoost,
+}

@@ -1,0 +1,8 @@
+public enum JumpMapPlatformTrapType
+{
+	None,
+	Block,
+	Hole,
+	Spring,
+	Pit,
+}

@@ -1,0 +1,97 @@
+using System;
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// The tutorial and bot game without a match server: the same rooms run here, the opponent is the
+/// bot of GameSocketNetwork's other-player info played from its jump record, and the outcome goes
+/// to the PlayerPrefs keys the result screen reads.
+/// </summary>
+public class StageLocalProtocol : StageProtocol
+{
+	private const float cReadyCountTime = 3f;
+	private const float cResultDelay = 2f;
+
+	void Start()
+	{
+		aIsReady = true;
+	}
+
+	public override void CreateOrJoinRoom(JumpMapSpec pCreationMapSpec, string pPlayerName, JumpCharacter pCharacter)
+	{
+		base.CreateOrJoinRoom(pCreationMapSpec, pPlayerName, pCharacter);
+
+		InitJumpRoom(UnityEngine.Random.Range(0, int.MaxValue));
+		CreateControlJumpPlayer(0, GameManager.main.aAccountGuid, string.Empty, pPlayerName, string.Empty, string.Empty, string.Empty, pCharacter);
+		mControlJumpPlayer.aIsReadyToPlay = true;
+
+		CombatJson.JSONObject lOther = new CombatJson.JSONObject(GameSocketNetwork.main.vOtherInfo);
+		CombatJson.JSONObject lInfo = lOther["userInfo"];
+		CreateOtherJumpPlayer(1, lOther["pmangid"].s, lInfo["country"].s, lInfo["nickname"].s, lInfo["platform"].s, lInfo["platform_id"].s, lInfo["profile_image_url"].s,
+			JumpCharacter.NewIntance(int.Parse(lInfo["char_selection"].s), lInfo), true, lInfo["jump_record"].s, true);
+
+		EnterStage();
+		StartCoroutine(_UpdatePlay());
+	}
+
+	/// <summary>
+	/// True when the control player is not a local human, so there is no one to revive.
+	/// </summary>
+	public bool TutorialReviveCheckBotPlayer()
+	{
+		return mControlJumpPlayer == null || mControlJumpPlayer.aIsBot;
+	}
+
+	public bool IsDeadBotPlayer()
+	{
+		for (int i = 0; i < aJumpRoomCount; ++i)
+		{
+			JumpPlayer lPlayer = _GetControlJumpPlayer(i);
+			if (lPlayer != null && lPlayer.aIsBot && lPlayer.aGameOverState != JumpPlayer.GameOverState.None)
+				return true;
+		}
+		return false;
+	}
+
+	private IEnumerator _UpdatePlay()
+	{
+		while (!aStage.aPrePrefabsLoaded) yield return null;
+
+		InitStageProtocolUnits<StageFingerUnit>();
+		aStage.vUi.StartReadyCount();
+		yield return new WaitForSeconds(cReadyCountTime);
+		aStage.vUi.vGameStartCount.SetActive(false);
+
+		aGameState = GameState.Play;
+		if (aOnStartPlayDelegate != null)
+			aOnStartPlayDelegate(DateTime.Now);
+
+		for (int i = 0; i < aJumpRoomCount; ++i)
+		{
+			aJumpRooms[i].StartPlay();
+			if (aProtocolUnit[i] != null && aProtocolUnit[i].aJumpPlayer.aIsBot)
+				((StageFingerUnit)aProtocolUnit[i]).StartBotPlay((pIdx, pSyncTime) =>
+					aProtocolUnit[pIdx].aJumpPlayerSync.aSyncEventReceiveList.Add(new JumpSyncEventReceive { aSyncTime = pSyncTime, aEventType = SyncEventType.Jump }));
+		}
+
+		while (aGameState == GameState.Play && mControlJumpPlayer.aGameOverState == JumpPlayer.GameOverState.None)
+		{
+			for (int i = 0; i < aJumpRoomCount; ++i)
+				aJumpRooms[i].UpdatePlay(_GetControlJumpPlayer(i));
+			aStage.UpdatePlayTimeScale();
+			yield return null;
+		}
+
+		aGameState = GameState.Finish;
+		aStage.ResultAnimPlay();
+
+		JumpPlayer lBot = _GetControlJumpPlayer(1);
+		PlayerPrefs.SetString("Tutorial_MatchResult", mControlJumpPlayer.aRecordHeight > lBot.aRecordHeight ? "Win" : "Lose");
+		PlayerPrefs.SetInt("Tutorial_MyInfo_Height", mControlJumpPlayer.aRecordHeight);
+		PlayerPrefs.SetInt("Tutorial_BotInfo_Height", lBot.aRecordHeight);
+
+		yield return new WaitForSeconds(cResultDelay);
+		aStage.aIsReceiveGameOver = true;
+		GameManager.main.LoadPVPResult();
+	}
+}
