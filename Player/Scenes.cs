@@ -4,13 +4,14 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-public static class Scenes
+public static partial class Scenes
 {
 	public static void Register()
 	{
 		Engine.RegisterScene("Launch", Launch);
 		Engine.RegisterScene("Story", Story);
 		Engine.RegisterScene("Loading", Loading);
+		Engine.RegisterScene("BattleLobby", BattleLobby);
 	}
 
 	static void Launch()

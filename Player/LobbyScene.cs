@@ -1,0 +1,98 @@
+// The BattleLobby scene (shared/notes/FLOW.md §1.4): PVPLobbyMgr with its contents, the five under-buttons and the
+// menu panels, the socket, the top bar, notices, popup root and the named objects the code looks up.
+using System.Collections.Generic;
+using SocketIO;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static partial class Scenes
+{
+	static void BattleLobby()
+	{
+		Root<GameSocketNetwork>("GameSocketNetwork").gameObject.AddComponent<SocketIOComponent>();
+		GameObject lCanvas = Root<Canvas>("CanvasTransRoot").gameObject;
+		LobbyPart(lCanvas, "BottomSection");
+		LobbyPart(lCanvas, "MainCanvas_Depth0");
+		LobbyPart(lCanvas, "DepthCanvas");
+		LobbyPart(lCanvas, "CommonCharacterObj");
+		LobbyPart(lCanvas, "CharacterSelectRootTarget");
+		LobbyPart<PopUpManager>(lCanvas, "PopUpManager");
+		LobbyPart<NetworkStatus>(lCanvas, "NetworkStatus");
+		LobbyPart<TopUserInfo>(lCanvas, "TopUserInfo");
+		LobbyPart<QuestNotice>(lCanvas, "QuestNotice");
+		LobbyPart<SystemNotice>(lCanvas, "SystemNotice").vNotice = LobbyPart<Text>(lCanvas, "SystemNoticeText").gameObject;
+		LobbyPart<BoxRewardOpenMgr>(lCanvas, "BoxRewardOpenMgr").gameObject.SetActive(false);
+
+		PVPLobbyMgr lMgr = LobbyPart<PVPLobbyMgr>(lCanvas, "PVPLobbyMgr");
+		LobbyManagerContents c = lMgr.vContents = new LobbyManagerContents();
+		c.vUnderButtonPos = new List<GameObject>();
+		c.vUnderButtons = new List<PvpButtonUnder>();
+		c.vMenuPanel = new List<GameObject>();
+		GameObject lUnder = LobbyPart(lCanvas, "UnderButtons");
+		PvpButton.PvpButtonType[] lTypes = { PvpButton.PvpButtonType.MoreGame, PvpButton.PvpButtonType.Shop, PvpButton.PvpButtonType.Matching, PvpButton.PvpButtonType.CharacterInfo, PvpButton.PvpButtonType.Accessory };
+		for (int i = 0; i < lTypes.Length; i++)
+		{
+			GameObject lPos = LobbyPart(lUnder, "UnderButtonPos" + i);
+			LobbyPart(lPos, "Left");
+			LobbyPart(lPos, "Right");
+			c.vUnderButtonPos.Add(lPos);
+			PvpButtonUnder b = LobbyPart<PvpButtonUnder>(lPos.transform.GetChild(0).gameObject, "Button_" + lTypes[i]);
+			b.index = i;
+			b.vButtonType = lTypes[i];
+			c.vUnderButtons.Add(b);
+		}
+		ButtonAlarmExecutor lEnable = LobbyPart<ButtonAlarmExecutor>(lCanvas, "ButtonAlarmExecutor");
+		lEnable.vEnableType = ButtonEnableAlarm.E_ENABLE_TYPE.E_POPUP_FLOW;
+		lEnable.vButtons = c.vUnderButtons.ConvertAll(b => b.gameObject).ToArray();
+		lMgr.vBGPos = LobbyPart<SlideObject>(lCanvas, "BGPos").transform;
+		lMgr.toggleSection = new[] { LobbyPart(lCanvas, "ToggleSection") };
+
+		GameObject lPanels = LobbyPart(lCanvas, "MenuPanels");
+		c.vMenuPanel.Add(LobbyPanel<MoreGameMgr>(lPanels, "MoreGame").gameObject);
+		c.vMenuPanel.Add(LobbyPanel<LobbyMenuShop>(lPanels, "LobbyMenuShop").gameObject);
+		LobbyMenuMatch lMatch = LobbyPart<LobbyMenuMatch>(lPanels, "LobbyMenuMatch");
+		c.vMenuPanel.Add(lMatch.gameObject);
+		c.vMenuPanel.Add(LobbyPanel<LobbyMenuCharacter>(lPanels, "LobbyMenuCharacter").gameObject);
+		c.vMenuPanel.Add(LobbyPanel<LobbyMenuAccGachaCraft>(lPanels, "LobbyMenuAccGachaCraft").gameObject);
+
+		LobbyMenuStage lStage = lMatch.vStage = LobbyPart<LobbyMenuStage>(lMatch.gameObject, "LobbyMenuStage");
+		lStage.vEnableType = ButtonEnableAlarm.E_ENABLE_TYPE.E_POPUP_FLOW;
+		lStage.vContents = new LobbyMenuStage.LobbyMenuStageContents();
+		lStage.vContents.StagePrefab = (PvpLobbyStageInfo)Resources.Load("Prefabs0/Lobby/StagePortrait", typeof(PvpLobbyStageInfo));
+		lStage.stageModelRoot = (GameObject)Resources.Load("Prefabs0/Lobby/StageModelRoot", typeof(GameObject));
+		lMatch.vSelectStageLists = new List<GameObject> { lStage.gameObject };
+
+		GameObject lSelectRoot = LobbyPart(lMatch.gameObject, "SelectCharacter");
+		lSelectRoot.SetActive(false);
+		LobbyMenuSelectCharacter lSelect = lMatch.vSelectCharacter = LobbyPart<LobbyMenuSelectCharacter>(lSelectRoot, "LobbyMenuSelectCharacter");
+		lSelect.aLobbyMenuMatch = lMatch;
+		lSelect.vSelectCharacterPrefab = (LobbyCharacterSelectItem)Resources.Load("Prefabs0/Lobby/CharacterSelectItem", typeof(LobbyCharacterSelectItem));
+		lSelect.vIconRootList = new List<GameObject>();
+		for (int i = 0; i < 5; i++) lSelect.vIconRootList.Add(LobbyPart(lSelect.gameObject, "IconRoot" + i));
+		lSelect.vNameTagList = new List<Sprite>();
+		for (int i = 0; i < 4; i++) lSelect.vNameTagList.Add(new Sprite());
+		GameObject lSelect3D = LobbyPart(lSelectRoot, "Select3D");
+		lSelect3D.SetActive(false);
+		lMatch.vSelectCharacterLists = new List<GameObject> { lSelectRoot, LobbyPart(lSelectRoot, "SelectTop"), lSelect3D };
+	}
+
+	/// A lobby menu panel other than the main one: inactive until its under-button slides it in.
+	static T LobbyPanel<T>(GameObject pParent, string pName) where T : Component
+	{
+		T lPanel = LobbyPart<T>(pParent, pName);
+		lPanel.gameObject.SetActive(false);
+		return lPanel;
+	}
+
+	static GameObject LobbyPart(GameObject pParent, string pName)
+	{
+		GameObject g = new GameObject(pName);
+		g.transform.SetParent(pParent.transform);
+		return g;
+	}
+
+	static T LobbyPart<T>(GameObject pParent, string pName) where T : Component
+	{
+		return LobbyPart(pParent, pName).AddComponent<T>();
+	}
+}
