@@ -55,7 +55,8 @@ namespace StandIn
 	public class FreeCharge
 	{
 		public int Type, TodayCount;
-		public DateTime RecvDate = DateTime.UtcNow;
+		public DateTime RecvDate = DateTime.UtcNow;             // the next reward time the client is sent
+		public DateTime Last = DateTime.UnixEpoch;              // the last reward, for the daily count
 	}
 
 	public class Channel

@@ -353,7 +353,7 @@ public partial class StandInServer
 
 	J FreeCharges(Account a)
 	{
-		return new J { ["time_zone_offset"] = a.TimeZoneOffset, ["list"] = a.FreeCharges.Select(c => (object)new J { ["free_reward_type"] = c.Type, ["today_count"] = c.TodayCount, ["recv_date"] = D(c.RecvDate) }).ToList() };
+		return new J { ["time_zone_offset"] = a.TimeZoneOffset, ["list"] = a.FreeCharges.Select(c => (object)new J { ["free_reward_type"] = c.Type, ["today_count"] = Today(a, c.Last) ? c.TodayCount : 0, ["recv_date"] = D(c.RecvDate) }).ToList() };
 	}
 
 	J FreeCharge(Account a, Dictionary<string, string> f)
@@ -363,10 +363,11 @@ public partial class StandInServer
 		if (s == null) return E(cBadFreeCharge);
 		FreeCharge c = a.FreeCharges.FirstOrDefault(x => x.Type == lType);
 		if (c == null) a.FreeCharges.Add(c = new FreeCharge { Type = lType, RecvDate = DateTime.UnixEpoch });
-		if (!Today(a, c.RecvDate) && c.RecvDate <= DateTime.UtcNow) c.TodayCount = 0;
+		if (!Today(a, c.Last)) c.TodayCount = 0;
 		int lLimit = s.I("today_limit_count");
 		if (c.RecvDate > DateTime.UtcNow || lLimit > 0 && c.TodayCount >= lLimit) return E(cFreeChargeDate);
 		c.TodayCount++;
+		c.Last = DateTime.UtcNow;
 		J r = new J { ["free_reward_type"] = lType, ["resultValue"] = 1 };
 		if (lType == 0)
 		{
@@ -385,6 +386,9 @@ public partial class StandInServer
 			if (s.I("reward_type") == 0) a.Gold += lAdd; else a.Diamond += lAdd;
 			r["addValue"] = lAdd;
 		}
+		// The client waits for recv_date; once the day's count is used up that is the next day.
+		DateTime lNextDay = DateTime.UtcNow.AddMinutes(a.TimeZoneOffset).Date.AddDays(1).AddMinutes(-a.TimeZoneOffset);
+		if (lLimit > 0 && c.TodayCount >= lLimit && c.RecvDate < lNextDay) c.RecvDate = lNextDay;
 		r["recv_date"] = D(c.RecvDate);
 		r["today_count"] = c.TodayCount;
 		return r;

@@ -126,22 +126,41 @@ namespace UnityEngine
 		public static void CaptureScreenshot(string filename) { Debug.Log("Screenshot not taken (nothing is drawn): " + filename); }
 	}
 
-	/// No game service here: sign-in and reports fail.
+	/// Routes to Active: by default no game service (sign-in and reports fail); a plugin such as Play Games sets Active.
 	public static class Social
 	{
-		class LocalUser : ILocalUser { public void Authenticate(Action<bool> callback) { callback(false); } }
-		public static ILocalUser localUser { get; } = new LocalUser();
-		public static void LoadAchievements(Action<IAchievement[]> callback) { callback(new IAchievement[0]); }
-		public static void ReportProgress(string achievementID, double progress, Action<bool> callback) { callback(false); }
-		public static void ReportScore(long score, string board, Action<bool> callback) { callback(false); }
-		public static void ShowAchievementsUI() { }
-		public static void ShowLeaderboardUI() { }
+		class NoService : ISocialPlatform
+		{
+			class LocalUser : ILocalUser { public void Authenticate(Action<bool> callback) { callback(false); } }
+			public ILocalUser localUser { get; } = new LocalUser();
+			public void LoadAchievements(Action<IAchievement[]> callback) { callback(new IAchievement[0]); }
+			public void ReportProgress(string achievementID, double progress, Action<bool> callback) { callback(false); }
+			public void ReportScore(long score, string board, Action<bool> callback) { callback(false); }
+			public void ShowAchievementsUI() { }
+			public void ShowLeaderboardUI() { }
+		}
+		public static ISocialPlatform Active { get; set; } = new NoService();
+		public static ILocalUser localUser { get { return Active.localUser; } }
+		public static void LoadAchievements(Action<IAchievement[]> callback) { Active.LoadAchievements(callback); }
+		public static void ReportProgress(string achievementID, double progress, Action<bool> callback) { Active.ReportProgress(achievementID, progress, callback); }
+		public static void ReportScore(long score, string board, Action<bool> callback) { Active.ReportScore(score, board, callback); }
+		public static void ShowAchievementsUI() { Active.ShowAchievementsUI(); }
+		public static void ShowLeaderboardUI() { Active.ShowLeaderboardUI(); }
 	}
 }
 
 namespace UnityEngine.SocialPlatforms
 {
 	public interface ILocalUser { void Authenticate(System.Action<bool> callback); }
+	public interface ISocialPlatform
+	{
+		ILocalUser localUser { get; }
+		void LoadAchievements(System.Action<IAchievement[]> callback);
+		void ReportProgress(string achievementID, double progress, System.Action<bool> callback);
+		void ReportScore(long score, string board, System.Action<bool> callback);
+		void ShowAchievementsUI();
+		void ShowLeaderboardUI();
+	}
 	public interface IAchievement
 	{
 		bool completed { get; }

@@ -43,7 +43,7 @@ namespace UnityEngine
 			if (sCache.TryGetValue(pPath, out o)) return o;
 			string lFull = Path.Combine(Root, pPath);
 			string lDir = Path.GetDirectoryName(lFull);
-			if (File.Exists(lFull + ".prefab")) o = Engine.LoadPrefab(Path.GetFileName(pPath), File.ReadAllLines(lFull + ".prefab"));
+			if (File.Exists(lFull + ".prefab")) o = Engine.LoadPrefab(pPath, File.ReadAllLines(lFull + ".prefab"));
 			else if (Directory.Exists(lDir))
 			{
 				string lFile = Directory.GetFiles(lDir, Path.GetFileName(pPath) + ".*").FirstOrDefault();
@@ -77,7 +77,12 @@ namespace UnityEngine
 
 	public static partial class Engine
 	{
-		static void ResetResources() { Resources.Clear(); }
+		static Dictionary<string, Action<GameObject>> sPrefabs = new Dictionary<string, Action<GameObject>>();
+		static void ResetResources() { Resources.Clear(); sPrefabs.Clear(); }
+
+		/// The start's part of a prefab that its file cannot list (children, arrays, values): pBuild runs on the root once its
+		/// components are added, before the placeholders are filled; objects it makes belong to the prefab.
+		public static void RegisterPrefab(string pPath, Action<GameObject> pBuild) { sPrefabs[pPath] = pBuild; }
 
 		internal static GameObject NewAssetObject(string pName)
 		{
@@ -86,8 +91,9 @@ namespace UnityEngine
 			try { return new GameObject(pName); } finally { sCreatingAsset = lWas; }
 		}
 
-		internal static GameObject LoadPrefab(string pName, string[] pLines)
+		internal static GameObject LoadPrefab(string pPath, string[] pLines)
 		{
+			string pName = Path.GetFileName(pPath);
 			GameObject g = NewAssetObject(pName);
 			sLoadDepth++;
 			try
@@ -98,6 +104,9 @@ namespace UnityEngine
 					if (t == null) Debug.LogError("Prefab " + pName + ": no component type " + lLine);
 					else g.AddComponent(t);
 				}
+				Action<GameObject> lBuild;
+				bool lWas = sCreatingAsset;
+				if (sPrefabs.TryGetValue(pPath, out lBuild)) { sCreatingAsset = true; try { lBuild(g); } finally { sCreatingAsset = lWas; } }
 				FillTree(new List<GameObject> { g });
 			}
 			finally { sLoadDepth--; }
