@@ -4,7 +4,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-public static class Scenes
+public static partial class Scenes
 {
 	public static void Register()
 	{
@@ -35,10 +35,6 @@ public static class Scenes
 		lMgr.skipInput = new GameObject("skipInput");
 		lMgr.skipInput.transform.SetParent(lMgr.transform);
 		lMgr.skipInput.AddComponent<Button>().onClick.AddListener(lMgr.SkipStory);
-	}
-
-	static void Loading()
-	{
 	}
 
 	/// A root object named pName carrying component T (more with AddComponent); returns the component to set values on.

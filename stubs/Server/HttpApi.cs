@@ -152,7 +152,7 @@ public partial class StandInServer
 		}
 	}
 
-	Account NewAccount(Dictionary<string, string> f)
+	public Account NewAccount(Dictionary<string, string> f)
 	{
 		Account a = new Account { PlatformId = F(f, "id"), Platform = F(f, "platform", "guest"), Country = F(f, "country", "kr") };
 		if (F(f, "platform_nickname").Length > 0) a.Nickname = F(f, "platform_nickname");

@@ -1,5 +1,5 @@
 // Stand-in for Unity's Resources folder (the output's Resources/: text files as TextAsset, <path>.prefab as GameObject
-// listing the root's component type names one a line), TextAsset, AssetBundle and Caching.
+// listing the root's component type names one a line, each optionally followed by array sizes `field=N`), TextAsset, AssetBundle and Caching.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -94,9 +94,20 @@ namespace UnityEngine
 			{
 				foreach (string lLine in pLines.Select(x => x.Trim()).Where(x => x.Length > 0))
 				{
-					Type t = FindType(lLine);
-					if (t == null) Debug.LogError("Prefab " + pName + ": no component type " + lLine);
-					else g.AddComponent(t);
+					string[] w = lLine.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+					Type t = FindType(w[0]);
+					if (t == null) { Debug.LogError("Prefab " + pName + ": no component type " + w[0]); continue; }
+					Component c = g.AddComponent(t);
+					foreach (string lSize in w.Skip(1))
+					{
+						string[] f = lSize.Split('=');
+						System.Reflection.FieldInfo lField = t.GetField(f[0]);
+						int n = int.Parse(f[1]);
+						if (lField.FieldType.IsArray) { lField.SetValue(c, Array.CreateInstance(lField.FieldType.GetElementType(), n)); continue; }
+						System.Collections.IList l = (System.Collections.IList)Activator.CreateInstance(lField.FieldType);
+						for (int i = 0; i < n; i++) l.Add(null);
+						lField.SetValue(c, l);
+					}
 				}
 				FillTree(new List<GameObject> { g });
 			}

@@ -159,8 +159,8 @@ namespace UnityEngine
 					if (p != null) f.SetValue(pTarget, p);
 				}
 				else if (t == typeof(string)) { if (v == null) f.SetValue(pTarget, ""); }
-				else if (t.IsArray) { if (v == null) f.SetValue(pTarget, Array.CreateInstance(t.GetElementType(), 0)); }
-				else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) { if (v == null) f.SetValue(pTarget, Activator.CreateInstance(t)); }
+				else if (t.IsArray) { if (v == null) f.SetValue(pTarget, Array.CreateInstance(t.GetElementType(), 0)); else FillElements((IList)v, t.GetElementType(), f.Name, pHost, pScope, pDepth); }
+				else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) { if (v == null) f.SetValue(pTarget, Activator.CreateInstance(t)); else FillElements((IList)v, t.GetGenericArguments()[0], f.Name, pHost, pScope, pDepth); }
 				else if (!t.IsValueType && pNest < 7)
 				{
 					if (v == null) { v = NewInstance(t); f.SetValue(pTarget, v); }
@@ -169,9 +169,23 @@ namespace UnityEngine
 			}
 		}
 
-		static Object Placeholder(Type t, string pName, GameObject pHost, List<GameObject> pScope, int pDepth)
+		/// The null entries of an array or list the scene table or prefab sized get placeholders named after the field and index.
+		static void FillElements(IList pList, Type pElement, string pName, GameObject pHost, List<GameObject> pScope, int pDepth)
 		{
-			if (typeof(Component).IsAssignableFrom(t) && !IsEngineType(t))
+			if (!typeof(Object).IsAssignableFrom(pElement)) return;
+			for (int i = 0; i < pList.Count; i++) if (pList[i] == null) pList[i] = Placeholder(pElement, pName + i, pHost, pScope, pDepth, false);
+		}
+
+		/// A popup (a PopUpManagerObject) referenced by a field is a prefab in Unity: its placeholder is an asset.
+		static bool IsPopup(Type t)
+		{
+			for (; t != null; t = t.BaseType) if (t.Name == "PopUpManagerObject") return true;
+			return false;
+		}
+
+		static Object Placeholder(Type t, string pName, GameObject pHost, List<GameObject> pScope, int pDepth, bool pShared = true)
+		{
+			if (pShared && typeof(Component).IsAssignableFrom(t) && !IsEngineType(t))
 				foreach (GameObject r in pScope)
 					foreach (GameObject g in Tree(r))
 						foreach (Component c in g.mComponents) if (t.IsInstanceOfType(c) && !c.mDestroyed) return c;
@@ -179,14 +193,14 @@ namespace UnityEngine
 			if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
 			{
 				if (pDepth >= cMaxFillDepth) return null;
-				bool lWasAsset = sCreatingAsset;
-				sCreatingAsset = pHost.mIsAsset;
+				bool lWasAsset = sCreatingAsset, lPopup = IsPopup(t);
+				sCreatingAsset = pHost.mIsAsset || lPopup;
 				GameObject g = new GameObject(pName);
 				sCreatingAsset = lWasAsset;
-				Reparent(g.mTransform, pHost.mTransform);
+				if (!lPopup) Reparent(g.mTransform, pHost.mTransform);
 				if (t == typeof(GameObject)) return g;
 				Component c = AddComponent(g, t);
-				foreach (Component gc in g.mComponents.ToArray()) FillObject(gc, g, pScope, pDepth + 1, 0);
+				foreach (Component gc in g.mComponents.ToArray()) FillObject(gc, g, lPopup ? new List<GameObject> { g } : pScope, pDepth + 1, 0);
 				return c;
 			}
 			Object lAsset = (Object)NewInstance(t);

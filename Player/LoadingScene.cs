@@ -1,0 +1,51 @@
+// The Loading scene (FLOW.md §1.3, §1.7): the GameManager object with its child managers pointed at this machine,
+// LoadingControl with its login popup, StoryLoadingActor, and the DDOL roots the loading and login use.
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public static partial class Scenes
+{
+	/// The HTTP base URL the game is pointed at (GameHttpNetwork.vLocalServerUrl); a test sets its server's free port here.
+	public static string sServerUrl = "http://127.0.0.1:38400/";
+
+	static void Loading()
+	{
+		GameManager lManager = Root<GameManager>("GameManager");
+		Engine.Fill(lManager.gameObject);
+		lManager.vHttpNetwork.vConnectionServer = GameHttpNetwork.ConnectionServer.PVPLocal;
+		lManager.vHttpNetwork.vLocalServerUrl = sServerUrl;
+		lManager.vPatchMgr.vUseClientTable = true;
+		Transform lPlatforms = lManager.vGamePlatform.transform;
+		Child<GameGuest>(lPlatforms, "GameGuest");
+		Child<GameFaceBook>(lPlatforms, "GameFaceBook");
+		Child<GameBot>(lPlatforms, "GameBot");
+
+		AssetManager lAssets = Root<AssetManager>("AssetManager");
+		lAssets.vIsResourceMode = true;
+		Root<SoundManager>("SoundManager");
+		Root<PopUpManager>("PopUpManager");
+		Root<EventSystem>("EventSystem").gameObject.AddComponent<EventSystemControl>();
+		Root<NetworkStatus>("NetworkStatus");
+
+		LoadingControl lLoading = Root<LoadingControl>("LoadingControl");
+		lLoading.vLoginPopUpObject = Child<Transform>(lLoading.transform, "LoginPopUp").gameObject;
+		Button(lLoading.vLoginPopUpObject.transform, "GuestButton", lLoading.OnLoginGuest);
+		Button(lLoading.vLoginPopUpObject.transform, "FaceBookButton", lLoading.OnLoginFaceBook);
+		Button(lLoading.vLoginPopUpObject.transform, "QuitButton", lLoading.QuitGame);
+		Button(lLoading.vLoginPopUpObject.transform, "SingleVersionButton", lLoading.OnClickOffLine_SingleVersion);
+		Root<StoryLoadingActor>("StoryLoadingActor");
+	}
+
+	static T Child<T>(Transform pParent, string pName) where T : Component
+	{
+		GameObject g = new GameObject(pName);
+		g.transform.SetParent(pParent);
+		return g.GetComponent<T>() ?? g.AddComponent<T>();
+	}
+
+	static void Button(Transform pParent, string pName, UnityEngine.Events.UnityAction pAction)
+	{
+		Child<Button>(pParent, pName).onClick.AddListener(pAction);
+	}
+}
