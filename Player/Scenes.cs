@@ -38,10 +38,6 @@ public static partial class Scenes
 		lMgr.skipInput.AddComponent<Button>().onClick.AddListener(lMgr.SkipStory);
 	}
 
-	static void Loading()
-	{
-	}
-
 	/// A root object named pName carrying component T (more with AddComponent); returns the component to set values on.
 	static T Root<T>(string pName) where T : Component
 	{
