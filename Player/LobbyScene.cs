@@ -74,6 +74,7 @@ public static partial class Scenes
 		GameObject lSelect3D = LobbyPart(lSelectRoot, "Select3D");
 		lSelect3D.SetActive(false);
 		lMatch.vSelectCharacterLists = new List<GameObject> { lSelectRoot, LobbyPart(lSelectRoot, "SelectTop"), lSelect3D };
+		LobbyRewards(lMgr);
 	}
 
 	/// A lobby menu panel other than the main one: inactive until its under-button slides it in.
