@@ -11,22 +11,27 @@ public static partial class Scenes
 
 	static void Loading()
 	{
+		AssetManager lAssets = Root<AssetManager>("AssetManager");
+		lAssets.vIsResourceMode = true;
+		Engine.Fill(lAssets.gameObject);
+		lAssets.vAssetBundleLoader.vAssetBundleInfos = new[] { Bundle("Prefabs0"), Bundle("Sounds0"), Bundle("Images0") };
+
 		GameManager lManager = Root<GameManager>("GameManager");
 		Engine.Fill(lManager.gameObject);
 		lManager.vHttpNetwork.vConnectionServer = GameHttpNetwork.ConnectionServer.PVPLocal;
 		lManager.vHttpNetwork.vLocalServerUrl = sServerUrl;
 		lManager.vPatchMgr.vUseClientTable = true;
+		Object.DestroyImmediate(lManager.vTutorialMgr.aActiveTutorial.gameObject);
 		Transform lPlatforms = lManager.vGamePlatform.transform;
 		Child<GameGuest>(lPlatforms, "GameGuest");
 		Child<GameFaceBook>(lPlatforms, "GameFaceBook");
 		Child<GameBot>(lPlatforms, "GameBot");
 
-		AssetManager lAssets = Root<AssetManager>("AssetManager");
-		lAssets.vIsResourceMode = true;
 		Root<SoundManager>("SoundManager");
 		Root<PopUpManager>("PopUpManager");
-		Root<EventSystem>("EventSystem").gameObject.AddComponent<EventSystemControl>();
-		Root<NetworkStatus>("NetworkStatus");
+		EventSystem lEvents = Root<EventSystem>("EventSystem");
+		lEvents.gameObject.AddComponent<EventSystemControl>().eventSystem = lEvents;
+		Child<NetworkStatus>(Root<Canvas>("Canvas").transform, "NetworkStatus");
 
 		LoadingControl lLoading = Root<LoadingControl>("LoadingControl");
 		lLoading.vLoginPopUpObject = Child<Transform>(lLoading.transform, "LoginPopUp").gameObject;
@@ -34,7 +39,15 @@ public static partial class Scenes
 		Button(lLoading.vLoginPopUpObject.transform, "FaceBookButton", lLoading.OnLoginFaceBook);
 		Button(lLoading.vLoginPopUpObject.transform, "QuitButton", lLoading.QuitGame);
 		Button(lLoading.vLoginPopUpObject.transform, "SingleVersionButton", lLoading.OnClickOffLine_SingleVersion);
+		Engine.Fill(lLoading.gameObject);
+		lLoading.vClauseAgreePopup.gameObject.SetActive(false);
+		lLoading.vPushStateInfo.gameObject.SetActive(false);
 		Root<StoryLoadingActor>("StoryLoadingActor");
+	}
+
+	static AssetBundleLoader.AssetBundleInfo Bundle(string pName)
+	{
+		return new AssetBundleLoader.AssetBundleInfo { vName = pName, vProjectFolder = pName };
 	}
 
 	static T Child<T>(Transform pParent, string pName) where T : Component
