@@ -56,7 +56,7 @@ public partial class StandInServer
 				"userinfo" => UserInfo(a),
 				"friendlist" => FriendList(a, f),
 				"requestfriend" => RequestFriend(a, f),
-				"accountMapping" => Ok(),
+				"accountMapping" => AccountMapping(a, f),
 				"unRegist" => UnRegist(a),
 				"changenickname" => ChangeNickname(a, f),
 				"lobbynotice" => LobbyNotice(),
@@ -123,7 +123,10 @@ public partial class StandInServer
 	// ---- login and user ----
 	J Login(Dictionary<string, string> f, HttpContext pContext)
 	{
-		Account a = Accounts.ByPlatformId(F(f, "id")) ?? Accounts.Add(NewAccount(f));
+		Account lConflict = F(f, "conflict_id").Length > 0 ? Accounts.ByPlatformId(F(f, "conflict_id")) : null;
+		Account a = Accounts.ByPlatformId(F(f, "id"));
+		if (a == null && lConflict != null) { a = lConflict; a.PlatformId = F(f, "id"); a.Platform = F(f, "platform", a.Platform); lConflict = null; }
+		a ??= Accounts.Add(NewAccount(f));
 		lock (a)
 		{
 			a.Udid = F(f, "udid");
@@ -147,6 +150,9 @@ public partial class StandInServer
 			r["freechargeRewards"] = FreeCharges(a);
 			r["gifts"] = Gifts(a);
 			r["boxRewards"] = Boxes(a);
+			if (lConflict != null && lConflict != a)
+				r["conflict_info"] = new J { ["id"] = lConflict.Id, ["nickname"] = lConflict.Nickname, ["gold"] = lConflict.Gold, ["diamond"] = lConflict.Diamond, ["pay_diamond"] = lConflict.PayDiamond,
+					["characters"] = lConflict.Characters.Select(CharJ).ToList<object>(), ["accessories"] = lConflict.Accessories.Select(AccJ).ToList<object>() };
 			r["errcode"] = 0;
 			return r;
 		}
@@ -167,6 +173,8 @@ public partial class StandInServer
 		for (int l = 0; l < 3; l++) a.Boxes.Add(new BoxLine { LineId = l });
 		foreach (Row d in Tables.Rows(sDailyTables))
 			a.Daily.Add(new DailyDay { Day = d.I(a.Daily.Count + 1, "Day", "DayCount", "day_count"), RewardType = d.I(1, "RewardType", "reward_type"), Reward = d.I(0, "Reward", "RewardValue", "reward") });
+		if (a.Daily.Count == 0)
+			for (int d = 1; d <= 7; d++) a.Daily.Add(new DailyDay { Day = d, RewardType = 1, Reward = d * 5 });
 		return a;
 	}
 
@@ -212,6 +220,15 @@ public partial class StandInServer
 		return r;
 	}
 
+	// The account chosen of two (this login's and the conflicting one) keeps this login's platform id.
+	J AccountMapping(Account a, Dictionary<string, string> f)
+	{
+		Account lChoice = Accounts.ById(F(f, "choice_id")), lOther = Accounts.ById(F(f, "conflict_id"));
+		if (lChoice == null || lOther == null) return E(cNoUser);
+		if (lChoice != a) { lChoice.PlatformId = a.PlatformId; lChoice.Platform = a.Platform; a.PlatformId = null; }
+		return Ok();
+	}
+
 	J UnRegist(Account a) { Accounts.Remove(a.Id); a.SessionId = null; return Ok(); }
 
 	J ChangeNickname(Account a, Dictionary<string, string> f)
@@ -223,7 +240,9 @@ public partial class StandInServer
 		return new J { ["nickname"] = n };
 	}
 
-	J LobbyNotice() { return new J { ["message"] = Tables.Config("LobbyNotice") }; }
+	/// The operator's lobby notice (first line the title); empty shows none.
+	public string NoticeText { get; set; }
+	J LobbyNotice() { return new J { ["message"] = NoticeText ?? Tables.Config("LobbyNotice") }; }
 
 	J Tutorials(Account a) { return new J { ["tutorial_list"] = a.Tutorials.Select(t => (object)new J { ["tutorial_clear_id"] = t.Key, ["clear_status"] = t.Value }).ToList() }; }
 

@@ -57,6 +57,12 @@ public partial class StandInServer
 
 	partial void OnStop() { mMatch.Stop(); }
 
+	/// The operator's inline notice (texts keyed by language index, "2" English) to every client online.
+	public void InlineNotice(J pTexts)
+	{
+		lock (mLobbyLock) foreach (SioClient c in mOnline.Values) c.Emit("inlinenotice", pTexts);
+	}
+
 	async Task Accept(HttpContext pContext)
 	{
 		if (!pContext.WebSockets.IsWebSocketRequest) { pContext.Response.StatusCode = 400; return; }
