@@ -11,6 +11,7 @@ public static partial class Scenes
 		Engine.RegisterScene("Launch", Launch);
 		Engine.RegisterScene("Story", Story);
 		Engine.RegisterScene("Loading", Loading);
+		Engine.RegisterScene("BattleLobby", BattleLobby);
 	}
 
 	static void Launch()
