@@ -22,6 +22,7 @@ namespace CombatJson
 		public bool b;
 
 		public float f { get { return (float)n; } }
+		public int Count { get { return list.Count; } }
 
 		public JSONObject()
 		{
