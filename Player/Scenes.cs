@@ -12,6 +12,8 @@ public static partial class Scenes
 		Engine.RegisterScene("Story", Story);
 		Engine.RegisterScene("Loading", Loading);
 		Engine.RegisterScene("BattleLobby", BattleLobby);
+		Engine.RegisterScene("Matching", Matching);
+		Engine.RegisterScene("BattleStage", BattleStage);
 	}
 
 	static void Launch()
