@@ -86,7 +86,7 @@ public static partial class Scenes
 			s.gameObject.AddComponent<Animator>();
 			s.vHeightSliders = new[] { Part<Slider>(s.gameObject, "HeightSlider") };
 			s.vGauge = new[] { new Sprite(), new Sprite() };
-			s.sliderColor = new[] { Color.white, Color.black };
+			s.sliderColor = new[] { Color.white, new Color(0.5f, 0.5f, 0.5f) };
 			s.vPortrait = Part<RawImage>(s.gameObject, "vPortrait");
 			s.vPortrait.gameObject.AddComponent<DownloadProfileImage>();
 		}
