@@ -39,6 +39,7 @@ public static partial class Scenes
 		Button(lLoading.vLoginPopUpObject.transform, "FaceBookButton", lLoading.OnLoginFaceBook);
 		Button(lLoading.vLoginPopUpObject.transform, "QuitButton", lLoading.QuitGame);
 		Button(lLoading.vLoginPopUpObject.transform, "SingleVersionButton", lLoading.OnClickOffLine_SingleVersion);
+		lLoading.vLoginPopUpObject.SetActive(false);
 		Engine.Fill(lLoading.gameObject);
 		lLoading.vClauseAgreePopup.gameObject.SetActive(false);
 		lLoading.vPushStateInfo.gameObject.SetActive(false);
