@@ -12,6 +12,8 @@ public static class Program
 {
 	static ConcurrentQueue<string> sLines = new ConcurrentQueue<string>();
 	static volatile bool sEndOfInput;
+	static StandInServer sServer;
+	static readonly string sTables = Path.Combine(AppContext.BaseDirectory, "Resources", "Tables0");
 
 	public static int Main(string[] pArgs)
 	{
@@ -23,7 +25,7 @@ public static class Program
 		// client finds the ports taken and plays against the first one's server.
 		try
 		{
-			StandInServer.Start(38400, 38401, Path.Combine(AppContext.BaseDirectory, "Resources", "Tables0"));
+			sServer = StandInServer.Start(38400, 38401, sTables);
 			Console.WriteLine("[server] stand-in server on 127.0.0.1:38400, match server on 127.0.0.1:38401");
 		}
 		catch (Exception e) when (e is IOException || e is System.Net.Sockets.SocketException) { Console.WriteLine("[server] 127.0.0.1:38400 is taken: using the server already running there"); }
@@ -88,6 +90,12 @@ public static class Program
 				break;
 			case "show": Console.Write(Engine.Describe()); break;
 			case "quit": Application.Quit(); break;
+			// The network goes down and comes back: this process's stand-in server stops, or starts again with its accounts.
+			case "server":
+				lOk = sServer != null && (lRest == "stop" || lRest == "start");
+				if (lOk && lRest == "stop") sServer.Stop();
+				else if (lOk) sServer = StandInServer.Start(38400, 38401, sTables, sServer.Accounts);
+				break;
 			default: lOk = false; break;
 		}
 		if (!lOk) Console.WriteLine("[input] not done: " + pLine);

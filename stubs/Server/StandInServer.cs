@@ -18,7 +18,7 @@ public partial class StandInServer
 	// The match part sets this in OnStart once its listener runs (pMatchPort 0 = a free port).
 	public int MatchPort { get; set; }
 	public string TablesDir { get; private set; }
-	public Accounts Accounts { get; } = new Accounts();
+	public Accounts Accounts { get; private set; }
 
 	// Hook for the socket.io and match-server parts (another file of this partial class): called
 	// once, after the WebApplication is built and before it starts, to map endpoints (e.g.
@@ -26,9 +26,10 @@ public partial class StandInServer
 	partial void OnStart(WebApplication pApp);
 	partial void OnStop();
 
-	public static StandInServer Start(int pHttpPort, int pMatchPort, string pTablesDir)
+	/// pAccounts: the accounts of a server stopped before (a restart keeps them).
+	public static StandInServer Start(int pHttpPort, int pMatchPort, string pTablesDir, Accounts pAccounts = null)
 	{
-		StandInServer lServer = new StandInServer { MatchPort = pMatchPort, TablesDir = pTablesDir };
+		StandInServer lServer = new StandInServer { MatchPort = pMatchPort, TablesDir = pTablesDir, Accounts = pAccounts ?? new Accounts() };
 		WebApplicationBuilder lBuilder = WebApplication.CreateSlimBuilder();
 		lBuilder.Logging.ClearProviders();
 		lBuilder.WebHost.ConfigureKestrel(o => o.Listen(IPAddress.Loopback, pHttpPort));
@@ -44,7 +45,7 @@ public partial class StandInServer
 	public void Stop()
 	{
 		OnStop();
-		mApp.StopAsync().GetAwaiter().GetResult();
+		mApp.StopAsync(new System.Threading.CancellationToken(true)).GetAwaiter().GetResult();
 		mApp.DisposeAsync().AsTask().GetAwaiter().GetResult();
 	}
 }

@@ -96,4 +96,25 @@ public class LoadingJobsTests
 		Assert.Equal(SystemInfo.deviceUniqueIdentifier, a.Udid);
 		Assert.NotEqual("elsewhere", a.SessionId);
 	}
+
+	[Fact]
+	public void NetworkErrorOffersARetryThatGoesThroughOnceTheServerIsBack()
+	{
+		Account a = TestGame.RunToLobby();
+		Object.FindObjectOfType<TopUserInfo>().OnClickFriend();
+		Engine.RunFor(0.5f);
+		Account lFriend = TestGame.Server.Accounts.Add(TestGame.Server.NewAccount(new Dictionary<string, string> { { "id", "friend" } }));
+		TestGame.StopServer();
+		try
+		{
+			a.Friends.Add(new Friend { Id = lFriend.Id, Status = "following" });
+			Object.FindObjectOfType<FriendListPopup>().RequestFriendList();
+			Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<CommonPopup>() != null, 15f));
+		}
+		finally { TestGame.RestartServer(); }
+		Assert.Empty(GameManager.main.vUserData.aPlayerFollowingFriendList);
+		Object.FindObjectOfType<CommonPopup>().OnClickedOk();
+		Assert.True(Engine.RunUntil(() => GameManager.main.vUserData.aPlayerFollowingFriendList.Count == 1, 5f));
+		Assert.Equal(lFriend.Nickname, GameManager.main.vUserData.aPlayerFollowingFriendList[0].vNickname);
+	}
 }

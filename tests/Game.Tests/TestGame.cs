@@ -13,6 +13,7 @@ using UnityEngine.SceneManagement;
 static class TestGame
 {
 	static StandInServer sServer;
+	static readonly string sTables = Path.Combine(AppContext.BaseDirectory, "Resources", "Tables0");
 
 	public static StandInServer Server
 	{
@@ -20,12 +21,16 @@ static class TestGame
 		{
 			if (sServer == null)
 			{
-				sServer = StandInServer.Start(0, 0, Path.Combine(AppContext.BaseDirectory, "Resources", "Tables0"));
+				sServer = StandInServer.Start(0, 0, sTables);
 				Scenes.sServerUrl = "http://127.0.0.1:" + sServer.HttpPort + "/";
 			}
 			return sServer;
 		}
 	}
+
+	/// The network goes down: the server stops (RestartServer brings it back on the same port with its accounts).
+	public static void StopServer() { sServer.Stop(); }
+	public static void RestartServer() { sServer = StandInServer.Start(sServer.HttpPort, 0, sTables, sServer.Accounts); }
 
 	/// A new device: engine reset with a fresh data folder, the game's static state cleared, the scene table registered.
 	public static string Start()
