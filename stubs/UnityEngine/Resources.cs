@@ -1,5 +1,5 @@
 // Stand-in for Unity's Resources folder (the output's Resources/: text files as TextAsset, <path>.prefab as GameObject
-// listing the root's component type names one a line, each optionally followed by array sizes `field=N`), TextAsset, AssetBundle and Caching.
+// listing the root's component type names one a line, each optionally followed by array sizes `field=N` or prefab references `field=Path`), TextAsset, AssetBundle and Caching.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -102,7 +102,8 @@ namespace UnityEngine
 					{
 						string[] f = lSize.Split('=');
 						System.Reflection.FieldInfo lField = t.GetField(f[0]);
-						int n = int.Parse(f[1]);
+						int n;
+						if (!int.TryParse(f[1], out n)) { lField.SetValue(c, Resources.Load(f[1], lField.FieldType)); continue; }
 						if (lField.FieldType.IsArray) { lField.SetValue(c, Array.CreateInstance(lField.FieldType.GetElementType(), n)); continue; }
 						System.Collections.IList l = (System.Collections.IList)Activator.CreateInstance(lField.FieldType);
 						for (int i = 0; i < n; i++) l.Add(null);
