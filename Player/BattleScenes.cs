@@ -67,6 +67,9 @@ public static partial class Scenes
 		lMap.vStage = lStage;
 		lMap.vBlockRoots = new Transform[lLayers];
 		for (int i = 0; i < lLayers; i++) lMap.vBlockRoots[i] = Part(lMap.gameObject, "BlockRoot" + i).transform;
+		lMap.vScreenFxRenderer = Part<SpriteRenderer>(lMap.gameObject, "vScreenFxRenderer");
+		lMap.vScreenFx2Renderer = Part<MeshRenderer>(lMap.gameObject, "vScreenFx2Renderer");
+		lMap.vScreenFx2Renderer.materials = new[] { (Material)Resources.Load("ScreenFx2", typeof(Material)) };
 
 		lStage.vFxManager = Part<StageFxManager>(lStage.gameObject, "StageFxManager");
 		lStage.stagePlayerSkillControl = Part<StagePlayerSkillControl>(lStage.gameObject, "StagePlayerSkillControl");
@@ -98,8 +101,6 @@ public static partial class Scenes
 		lUi.vGameEndCounter = Part<StageGameEndCounter>(lUi.gameObject, "StageGameEndCounter");
 		lUi.vGameOverPopUp = Part<StageUIPVPOverPopUp_UGUI>(lUi.gameObject, "StageUIPVPOverPopUp_UGUI");
 		lUi.vGameOverPopUp.gameObject.SetActive(false);
-		Part<StageSystemLabel_UGUI>(lUi.gameObject, "StageSystemLabel_UGUI");
-		Part<StagePlayerHudEx>(lUi.gameObject, "StagePlayerHudEx");
 		lUi.vTouchInput = Part<StageTouchInput>(lUi.gameObject, "StageTouchInput");
 		lUi.vTouchInput.vTouchEffectRoots = new Transform[lUi.vTouchInput.vMaxInputCount];
 		for (int i = 0; i < lUi.vTouchInput.vMaxInputCount; i++) lUi.vTouchInput.vTouchEffectRoots[i] = Part(lUi.vTouchInput.gameObject, "TouchEffect" + i).transform;

@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// The tutorial and bot game without a match server: the same rooms run here, the opponent is the
-/// bot of GameSocketNetwork's other-player info played from its jump record, and the outcome goes
+/// tutorial bot (TutorialManager's name, character, jump record and seed), and the outcome goes
 /// to the PlayerPrefs keys the result screen reads.
 /// </summary>
 public class StageLocalProtocol : StageProtocol
@@ -21,14 +21,12 @@ public class StageLocalProtocol : StageProtocol
 	{
 		base.CreateOrJoinRoom(pCreationMapSpec, pPlayerName, pCharacter);
 
-		InitJumpRoom(UnityEngine.Random.Range(0, int.MaxValue));
+		TutorialManager lTutorial = GameManager.main.vTutorialMgr;
+		InitJumpRoom(lTutorial.GetTutorialRandomSeed());
 		CreateControlJumpPlayer(0, GameManager.main.aAccountGuid, string.Empty, pPlayerName, string.Empty, string.Empty, string.Empty, pCharacter);
 		mControlJumpPlayer.aIsReadyToPlay = true;
-
-		CombatJson.JSONObject lOther = new CombatJson.JSONObject(GameSocketNetwork.main.vOtherInfo);
-		CombatJson.JSONObject lInfo = lOther["userInfo"];
-		CreateOtherJumpPlayer(1, lOther["pmangid"].s, lInfo["country"].s, lInfo["nickname"].s, lInfo["platform"].s, lInfo["platform_id"].s, lInfo["profile_image_url"].s,
-			JumpCharacter.NewIntance(int.Parse(lInfo["char_selection"].s), lInfo), true, lInfo["jump_record"].s, true);
+		CreateOtherJumpPlayer(1, "bot", string.Empty, lTutorial.GetTutorialBotInfo_Name(), "BOT", string.Empty, string.Empty,
+			lTutorial.GetTutorialBotInfo_Character(), true, lTutorial.GetTutorialBotInfo_JumpRecord(), true);
 
 		EnterStage();
 		StartCoroutine(_UpdatePlay());
