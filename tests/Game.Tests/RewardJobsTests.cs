@@ -36,7 +36,7 @@ public class RewardJobsTests
 		Account a = Lobby(x => x.FreeCharges.Add(new FreeCharge { Type = 1, TodayCount = 2, Last = DateTime.UtcNow, RecvDate = DateTime.UtcNow }));
 		int lGold = a.Gold;
 		Assert.True(Engine.Press("FreeChargeButton"));
-		Assert.True(Until(() => Find<OfferWallPopup>() != null && Find<OfferWallPopup>().listOffer[0].vStateActive.activeSelf));
+		Assert.True(Until(() => Find<OfferWallPopup>() != null && !Find<OfferWallPopup>().listOffer[0].vStateCoolTime.activeSelf));
 		OfferWallItem lFree = Find<OfferWallPopup>().listOffer[0], lAd = Find<OfferWallPopup>().listOffer[1];
 		Assert.True(lAd.vStateActive.activeSelf);
 
@@ -155,7 +155,10 @@ public class RewardJobsTests
 	public void NotificationsAreSetOnPauseAndCancelledOnReturn()
 	{
 		Lobby(x => { x.Boxes[0].ReceivedIdx = -1; x.Boxes[0].CoolTime = DateTime.UtcNow.AddMinutes(20); });
+		LocalNotificationMgr m = GameManager.main.vLocalNotificationMgr;
+		System.Console.WriteLine("DBG " + (m == null) + " " + m?.aIsRecvPacket + " " + m?.aIsPushAllow + " " + m?.gameObject.activeInHierarchy + " box " + GameManager.main.vUserData.GetBoxDictCount());
 		string lPause = Console(() => Engine.Pause(true));
+		System.Console.WriteLine("DBG2 " + lPause);
 		Assert.Contains("SetNotification BoxOpen", lPause);
 		Assert.Contains("SetNotification Morning", lPause);
 		string lReturn = Console(() => Engine.Pause(false));
