@@ -710,6 +710,7 @@ public partial class StandInServer
 	List<Row> ShopRows() { return Tables.Rows(sShopTables); }
 	static int ShopType(Row r) { return r.I("ItemType"); }
 	static int ShopIdx(Row r) { return r.I("ItemIndex"); }
+	static int PayType(Row r) { return Array.IndexOf(new[] { "GOLD", "DIAMOND", "Cash" }, r.S("PayType")); }
 
 	J ShopItemJ(Account a, Row r)
 	{
@@ -719,9 +720,9 @@ public partial class StandInServer
 			["shop_category"] = r.I(0, "shop_category", "ShopCategory", "Category"), ["item_type"] = ShopType(r), ["item_index"] = ShopIdx(r),
 			["sort_order"] = r.I(1, "sort_order", "SortOrder"), ["buy_count"] = r.I(0, "buy_count", "BuyCount"), ["day_limit_count"] = r.I(0, "day_limit_count", "DayLimitCount"),
 			["current_buy_count"] = b == null ? 0 : b.BuyCount, ["time_limit"] = r.I(0, "time_limit", "TimeLimit"), ["expire_date"] = D(DateTime.UtcNow.AddYears(1)),
-			["item_name_text_code"] = r.S("item_name_text_code", r.S("ItemName")), ["item_text_short_code"] = r.S("item_text_short_code", r.S("ItemDesc")),
-			["item_text_long_code"] = r.S("item_text_long_code", r.S("ItemDesc")), ["item_kind1_count"] = r.I(0, "item_kind1_count", "Item1Count", "ItemKind1Count", "Count"),
-			["price"] = r.I(0, "price", "Price"), ["display_discount"] = r.S("display_discount"), ["item_code_AOS"] = r.S("item_code_AOS"), ["item_code_IOS"] = r.S("item_code_IOS"),
+			["item_name_text_code"] = r.S("NameKey"), ["item_text_short_code"] = r.S("ShortKey"),
+			["item_text_long_code"] = r.S("LongKey"), ["item_kind1_count"] = r.I("Item1Count"),
+			["price"] = r.I(0, "price", "Price"), ["display_discount"] = r.S("display_discount"), ["item_code_AOS"] = r.S("ItemDesc"), ["item_code_IOS"] = r.S("ItemDesc"),
 		};
 	}
 
@@ -734,12 +735,12 @@ public partial class StandInServer
 		Row r = ShopRows().FirstOrDefault(x => ShopType(x) == I(f, "item_type") && ShopIdx(x) == I(f, "item_index"));
 		if (r == null) return E(cNoShopItem);
 		J lItem = ShopItemJ(a, r);
-		int lPayType = r.I("PayType"), lPrice = (int)lItem["price"], lCount = (int)lItem["item_kind1_count"], lType = ShopType(r);
+		int lPayType = PayType(r), lPrice = (int)lItem["price"], lCount = (int)lItem["item_kind1_count"], lType = ShopType(r);
 		if (lPayType >= 2) return E(cInApp);
 		ShopBuy b = a.ShopBuys.FirstOrDefault(x => x.ItemType == lType && x.ItemIndex == ShopIdx(r));
 		if (b == null) a.ShopBuys.Add(b = new ShopBuy { ItemType = lType, ItemIndex = ShopIdx(r) });
 		int lMax = (int)lItem["buy_count"], lDay = (int)lItem["day_limit_count"];
-		int lCharNo = r.I("Item1Kind", ShopIdx(r));
+		int lCharNo = lCount;
 		if (lMax > 0 && b.BuyCount >= lMax || lDay > 0 && b.TodayCount >= lDay || lType == 0 && a.GetCharacter(lCharNo) != null) return E(cLimitBuy);
 		if (!Pay(a, lPayType, lPrice)) return E(lPayType == 0 ? cNotEnoughGold : cNotEnoughDiamond);
 		b.BuyCount++;
