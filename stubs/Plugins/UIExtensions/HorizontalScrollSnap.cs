@@ -31,7 +31,7 @@ namespace UnityEngine.UI.Extensions
 
 		public Transform CurrentPageObject()
 		{
-			return mCurrentPage < ChildObjects.Length ? ChildObjects[mCurrentPage].transform : null;
+			return mCurrentPage < transform.childCount ? transform.GetChild(mCurrentPage) : null;
 		}
 
 		public void RemoveAllChildren(out GameObject[] children)

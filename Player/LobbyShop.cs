@@ -1,0 +1,89 @@
+// The BattleLobby's shop and accessory parts (shared/notes/FLOW.md §1.4): the shop categories' slots, the random offer
+// pages, the accessory tabs (gacha pages, craft panel), the character accessory buttons and the box opening's lines.
+// Prefab templates sit under an inactive holder, as prefab assets whose Awake never runs.
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.UI.Extensions;
+
+public static partial class Scenes
+{
+	static void LobbyShop(GameObject pCanvas)
+	{
+		GameObject lTemplates = LobbyPart(pCanvas, "ShopTemplates");
+		lTemplates.SetActive(false);
+
+		LobbyMenuShop lShop = pCanvas.GetComponentsInChildren<LobbyMenuShop>(true)[0];
+		lShop.vCategoryRecommend = new LobbyMenuShop.CategoryRecommend { vShopItem = new ShopItem[0] };
+		lShop.vCategoryCharacter = new LobbyMenuShop.CategoryCharacter { vShopItem = ShopSlots(lShop.gameObject, "ShopCharacter", 1) };
+		lShop.vCategoryPackage = new LobbyMenuShop.CategoryPackage { vShopItem = ShopSlots(lShop.gameObject, "ShopPackage", 1) };
+		lShop.vCategoryGold = new LobbyMenuShop.CategoryGold { vShopItem = ShopSlots(lShop.gameObject, "ShopGold", 2) };
+		lShop.vCategoryDiamond = new LobbyMenuShop.CategoryDiamond { vShopItem = ShopSlots(lShop.gameObject, "ShopDiamond", 2) };
+		GameObject lOffer = LobbyPart(lShop.gameObject, "RandomOffer");
+		lShop.vCategoryRandomOffer = new LobbyMenuShop.CategoryRandomOffer { vRoot = lOffer, vShopItem = new ShopRandomOfferItem[0] };
+		lShop.vHorizontalScrollSnap = LobbyPart<HorizontalScrollSnap>(lOffer, "RandomOfferPages");
+		lShop.vRandomOfferHorizontal = (RectTransform)lShop.vHorizontalScrollSnap.transform;
+
+		LobbyMenuAccGachaCraft lAcc = pCanvas.GetComponentsInChildren<LobbyMenuAccGachaCraft>(true)[0];
+		AccGachaContentPanel lGacha = LobbyPart<AccGachaContentPanel>(lAcc.gameObject, "AccGachaContent");
+		lGacha.vLobbyMenuAcc = lAcc;
+		AccGachaPageList lPages = LobbyPart<AccGachaPageList>(lGacha.gameObject, "AccGachaPageList");
+		AccGachaListItem lItem = LobbyPart<AccGachaListItem>(lTemplates, "AccGachaListItem");
+		lItem.vGachaButtons = new AccGachaButton[2];
+		for (int i = 0; i < 2; i++)
+		{
+			AccGachaButton b = lItem.vGachaButtons[i] = LobbyPart<AccGachaButton>(lItem.gameObject, "AccGachaButton" + i);
+			b.gameObject.AddComponent<Button>().onClick.AddListener(b.OnClickGacha);
+		}
+		lPages.vListItemPrefab = lItem.gameObject;
+		lPages.vSpriteResourceMgr = new AccGachaPageList.SpriteResouceManager
+		{
+			vInnerBgSprites = new Sprite[0], vCostSprites = new[] { new Sprite(), new Sprite() },
+			vButtonSprites = new[] { new Sprite(), new Sprite(), new Sprite(), new Sprite() },
+		};
+		AccCraftContentPanel lCraft = LobbyPart<AccCraftContentPanel>(lAcc.gameObject, "AccCraftContent");
+		lCraft.vCharSection = new AccCraftContentPanel.AccCharacterSection { vCharAccPanel = CharAccPanel(lCraft.gameObject, lTemplates) };
+		lAcc.vTabContents = new[] { lGacha.gameObject, lCraft.gameObject };
+
+		LobbyMenuSelectCharacter lSelect = pCanvas.GetComponentsInChildren<LobbyMenuSelectCharacter>(true)[0];
+		lSelect.vAccessory = CharAccPanel(lSelect.gameObject, lTemplates);
+
+		BoxRewardOpenMgr lBox = pCanvas.GetComponentsInChildren<BoxRewardOpenMgr>(true)[0];
+		lBox.vLinePos = new GameObject[2];
+		for (int i = 0; i < 2; i++) lBox.vLinePos[i] = LobbyPart<HorizontalLayoutGroup>(lBox.gameObject, "LinePos" + i).gameObject;
+		lBox.vActiveObjects = new[] { LobbyPart(lBox.gameObject, "BoxScreen") };
+	}
+
+	/// Shop slots named pName0.. (press them to buy), each with its four content panels.
+	static ShopItem[] ShopSlots(GameObject pParent, string pName, int pCount)
+	{
+		ShopItem[] l = new ShopItem[pCount];
+		for (int i = 0; i < pCount; i++)
+		{
+			ShopItem s = l[i] = LobbyPart<ShopItem>(pParent, pName + i);
+			s.vButtonBuy = s.gameObject.AddComponent<Button>();
+			s.vButtonBuy.onClick.AddListener(s.OnClickPurchase);
+			s.vTextItemName = LobbyPart<Text>(s.gameObject, "ItemName");
+			s.vTextItemName.gameObject.AddComponent<LocalizingText>();
+			s.vPanelCharacter = LobbyPart<ShopItemContent>(s.gameObject, "PanelCharacter").gameObject;
+			s.vPanelGold = LobbyPart<ShopItemContent>(s.gameObject, "PanelGold").gameObject;
+			s.vPanelDiamond = LobbyPart<ShopItemContent>(s.gameObject, "PanelDiamond").gameObject;
+			s.vPanelPackage = LobbyPart<ShopItemContent>(s.gameObject, "PanelPackage").gameObject;
+		}
+		return l;
+	}
+
+	/// The character's accessory slots: necklace, left ring, right ring (the order of JumpAccSpec.Parts).
+	static MenuCharacterAccessoryPanel CharAccPanel(GameObject pParent, GameObject pTemplates)
+	{
+		MenuCharacterAccessoryPanel p = LobbyPart<MenuCharacterAccessoryPanel>(pParent, "CharAccPanel");
+		p.vResourceAccInventory = LobbyPart<AccInventoryPanel>(pTemplates, "AccInventory").gameObject;
+		p.vCharAccButtons = new CharAccButton[3];
+		for (int i = 0; i < 3; i++)
+		{
+			CharAccButton b = p.vCharAccButtons[i] = LobbyPart<CharAccButton>(p.gameObject, "CharAcc" + (JumpAccSpec.Parts)(i + 1));
+			b.vParts = (JumpAccSpec.Parts)(i + 1);
+			b.gameObject.AddComponent<Button>().onClick.AddListener(() => p.OnClickAccParts(b));
+		}
+		return p;
+	}
+}
