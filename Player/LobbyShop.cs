@@ -23,6 +23,10 @@ public static partial class Scenes
 		lShop.vHorizontalScrollSnap = LobbyPart<HorizontalScrollSnap>(lOffer, "RandomOfferPages");
 		lShop.vRandomOfferHorizontal = (RectTransform)lShop.vHorizontalScrollSnap.transform;
 
+		KeyText(((PurchaseGoldDiaPopup)Resources.Load("Prefabs0/Shop/Popup_PurchaseGoldDia", typeof(PurchaseGoldDiaPopup))).vTextItemName);
+		KeyText(((PurchasePackagePopup)Resources.Load("Prefabs0/Shop/Popup_PurchasePackage", typeof(PurchasePackagePopup))).vTextItemName);
+		KeyText(((ShopRandomOfferItem)Resources.Load("Prefabs0/Shop/ShopOfferItem", typeof(ShopRandomOfferItem))).vTextItemName);
+
 		LobbyMenuAccGachaCraft lAcc = pCanvas.GetComponentsInChildren<LobbyMenuAccGachaCraft>(true)[0];
 		AccGachaContentPanel lGacha = LobbyPart<AccGachaContentPanel>(lAcc.gameObject, "AccGachaContent");
 		lGacha.vLobbyMenuAcc = lAcc;
@@ -51,6 +55,12 @@ public static partial class Scenes
 		lBox.vLinePos = new GameObject[2];
 		for (int i = 0; i < 2; i++) lBox.vLinePos[i] = LobbyPart<HorizontalLayoutGroup>(lBox.gameObject, "LinePos" + i).gameObject;
 		lBox.vActiveObjects = new[] { LobbyPart(lBox.gameObject, "BoxScreen") };
+	}
+
+	/// The item name of a shop prefab is a localised text.
+	static void KeyText(Text pText)
+	{
+		if (pText.GetComponent<LocalizingText>() == null) pText.gameObject.AddComponent<LocalizingText>();
 	}
 
 	/// Shop slots named pName0.. (press them to buy), each with its four content panels.
