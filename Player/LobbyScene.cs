@@ -73,7 +73,8 @@ public static partial class Scenes
 		for (int i = 0; i < 4; i++) lSelect.vNameTagList.Add(new Sprite());
 		GameObject lSelect3D = LobbyPart(lSelectRoot, "Select3D");
 		lSelect3D.SetActive(false);
-		lMatch.vSelectCharacterLists = new List<GameObject> { lSelectRoot, LobbyPart(lSelectRoot, "SelectTop"), lSelect3D };		LobbyShop(lCanvas);
+		lMatch.vSelectCharacterLists = new List<GameObject> { lSelectRoot, LobbyPart(lSelectRoot, "SelectTop"), lSelect3D };
+		LobbyShop(lCanvas);
 	}
 
 	/// A lobby menu panel other than the main one: inactive until its under-button slides it in.
