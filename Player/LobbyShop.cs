@@ -12,6 +12,8 @@ public static partial class Scenes
 		GameObject lTemplates = LobbyPart(pCanvas, "ShopTemplates");
 		lTemplates.SetActive(false);
 
+		LobbyPart(LobbyPart(pCanvas, "GoldField"), "IconGold");
+		LobbyPart(LobbyPart(pCanvas, "CashField"), "Icon_Cash");
 		LobbyMenuShop lShop = pCanvas.GetComponentsInChildren<LobbyMenuShop>(true)[0];
 		lShop.vCategoryRecommend = new LobbyMenuShop.CategoryRecommend { vShopItem = new ShopItem[0] };
 		lShop.vCategoryCharacter = new LobbyMenuShop.CategoryCharacter { vShopItem = ShopSlots(lShop.gameObject, "ShopCharacter", 1) };
@@ -60,7 +62,7 @@ public static partial class Scenes
 	/// The item name of a shop prefab is a localised text.
 	static void KeyText(Text pText)
 	{
-		if (pText.GetComponent<LocalizingText>() == null) pText.gameObject.AddComponent<LocalizingText>();
+		if (pText.GetComponent<LocalizingText>() == null) pText.gameObject.AddComponent<LocalizingText>().vText = pText;
 	}
 
 	/// Shop slots named pName0.. (press them to buy), each with its four content panels.
@@ -73,7 +75,7 @@ public static partial class Scenes
 			s.vButtonBuy = s.gameObject.AddComponent<Button>();
 			s.vButtonBuy.onClick.AddListener(s.OnClickPurchase);
 			s.vTextItemName = LobbyPart<Text>(s.gameObject, "ItemName");
-			s.vTextItemName.gameObject.AddComponent<LocalizingText>();
+			s.vTextItemName.gameObject.AddComponent<LocalizingText>().vText = s.vTextItemName;
 			s.vPanelCharacter = LobbyPart<ShopItemContent>(s.gameObject, "PanelCharacter").gameObject;
 			s.vPanelGold = LobbyPart<ShopItemContent>(s.gameObject, "PanelGold").gameObject;
 			s.vPanelDiamond = LobbyPart<ShopItemContent>(s.gameObject, "PanelDiamond").gameObject;

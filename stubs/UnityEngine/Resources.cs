@@ -106,7 +106,8 @@ namespace UnityEngine
 						if (!int.TryParse(f[1], out n)) { lField.SetValue(c, Resources.Load(f[1], lField.FieldType)); continue; }
 						if (lField.FieldType.IsArray) { lField.SetValue(c, Array.CreateInstance(lField.FieldType.GetElementType(), n)); continue; }
 						System.Collections.IList l = (System.Collections.IList)Activator.CreateInstance(lField.FieldType);
-						for (int i = 0; i < n; i++) l.Add(null);
+						Type e = lField.FieldType.GetGenericArguments()[0];
+						for (int i = 0; i < n; i++) l.Add(e.IsValueType ? Activator.CreateInstance(e) : null);
 						lField.SetValue(c, l);
 					}
 				}
