@@ -5,12 +5,13 @@ using UnityEngine;
 /// <summary>
 /// The tutorial and bot game without a match server: the same rooms run here, the opponent is the
 /// tutorial bot (TutorialManager's name, character, jump record and seed), and the outcome goes
-/// to the PlayerPrefs keys the result screen reads.
+/// to the PlayerPrefs keys the result screen reads and to the server as the tutorial match's result.
 /// </summary>
 public class StageLocalProtocol : StageProtocol
 {
 	private const float cReadyCountTime = 3f;
 	private const float cResultDelay = 2f;
+	private static readonly TUTORIAL_ID[] cMatchTutorials = { TUTORIAL_ID.BE_FIRST_TUTORIAL, TUTORIAL_ID.TUTORIAL_MATCH_WINCOUNT_1, TUTORIAL_ID.TUTORIAL_MATCH_WINCOUNT_2, TUTORIAL_ID.TUTORIAL_MATCH_WINCOUNT_3, TUTORIAL_ID.TUTORIAL_MATCH_WINCOUNT_4 };
 
 	void Start()
 	{
@@ -89,7 +90,14 @@ public class StageLocalProtocol : StageProtocol
 		PlayerPrefs.SetInt("Tutorial_BotInfo_Height", lBot.aRecordHeight);
 
 		yield return new WaitForSeconds(cResultDelay);
-		aStage.aIsReceiveGameOver = true;
-		GameManager.main.LoadPVPResult();
+		GameUserData lUserData = GameManager.main.vUserData;
+		TUTORIAL_ID lTutorial = cMatchTutorials[Mathf.Min(lUserData.aTutorialWinCount, cMatchTutorials.Length - 1)];
+		GameManager.main.vHttpNetwork.Request_UpdateTutorialMatchResult((int)lTutorial, mControlJumpPlayer.aRecordHeight > lBot.aRecordHeight ? 1 : 0, (pError, pInfo) =>
+		{
+			if (pError == 0)
+				lUserData.UpdateTutorialMatchResult(pInfo);
+			aStage.aIsReceiveGameOver = true;
+			GameManager.main.LoadPVPResult();
+		});
 	}
 }
