@@ -1,0 +1,121 @@
+using UnityEngine;
+using Xunit;
+
+/// The match simulation as the stage drives it, on the tables of src/Resources/Tables0.
+public class JumpSimTests
+{
+	/// A GameManager from a test scene (its parts filled as a scene would) with the data tables loaded.
+	internal static void StartWithTables()
+	{
+		TestGame.Start();
+		Engine.RegisterScene("SimTest", () => new GameObject("GameManager").AddComponent<GameManager>());
+		Engine.LoadFirstScene("SimTest");
+		bool lDone = false;
+		GameManager.main.vPatchMgr.StartLoadDataTable((i, n) => lDone = i == n);
+		Assert.True(Engine.RunUntil(() => lDone, 20f));
+		JumpSkillSpecTable.get.LoadBalance(GameConfig.get.aDefaultBalanceNo);
+		JumpCharacterSpecTable.get.LoadBalance(GameConfig.get.aDefaultBalanceNo);
+		GameManager.main.SetGameMode(GameMode.TimeAttack);
+	}
+
+	internal static JumpRoom NewRoom(int pSeed)
+	{
+		JumpRoom lRoom = ObjectPool<JumpRoom>.get.Allocate();
+		lRoom.Init(GameMode.TimeAttack, JumpMapSpecTable.get.GetSpecByIdx(0), null, pSeed);
+		lRoom.CreatePlayer(0, "guid", "kr", "name", "", "", "", JumpCharacter.NewIntance(JumpCharacterSpecTable.get.aSpecs[0]), false, false);
+		lRoom.StartPlay();
+		return lRoom;
+	}
+
+	/// Steps the room pSteps fixed steps, jumping whenever pJump says so.
+	static void Run(JumpRoom pRoom, int pSteps, System.Func<int, bool> pJump)
+	{
+		JumpPlayer lPlayer = pRoom.aPlayers[0];
+		for (int i = 0; i < pSteps && lPlayer.aGameOverState == JumpPlayer.GameOverState.None; ++i)
+		{
+			if (pJump(i))
+				lPlayer.Jump();
+			pRoom.RewindPlay(lPlayer, pRoom.aFixedSyncDelta);
+		}
+	}
+
+	[Fact]
+	public void RoomsWithTheSameSeedAndInputsEndAlikeAndJumpsClimb()
+	{
+		StartWithTables();
+		JumpRoom a = NewRoom(1234), b = NewRoom(1234), c = NewRoom(99);
+		Run(a, 4000, i => i % 150 == 0);
+		Run(b, 4000, i => i % 150 == 0);
+		Run(c, 4000, i => i % 150 == 0);
+
+		JumpPlayer pa = a.aPlayers[0], pb = b.aPlayers[0];
+		Assert.True(pa.aMaxJumpHeight > 0);
+		Assert.Equal(pa.aMaxJumpHeight, pb.aMaxJumpHeight);
+		Assert.Equal(pa.aJumpObject.aCoordX, pb.aJumpObject.aCoordX);
+		Assert.Equal(pa.aJumpObject.aCoordY, pb.aJumpObject.aCoordY);
+		Assert.Equal(a.aMap.aPlatformList.Count, b.aMap.aPlatformList.Count);
+		for (int i = 0; i < a.aMap.aPlatformList.Count; ++i)
+			Assert.Equal(a.aMap.aPlatformList[i].ToString(), b.aMap.aPlatformList[i].ToString());
+		Assert.NotEqual(a.aMap.aPlatformList[5].ToString(), c.aMap.aPlatformList[5].ToString());
+		Assert.True(pa.aJumpObject.aBottomPlatform.aIdx > 0);
+	}
+
+	[Fact]
+	public void TheBottomFlameRisesAndEndsAPlayerWhoStaysBelowIt()
+	{
+		StartWithTables();
+		JumpRoom lRoom = NewRoom(7);
+		JumpPlayer lPlayer = lRoom.aPlayers[0];
+		JumpMapBottomFlame lFlame = lRoom.aMap.aBottomFlame;
+		Run(lRoom, 1000, i => false);
+		Assert.Equal(JumpMapBottomFlame.ScrollState.None, lFlame.aScrollState);
+		Assert.True(lFlame.aCoordY < lPlayer.aJumpObject.aCoordY);
+
+		// The followed height reaches the start height, as after a climb; the player stays on the ground.
+		lFlame.UpdateScroll(GameConfig.get.aBottomFlameStartHeights[0], 0);
+		Assert.Equal(JumpMapBottomFlame.ScrollState.Hide, lFlame.aScrollState);
+		Run(lRoom, 3, i => false);
+		Assert.Equal(JumpPlayer.GameOverState.FlameTouch, lPlayer.aGameOverState);
+		Assert.True(lPlayer.aJumpObject.aCoordY <= lFlame.aCoordY);
+	}
+
+	[Fact]
+	public void TheBottomFlameClimbsAfterShowing()
+	{
+		StartWithTables();
+		JumpRoom lRoom = NewRoom(8);
+		JumpMapBottomFlame lFlame = lRoom.aMap.aBottomFlame;
+		int lHeight = GameConfig.get.aBottomFlameStartHeights[0];
+		lFlame.UpdateScroll(lHeight, 0);
+		int lHidden = lFlame.aCoordY;
+		lFlame.UpdateScroll(lHeight, GameConfig.get.aBottomFlameHideTimes[0]);
+		lFlame.UpdateScroll(lHeight, GameConfig.get.aBottomFlameShowTimes[0]);
+		Assert.Equal(JumpMapBottomFlame.ScrollState.SlowScroll, lFlame.aScrollState);
+		Assert.Equal(lHeight - GameConfig.get.aBottomFlameShowStartHeightOffsets[0], lFlame.aCoordY);
+		Assert.True(lFlame.aCoordY > lHidden);
+		int lShown = lFlame.aCoordY;
+		lFlame.UpdateScroll(lHeight, 1000);
+		Assert.True(lFlame.aCoordY > lShown);
+	}
+
+	[Fact]
+	public void AnItemPickedUpAppliesItsBuffAndLeavesTheMap()
+	{
+		StartWithTables();
+		JumpRoom lRoom = NewRoom(5);
+		JumpPlayer lPlayer = lRoom.aPlayers[0];
+		lRoom.aMap.Construct(200000);
+		JumpMapItem lItem = lRoom.aMap.aItemList.Find(t => t != null && t.aType == JumpMapItemType.Barrier)
+			?? lRoom.aMap.aItemList.Find(t => t != null && t.aType == JumpMapItemType.JumpBoost);
+		Assert.NotNull(lItem);
+		JumpMapPlatform lPlatform = lItem.aBottomPlatform;
+		JumpBuffType lBuffType = lItem.aType == JumpMapItemType.Barrier ? JumpBuffType.Barrier : JumpBuffType.JumpBoost;
+
+		lPlayer.UseItem(lItem);
+
+		Assert.True(lRoom.FindPlayerBuff(lBuffType, lPlayer));
+		Assert.Null(lRoom.aMap.aItemList[lItem.aIdx]);
+		Assert.Null(lPlatform.aDropItem);
+		Assert.Equal(1, lPlayer.aItemUseCount);
+	}
+}
