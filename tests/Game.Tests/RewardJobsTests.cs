@@ -96,7 +96,10 @@ public class RewardJobsTests
 		Engine.Click("PopupOpenTreasureBox.OnClickOpen", null);
 		Assert.True(Until(() => a.Boxes[1].ReceivedIdx != a.Boxes[1].LineIdx));
 		lock (a) a.Boxes[1].CoolTime = DateTime.UtcNow;
-		Engine.RunFor(1f);
+		Engine.Click("BoxRewardPopup.OnClickDestroy", null);
+		Assert.True(Until(() => Find<BoxRewardPopup>() == null));
+		Assert.True(Engine.Press("TreasureBoxButton"));
+		Assert.True(Until(() => Find<BoxRewardPopup>() != null && Find<BoxRewardPopup>().arrButtons[1].vButtonState == BoxRewardButton.BOX_BUTTON_STATE.COMPLETE));
 		lGold = a.Gold;
 		Engine.Click("BoxRewardPopup.OnClickBox", "1");
 		Assert.True(Until(() => a.Boxes[1].LineIdx == 1 && a.Gold > lGold));
