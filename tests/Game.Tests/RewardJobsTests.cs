@@ -158,10 +158,7 @@ public class RewardJobsTests
 	public void NotificationsAreSetOnPauseAndCancelledOnReturn()
 	{
 		Lobby(x => { x.Boxes[0].ReceivedIdx = -1; x.Boxes[0].CoolTime = DateTime.UtcNow.AddMinutes(20); });
-		LocalNotificationMgr m = GameManager.main.vLocalNotificationMgr;
-		System.Console.WriteLine("DBG " + (m == null) + " " + m?.aIsRecvPacket + " " + m?.aIsPushAllow + " " + m?.gameObject.activeInHierarchy + " box " + GameManager.main.vUserData.GetBoxDictCount());
 		string lPause = Console(() => Engine.Pause(true));
-		System.Console.WriteLine("DBG2 " + lPause);
 		Assert.Contains("SetNotification BoxOpen", lPause);
 		Assert.Contains("SetNotification Morning", lPause);
 		string lReturn = Console(() => Engine.Pause(false));
