@@ -4,13 +4,16 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-public static class Scenes
+public static partial class Scenes
 {
 	public static void Register()
 	{
 		Engine.RegisterScene("Launch", Launch);
 		Engine.RegisterScene("Story", Story);
 		Engine.RegisterScene("Loading", Loading);
+		Engine.RegisterScene("BattleLobby", BattleLobby);
+		Engine.RegisterScene("Matching", Matching);
+		Engine.RegisterScene("BattleStage", BattleStage);
 	}
 
 	static void Launch()
@@ -35,10 +38,6 @@ public static class Scenes
 		lMgr.skipInput = new GameObject("skipInput");
 		lMgr.skipInput.transform.SetParent(lMgr.transform);
 		lMgr.skipInput.AddComponent<Button>().onClick.AddListener(lMgr.SkipStory);
-	}
-
-	static void Loading()
-	{
 	}
 
 	/// A root object named pName carrying component T (more with AddComponent); returns the component to set values on.

@@ -56,7 +56,7 @@ public partial class StandInServer
 				"userinfo" => UserInfo(a),
 				"friendlist" => FriendList(a, f),
 				"requestfriend" => RequestFriend(a, f),
-				"accountMapping" => Ok(),
+				"accountMapping" => AccountMapping(a, f),
 				"unRegist" => UnRegist(a),
 				"changenickname" => ChangeNickname(a, f),
 				"lobbynotice" => LobbyNotice(),
@@ -123,7 +123,10 @@ public partial class StandInServer
 	// ---- login and user ----
 	J Login(Dictionary<string, string> f, HttpContext pContext)
 	{
-		Account a = Accounts.ByPlatformId(F(f, "id")) ?? Accounts.Add(NewAccount(f));
+		Account lConflict = F(f, "conflict_id").Length > 0 ? Accounts.ByPlatformId(F(f, "conflict_id")) : null;
+		Account a = Accounts.ByPlatformId(F(f, "id"));
+		if (a == null && lConflict != null) { a = lConflict; a.PlatformId = F(f, "id"); a.Platform = F(f, "platform", a.Platform); lConflict = null; }
+		a ??= Accounts.Add(NewAccount(f));
 		lock (a)
 		{
 			a.Udid = F(f, "udid");
@@ -147,12 +150,15 @@ public partial class StandInServer
 			r["freechargeRewards"] = FreeCharges(a);
 			r["gifts"] = Gifts(a);
 			r["boxRewards"] = Boxes(a);
+			if (lConflict != null && lConflict != a)
+				r["conflict_info"] = new J { ["id"] = lConflict.Id, ["nickname"] = lConflict.Nickname, ["gold"] = lConflict.Gold, ["diamond"] = lConflict.Diamond, ["pay_diamond"] = lConflict.PayDiamond,
+					["characters"] = lConflict.Characters.Select(CharJ).ToList<object>(), ["accessories"] = lConflict.Accessories.Select(AccJ).ToList<object>() };
 			r["errcode"] = 0;
 			return r;
 		}
 	}
 
-	Account NewAccount(Dictionary<string, string> f)
+	public Account NewAccount(Dictionary<string, string> f)
 	{
 		Account a = new Account { PlatformId = F(f, "id"), Platform = F(f, "platform", "guest"), Country = F(f, "country", "kr") };
 		if (F(f, "platform_nickname").Length > 0) a.Nickname = F(f, "platform_nickname");
@@ -167,6 +173,8 @@ public partial class StandInServer
 		for (int l = 0; l < 3; l++) a.Boxes.Add(new BoxLine { LineId = l });
 		foreach (Row d in Tables.Rows(sDailyTables))
 			a.Daily.Add(new DailyDay { Day = d.I(a.Daily.Count + 1, "Day", "DayCount", "day_count"), RewardType = d.I(1, "RewardType", "reward_type"), Reward = d.I(0, "Reward", "RewardValue", "reward") });
+		if (a.Daily.Count == 0)
+			for (int d = 1; d <= 7; d++) a.Daily.Add(new DailyDay { Day = d, RewardType = 1, Reward = d * 5 });
 		return a;
 	}
 
@@ -212,6 +220,15 @@ public partial class StandInServer
 		return r;
 	}
 
+	// The account chosen of two (this login's and the conflicting one) keeps this login's platform id.
+	J AccountMapping(Account a, Dictionary<string, string> f)
+	{
+		Account lChoice = Accounts.ById(F(f, "choice_id")), lOther = Accounts.ById(F(f, "conflict_id"));
+		if (lChoice == null || lOther == null) return E(cNoUser);
+		if (lChoice != a) { lChoice.PlatformId = a.PlatformId; lChoice.Platform = a.Platform; a.PlatformId = null; }
+		return Ok();
+	}
+
 	J UnRegist(Account a) { Accounts.Remove(a.Id); a.SessionId = null; return Ok(); }
 
 	J ChangeNickname(Account a, Dictionary<string, string> f)
@@ -223,7 +240,9 @@ public partial class StandInServer
 		return new J { ["nickname"] = n };
 	}
 
-	J LobbyNotice() { return new J { ["message"] = Tables.Config("LobbyNotice") }; }
+	/// The operator's lobby notice (first line the title); empty shows none.
+	public string NoticeText { get; set; }
+	J LobbyNotice() { return new J { ["message"] = NoticeText ?? Tables.Config("LobbyNotice") }; }
 
 	J Tutorials(Account a) { return new J { ["tutorial_list"] = a.Tutorials.Select(t => (object)new J { ["tutorial_clear_id"] = t.Key, ["clear_status"] = t.Value }).ToList() }; }
 
@@ -710,6 +729,7 @@ public partial class StandInServer
 	List<Row> ShopRows() { return Tables.Rows(sShopTables); }
 	static int ShopType(Row r) { return r.I("ItemType"); }
 	static int ShopIdx(Row r) { return r.I("ItemIndex"); }
+	static int PayType(Row r) { return Array.IndexOf(new[] { "GOLD", "DIAMOND", "Cash" }, r.S("PayType")); }
 
 	J ShopItemJ(Account a, Row r)
 	{
@@ -719,9 +739,9 @@ public partial class StandInServer
 			["shop_category"] = r.I(0, "shop_category", "ShopCategory", "Category"), ["item_type"] = ShopType(r), ["item_index"] = ShopIdx(r),
 			["sort_order"] = r.I(1, "sort_order", "SortOrder"), ["buy_count"] = r.I(0, "buy_count", "BuyCount"), ["day_limit_count"] = r.I(0, "day_limit_count", "DayLimitCount"),
 			["current_buy_count"] = b == null ? 0 : b.BuyCount, ["time_limit"] = r.I(0, "time_limit", "TimeLimit"), ["expire_date"] = D(DateTime.UtcNow.AddYears(1)),
-			["item_name_text_code"] = r.S("item_name_text_code", r.S("ItemName")), ["item_text_short_code"] = r.S("item_text_short_code", r.S("ItemDesc")),
-			["item_text_long_code"] = r.S("item_text_long_code", r.S("ItemDesc")), ["item_kind1_count"] = r.I(0, "item_kind1_count", "Item1Count", "ItemKind1Count", "Count"),
-			["price"] = r.I(0, "price", "Price"), ["display_discount"] = r.S("display_discount"), ["item_code_AOS"] = r.S("item_code_AOS"), ["item_code_IOS"] = r.S("item_code_IOS"),
+			["item_name_text_code"] = r.S("NameKey"), ["item_text_short_code"] = r.S("ShortKey"),
+			["item_text_long_code"] = r.S("LongKey"), ["item_kind1_count"] = r.I("Item1Count"),
+			["price"] = r.I(0, "price", "Price"), ["display_discount"] = r.S("display_discount"), ["item_code_AOS"] = r.S("ItemDesc"), ["item_code_IOS"] = r.S("ItemDesc"),
 		};
 	}
 
@@ -734,12 +754,12 @@ public partial class StandInServer
 		Row r = ShopRows().FirstOrDefault(x => ShopType(x) == I(f, "item_type") && ShopIdx(x) == I(f, "item_index"));
 		if (r == null) return E(cNoShopItem);
 		J lItem = ShopItemJ(a, r);
-		int lPayType = r.I("PayType"), lPrice = (int)lItem["price"], lCount = (int)lItem["item_kind1_count"], lType = ShopType(r);
+		int lPayType = PayType(r), lPrice = (int)lItem["price"], lCount = (int)lItem["item_kind1_count"], lType = ShopType(r);
 		if (lPayType >= 2) return E(cInApp);
 		ShopBuy b = a.ShopBuys.FirstOrDefault(x => x.ItemType == lType && x.ItemIndex == ShopIdx(r));
 		if (b == null) a.ShopBuys.Add(b = new ShopBuy { ItemType = lType, ItemIndex = ShopIdx(r) });
 		int lMax = (int)lItem["buy_count"], lDay = (int)lItem["day_limit_count"];
-		int lCharNo = r.I("Item1Kind", ShopIdx(r));
+		int lCharNo = lCount;
 		if (lMax > 0 && b.BuyCount >= lMax || lDay > 0 && b.TodayCount >= lDay || lType == 0 && a.GetCharacter(lCharNo) != null) return E(cLimitBuy);
 		if (!Pay(a, lPayType, lPrice)) return E(lPayType == 0 ? cNotEnoughGold : cNotEnoughDiamond);
 		b.BuyCount++;
