@@ -18,10 +18,13 @@ public static partial class Scenes
 		LobbyPart(lCanvas, "CharacterSelectRootTarget");
 		LobbyPart<PopUpManager>(lCanvas, "PopUpManager");
 		LobbyPart<NetworkStatus>(lCanvas, "NetworkStatus");
-		LobbyPart<TopUserInfo>(lCanvas, "TopUserInfo");
+		TopUserInfo lTop = LobbyPart<TopUserInfo>(lCanvas, "TopUserInfo");
+		lTop.vPortrait = LobbyPart<RawImage>(lTop.gameObject, "vPortrait");
+		lTop.vPortrait.gameObject.AddComponent<DownloadProfileImage>();
 		LobbyPart<QuestNotice>(lCanvas, "QuestNotice");
 		LobbyPart<SystemNotice>(lCanvas, "SystemNotice").vNotice = LobbyPart<Text>(lCanvas, "SystemNoticeText").gameObject;
-		LobbyPart<BoxRewardOpenMgr>(lCanvas, "BoxRewardOpenMgr").gameObject.SetActive(false);
+		LobbyPart<BoxRewardOpenMgr>(lCanvas, "BoxRewardOpenMgr");
+		GameObject lPanels = LobbyPart(lCanvas, "MenuPanels");
 
 		PVPLobbyMgr lMgr = LobbyPart<PVPLobbyMgr>(lCanvas, "PVPLobbyMgr");
 		LobbyManagerContents c = lMgr.vContents = new LobbyManagerContents();
@@ -47,7 +50,6 @@ public static partial class Scenes
 		lMgr.vBGPos = LobbyPart<SlideObject>(lCanvas, "BGPos").transform;
 		lMgr.toggleSection = new[] { LobbyPart(lCanvas, "ToggleSection") };
 
-		GameObject lPanels = LobbyPart(lCanvas, "MenuPanels");
 		c.vMenuPanel.Add(LobbyPanel<MoreGameMgr>(lPanels, "MoreGame").gameObject);
 		c.vMenuPanel.Add(LobbyPanel<LobbyMenuShop>(lPanels, "LobbyMenuShop").gameObject);
 		LobbyMenuMatch lMatch = LobbyPart<LobbyMenuMatch>(lPanels, "LobbyMenuMatch");
@@ -59,6 +61,7 @@ public static partial class Scenes
 		lStage.vEnableType = ButtonEnableAlarm.E_ENABLE_TYPE.E_POPUP_FLOW;
 		lStage.vContents = new LobbyMenuStage.LobbyMenuStageContents();
 		lStage.vContents.StagePrefab = (PvpLobbyStageInfo)Resources.Load("Prefabs0/Lobby/StagePortrait", typeof(PvpLobbyStageInfo));
+		if (lStage.vContents.StagePrefab.vTopUserInfo != null) Object.DestroyImmediate(lStage.vContents.StagePrefab.vTopUserInfo.gameObject);
 		lStage.stageModelRoot = (GameObject)Resources.Load("Prefabs0/Lobby/StageModelRoot", typeof(GameObject));
 		lMatch.vSelectStageLists = new List<GameObject> { lStage.gameObject };
 

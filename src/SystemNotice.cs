@@ -75,7 +75,7 @@ public class SystemNotice : MonoBehaviour, IGameAlarmExecutor
 	{
 		mCanExecute										= false;
 
-		Text lNotice									= vNotice.GetComponentInChildren<Text>();
+		Text lNotice									= vNotice.GetComponentInChildren<Text>(true);
 		lNotice.text									= pNotice;
 
 		yield return new WaitForSeconds(0.5f);

@@ -101,9 +101,10 @@ namespace UnityEngine
 			foreach (Component c in mComponents) if (c is T t && !c.mDestroyed) l.Add(t);
 			return l.ToArray();
 		}
-		public T GetComponentInChildren<T>()
+		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
+		public T GetComponentInChildren<T>(bool includeInactive)
 		{
-			T[] l = GetComponentsInChildren<T>(false);
+			T[] l = GetComponentsInChildren<T>(includeInactive);
 			return l.Length > 0 ? l[0] : default(T);
 		}
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
@@ -170,6 +171,7 @@ namespace UnityEngine
 		public T GetComponent<T>() { return mGameObject.GetComponent<T>(); }
 		public T[] GetComponents<T>() { return mGameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return mGameObject.GetComponentInChildren<T>(); }
+		public T GetComponentInChildren<T>(bool includeInactive) { return mGameObject.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return mGameObject.GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return mGameObject.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() { return mGameObject.GetComponentInParent<T>(); }
