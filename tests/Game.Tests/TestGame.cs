@@ -64,7 +64,7 @@ static class TestGame
 		if (a == null)
 		{
 			a = Server.NewAccount(new Dictionary<string, string> { { "id", lMember } });
-			a.TutorialWinCount = 1;
+			a.TutorialWinCount = 2;
 			foreach (int t in new List<int>(a.Tutorials.Keys)) a.Tutorials[t] = 1;
 			Server.Accounts.Add(a);
 		}
