@@ -109,6 +109,18 @@ public static partial class Scenes
 		lUi.vBottomMessageObj = Part(lUi.gameObject, "vBottomMessageObj");
 		lUi.vBottomMessageObj.SetActive(false);
 		Part<StageChargeArea>(lCanvas, "StageChargeArea").vStage = lStage;
+
+		// The first tutorial of variant 2 opens with the pages popup; closing it puts the mission under CanvasTransRoot.
+		Root<Canvas>("CanvasTransRoot");
+		if (GameManager.main.aGameMode == GameMode.Tutorial && GameManager.main.vUserData.IsFirstTutorial() && GameConfig.get.aUseBETutorialVersion2 == 2)
+		{
+			TutorialBEPopup lPopup = Part<TutorialBEPopup>(lCanvas, "TutorialBEPopup");
+			lPopup.vObject = lPopup.gameObject.AddComponent<CanvasGroup>();
+			lPopup.vPageRoot = Part(lPopup.gameObject, "vPageRoot").transform;
+			lPopup.vPageObjects = new Transform[4];
+			lPopup.vPageMarkObjects = new GameObject[4];
+			Part<TutorialBEPopupInput>(lPopup.gameObject, "TutorialBEPopupInput");
+		}
 	}
 
 	static GameObject Part(GameObject pParent, string pName)
