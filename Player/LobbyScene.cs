@@ -63,6 +63,8 @@ public static partial class Scenes
 		lStage.vContents.StagePrefab = (PvpLobbyStageInfo)Resources.Load("Prefabs0/Lobby/StagePortrait", typeof(PvpLobbyStageInfo));
 		if (lStage.vContents.StagePrefab.vTopUserInfo != null) Object.DestroyImmediate(lStage.vContents.StagePrefab.vTopUserInfo.gameObject);
 		lStage.stageModelRoot = (GameObject)Resources.Load("Prefabs0/Lobby/StageModelRoot", typeof(GameObject));
+		StageModelRoot lModel = lStage.stageModelRoot.GetComponent<StageModelRoot>();
+		if (lModel.pvpLobbyStageInfo != null) Object.DestroyImmediate(lModel.pvpLobbyStageInfo.gameObject);
 		lMatch.vSelectStageLists = new List<GameObject> { lStage.gameObject };
 
 		GameObject lSelectRoot = LobbyPart(lMatch.gameObject, "SelectCharacter");
