@@ -13,6 +13,9 @@ public static partial class Scenes
 		c.vButtonTreasureBox = LobbyButton(pMgr, "TreasureBoxButton", pMgr.OnClickTreasureBox);
 		foreach (GameObject p in c.vMenuPanel)
 			if (p.GetComponent<MoreGameMgr>() != null) p.GetComponent<MoreGameMgr>().vMoreGamePrefab = (GameObject)Resources.Load("Prefabs0/Lobby/MoreGameItem", typeof(GameObject));
+		// The box opening's rows of rewards stack in a vertical layout.
+		BoxRewardOpenMgr lBox = pMgr.transform.parent.GetComponentsInChildren<BoxRewardOpenMgr>(true)[0];
+		lBox.vLineRoot = LobbyPart<VerticalLayoutGroup>(lBox.gameObject, "LineRoot").gameObject;
 
 		// One item a OFFER_WALL_TYPE, in its order; each item is a button.
 		Engine.RegisterPrefab("Prefabs0/Popup/Popup_OfferWall", g =>
