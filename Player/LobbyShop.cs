@@ -28,6 +28,8 @@ public static partial class Scenes
 		KeyText(((PurchaseGoldDiaPopup)Resources.Load("Prefabs0/Shop/Popup_PurchaseGoldDia", typeof(PurchaseGoldDiaPopup))).vTextItemName);
 		KeyText(((PurchasePackagePopup)Resources.Load("Prefabs0/Shop/Popup_PurchasePackage", typeof(PurchasePackagePopup))).vTextItemName);
 		KeyText(((ShopRandomOfferItem)Resources.Load("Prefabs0/Shop/ShopOfferItem", typeof(ShopRandomOfferItem))).vTextItemName);
+		SkillTexts(((PurchaseCharPopup)Resources.Load("Prefabs0/Shop/Popup_PurchaseChar", typeof(PurchaseCharPopup))).vCharacterCommonInfo.vInfoSkill);
+		SkillTexts(((FreeCharacterPopup)Resources.Load("Prefabs0/Popup/Popup_FreeCharacter", typeof(FreeCharacterPopup))).vCharacterCommonInfo.vInfoSkill);
 
 		LobbyMenuAccGachaCraft lAcc = pCanvas.GetComponentsInChildren<LobbyMenuAccGachaCraft>(true)[0];
 		AccGachaContentPanel lGacha = LobbyPart<AccGachaContentPanel>(lAcc.gameObject, "AccGachaContent");
@@ -63,6 +65,12 @@ public static partial class Scenes
 	static void KeyText(Text pText)
 	{
 		if (pText.GetComponent<LocalizingText>() == null) pText.gameObject.AddComponent<LocalizingText>().vText = pText;
+	}
+
+	/// A character popup's skill names are localised texts.
+	static void SkillTexts(MenuCharacterInfoSkill[] pSkills)
+	{
+		foreach (MenuCharacterInfoSkill k in pSkills) k.vSkillName.AddComponent<LocalizingText>().vText = k.vSkillName.AddComponent<Text>();
 	}
 
 	/// Shop slots named pName0.. (press them to buy), each with its four content panels.

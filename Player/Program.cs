@@ -95,10 +95,30 @@ public static class Program
 				lOk = sServer != null && (lRest == "stop" || lRest == "start");
 				if (lOk && lRest == "stop") sServer.Stop();
 				else if (lOk) sServer = StandInServer.Start(38400, 38401, sTables, sServer.Accounts);
+				else lOk = sServer != null && lRest != null && lRest.StartsWith("played") && Played(lRest.Split(' '));
 				break;
 			default: lOk = false; break;
 		}
 		if (!lOk) Console.WriteLine("[input] not done: " + pLine);
 		return 0;
+	}
+
+	/// `server played [GOLD DIAMONDS]`: this device's guest account on this server, made now as a player who has played
+	/// (tutorial match won, tutorials cleared) unless it exists, as the tests' fixture sets it up; optionally its money.
+	static bool Played(string[] pArgs)
+	{
+		string lMember = null;
+		BribevelPlus.Unity.PPPlugController.Instance.Login("GUEST", SystemInfo.deviceUniqueIdentifier, (pOk, pId) => lMember = pId);
+		StandIn.Account a = sServer.Accounts.ByPlatformId(lMember);
+		if (a == null)
+		{
+			a = sServer.NewAccount(new System.Collections.Generic.Dictionary<string, string> { { "id", lMember } });
+			a.TutorialWinCount = 1;
+			foreach (int t in new System.Collections.Generic.List<int>(a.Tutorials.Keys)) a.Tutorials[t] = 1;
+			sServer.Accounts.Add(a);
+		}
+		lock (a) if (pArgs.Length == 3) { a.Gold = int.Parse(pArgs[1]); a.Diamond = int.Parse(pArgs[2]); }
+		Console.WriteLine("[server] account " + a.Id + ": played, gold " + a.Gold + ", diamonds " + a.Diamond);
+		return true;
 	}
 }

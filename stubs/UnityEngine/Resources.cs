@@ -101,14 +101,23 @@ namespace UnityEngine
 					foreach (string lSize in w.Skip(1))
 					{
 						string[] f = lSize.Split('=');
-						System.Reflection.FieldInfo lField = t.GetField(f[0]);
+						string[] lPath = f[0].Split('.');
+						object o = c;
+						System.Reflection.FieldInfo lField = o.GetType().GetField(lPath[0]);
+						for (int k = 1; k < lPath.Length; k++)
+						{
+							object lNext = lField.GetValue(o) ?? Activator.CreateInstance(lField.FieldType);
+							lField.SetValue(o, lNext);
+							o = lNext;
+							lField = o.GetType().GetField(lPath[k]);
+						}
 						int n;
-						if (!int.TryParse(f[1], out n)) { lField.SetValue(c, Resources.Load(f[1], lField.FieldType)); continue; }
-						if (lField.FieldType.IsArray) { lField.SetValue(c, Array.CreateInstance(lField.FieldType.GetElementType(), n)); continue; }
+						if (!int.TryParse(f[1], out n)) { lField.SetValue(o, Resources.Load(f[1], lField.FieldType)); continue; }
+						if (lField.FieldType.IsArray) { lField.SetValue(o, Array.CreateInstance(lField.FieldType.GetElementType(), n)); continue; }
 						System.Collections.IList l = (System.Collections.IList)Activator.CreateInstance(lField.FieldType);
 						Type e = lField.FieldType.GetGenericArguments()[0];
 						for (int i = 0; i < n; i++) l.Add(e.IsValueType ? Activator.CreateInstance(e) : null);
-						lField.SetValue(c, l);
+						lField.SetValue(o, l);
 					}
 				}
 				FillTree(new List<GameObject> { g });

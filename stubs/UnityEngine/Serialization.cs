@@ -172,6 +172,8 @@ namespace UnityEngine
 		/// The null entries of an array or list the scene table or prefab sized get placeholders named after the field and index.
 		static void FillElements(IList pList, Type pElement, string pName, GameObject pHost, List<GameObject> pScope, int pDepth)
 		{
+			if (IsSerializableClass(pElement) && !pElement.IsValueType)
+				for (int i = 0; i < pList.Count; i++) FillObject(pList[i] ??= NewInstance(pElement), pHost, pScope, pDepth, 1);
 			if (!typeof(Object).IsAssignableFrom(pElement)) return;
 			for (int i = 0; i < pList.Count; i++) if (pList[i] == null) pList[i] = Placeholder(pElement, pName + i, pHost, pScope, pDepth, false);
 		}
