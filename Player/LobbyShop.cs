@@ -27,7 +27,10 @@ public static partial class Scenes
 
 		KeyText(((PurchaseGoldDiaPopup)Resources.Load("Prefabs0/Shop/Popup_PurchaseGoldDia", typeof(PurchaseGoldDiaPopup))).vTextItemName);
 		KeyText(((PurchasePackagePopup)Resources.Load("Prefabs0/Shop/Popup_PurchasePackage", typeof(PurchasePackagePopup))).vTextItemName);
-		KeyText(((ShopRandomOfferItem)Resources.Load("Prefabs0/Shop/ShopOfferItem", typeof(ShopRandomOfferItem))).vTextItemName);
+		ShopRandomOfferItem lOfferItem = (ShopRandomOfferItem)Resources.Load("Prefabs0/Shop/ShopOfferItem", typeof(ShopRandomOfferItem));
+		KeyText(lOfferItem.vTextItemName);
+		lOfferItem.vTextRemainTime.transform.SetParent(LobbyPart(lOfferItem.gameObject, "RemainTime").transform);
+		KeyText(((SpecialOfferPopup)Resources.Load("Prefabs0/Popup/Popup_SpecialOffer", typeof(SpecialOfferPopup))).vSpeicalOfferItems[0].vOfferReward.vTextRewardInfo);
 		SkillTexts(((PurchaseCharPopup)Resources.Load("Prefabs0/Shop/Popup_PurchaseChar", typeof(PurchaseCharPopup))).vCharacterCommonInfo.vInfoSkill);
 		SkillTexts(((FreeCharacterPopup)Resources.Load("Prefabs0/Popup/Popup_FreeCharacter", typeof(FreeCharacterPopup))).vCharacterCommonInfo.vInfoSkill);
 

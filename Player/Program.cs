@@ -104,7 +104,7 @@ public static class Program
 	}
 
 	/// `server played [GOLD DIAMONDS]`: this device's guest account on this server, made now as a player who has played
-	/// (tutorial match won, tutorials cleared) unless it exists, as the tests' fixture sets it up; optionally its money.
+	/// (tutorial matches won, tutorials cleared) unless it exists, as the tests' fixture sets it up; optionally its money.
 	static bool Played(string[] pArgs)
 	{
 		string lMember = null;
@@ -113,7 +113,7 @@ public static class Program
 		if (a == null)
 		{
 			a = sServer.NewAccount(new System.Collections.Generic.Dictionary<string, string> { { "id", lMember } });
-			a.TutorialWinCount = 1;
+			a.TutorialWinCount = sServer.Tables.ConfigInt("TutorialWinCount", 1);
 			foreach (int t in new System.Collections.Generic.List<int>(a.Tutorials.Keys)) a.Tutorials[t] = 1;
 			sServer.Accounts.Add(a);
 		}
