@@ -144,6 +144,7 @@ public partial class StandInServer
 			r["character"] = new J { ["list"] = a.Characters.Select(CharJ).ToList<object>() };
 			r["tutorials"] = Tutorials(a);
 			r["quests"] = QuestList(a);
+			r["updated_quests"] = a.Quests.Where(q => q.Complete > 0 && q.Reward == 0).Select(QuestJ).ToList<object>();
 			r["accs"] = new J { ["list"] = a.Accessories.Select(AccJ).ToList<object>() };
 			r["shop"] = Shop(a);
 			r["dailyReward"] = Daily(a);

@@ -1,5 +1,6 @@
 // Stand-in for Unity's Resources folder (the output's Resources/: text files as TextAsset, <path>.prefab as GameObject
-// listing the root's component type names one a line, each optionally followed by array sizes `field=N` or prefab references `field=Path`), TextAsset, AssetBundle and Caching.
+// listing the root's component type names one a line, each optionally followed by array sizes `field=N` or prefab references `field=Path`;
+// a line `@vA.vB Type ...` adds or sizes a component on the placeholder that the fields vA.vB lead to), TextAsset, AssetBundle and Caching.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -86,6 +87,18 @@ namespace UnityEngine
 			try { return new GameObject(pName); } finally { sCreatingAsset = lWas; }
 		}
 
+		/// The object a chain of serialised fields (`vA.vB`) of the prefab's components leads to.
+		static GameObject ChildOf(GameObject pRoot, string pPath)
+		{
+			object o = pRoot;
+			foreach (string f in pPath.Split('.'))
+			{
+				GameObject g = o as GameObject ?? (o as Component)?.mGameObject;
+				o = g?.mComponents.Select(c => c.GetType().GetField(f)?.GetValue(c)).FirstOrDefault(v => v != null);
+			}
+			return o as GameObject ?? (o as Component)?.mGameObject;
+		}
+
 		internal static GameObject LoadPrefab(string pName, string[] pLines)
 		{
 			GameObject g = NewAssetObject(pName);
@@ -95,9 +108,18 @@ namespace UnityEngine
 				foreach (string lLine in pLines.Select(x => x.Trim()).Where(x => x.Length > 0))
 				{
 					string[] w = lLine.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+					GameObject h = g;
+					if (w[0].StartsWith("@"))
+					{
+						FillTree(new List<GameObject> { g });
+						h = ChildOf(g, w[0].Substring(1));
+						w = w.Skip(1).ToArray();
+					}
 					Type t = FindType(w[0]);
-					if (t == null) { Debug.LogError("Prefab " + pName + ": no component type " + w[0]); continue; }
-					Component c = g.AddComponent(t);
+					if (t == null || h == null) { Debug.LogError("Prefab " + pName + ": no component type " + w[0]); continue; }
+					Component c = h == g ? g.AddComponent(t) : h.ComponentOf(t) ?? h.AddComponent(t);
+					if (h != g) foreach (System.Reflection.FieldInfo f in t.GetFields())
+						if (f.GetValue(c) == null && typeof(Component).IsAssignableFrom(f.FieldType) && h.ComponentOf(f.FieldType) != null) f.SetValue(c, h.ComponentOf(f.FieldType));
 					foreach (string lSize in w.Skip(1))
 					{
 						string[] f = lSize.Split('=');
