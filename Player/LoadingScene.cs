@@ -24,7 +24,8 @@ public static partial class Scenes
 		Object.DestroyImmediate(lManager.vTutorialMgr.aActiveTutorial.gameObject);
 		Transform lPlatforms = lManager.vGamePlatform.transform;
 		Child<GameGuest>(lPlatforms, "GameGuest");
-		Child<GameFaceBook>(lPlatforms, "GameFaceBook");
+		GameFaceBook lFaceBook = Child<GameFaceBook>(lPlatforms, "GameFaceBook");
+		lFaceBook.vLinkURL = lFaceBook.vLinkPrevImageURL = "https://play.google.com/store/apps/details?id=YOUR_PACKAGE_NAME";
 		Child<GameBot>(lPlatforms, "GameBot");
 
 		Root<SoundManager>("SoundManager");

@@ -17,7 +17,7 @@ public static partial class Scenes
 		BoxRewardOpenMgr lBox = pMgr.transform.parent.GetComponentsInChildren<BoxRewardOpenMgr>(true)[0];
 		lBox.vLineRoot = LobbyPart<VerticalLayoutGroup>(lBox.gameObject, "LineRoot").gameObject;
 
-		// One item a OFFER_WALL_TYPE, in its order; each item is a button.
+		// One item a OFFER_WALL_TYPE, in its order; each item is a button, the free box's also has its watch-an-ad button.
 		Engine.RegisterPrefab("Prefabs0/Popup/Popup_OfferWall", g =>
 		{
 			OfferWallPopup lPopup = g.GetComponent<OfferWallPopup>();
@@ -26,8 +26,14 @@ public static partial class Scenes
 			{
 				GameObject lItem = new GameObject("Offer_" + t);
 				lItem.transform.SetParent(g.transform);
-				lItem.AddComponent<Button>();
-				lPopup.listOffer.Add(lItem.AddComponent<OfferWallItem>());
+				OfferWallItem o = lItem.AddComponent<OfferWallItem>();
+				lItem.AddComponent<Button>().onClick.AddListener(o.OnClickRequestReward);
+				lPopup.listOffer.Add(o);
+				if (t != OfferWallItem.OFFER_WALL_TYPE.FREE) continue;
+				GameObject lWatch = new GameObject("Offer_FREE_WatchAd");
+				lWatch.transform.SetParent(lItem.transform);
+				o.vWatchAdBtn = lWatch.AddComponent<Button>();
+				o.vWatchAdBtn.onClick.AddListener(o.OnClickWatchAd);
 			}
 		});
 		// One button a box line; each state has its normal and pressed sprite.

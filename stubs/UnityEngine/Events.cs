@@ -13,6 +13,12 @@ namespace UnityEngine.Events
 		public void AddListener(UnityAction call) { mCalls.Add(call); }
 		public void RemoveListener(UnityAction call) { mCalls.Remove(call); }
 		public void Invoke() { foreach (UnityAction a in mCalls.ToArray()) a(); }
+		/// Instantiate's copy of a prefab's calls (Unity's persistent calls): a call on an object of the copied tree calls its copy.
+		internal void CopyTo(UnityEvent pTo, System.Func<Object, Object> pCopyOf)
+		{
+			foreach (UnityAction a in mCalls)
+				pTo.mCalls.Add(a.Target is Object o && pCopyOf(o) != o ? (UnityAction)System.Delegate.CreateDelegate(typeof(UnityAction), pCopyOf(o), a.Method) : a);
+		}
 	}
 
 	public abstract class UnityEvent<T0>

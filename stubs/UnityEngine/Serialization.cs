@@ -71,6 +71,8 @@ namespace UnityEngine
 				lCopy.mName = lSource.mName + "(Clone)";
 				foreach (KeyValuePair<Object, Object> p in lMap.ToList())
 					if (p.Key is Component) CopyFields(p.Key, p.Value, lMap, 0);
+				if (lSource.mIsAsset) foreach (KeyValuePair<Object, Object> p in lMap.ToList())
+					if (p.Key is UI.Button b) b.onClick.CopyTo(((UI.Button)p.Value).onClick, o => lMap.TryGetValue(o, out Object m) ? m : o);
 			}
 			finally { sLoadDepth--; sCreatingAsset = lWasAsset; }
 			if (pPose) { lCopy.mTransform.position = pPosition; lCopy.mTransform.rotation = pRotation; }
