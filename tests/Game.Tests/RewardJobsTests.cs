@@ -40,16 +40,22 @@ public class RewardJobsTests
 		OfferWallItem lFree = Find<OfferWallPopup>().listOffer[0], lAd = Find<OfferWallPopup>().listOffer[1];
 		Assert.True(lAd.vStateActive.activeSelf);
 
-		lFree.OnClickRequestReward();
+		Assert.True(Engine.Press("Offer_FREE"));
 		Assert.True(Until(() => lFree.vStateCoolTime.activeSelf));
 		Assert.True(a.Gold > lGold);
-		Assert.False(lFree.GetComponent<UnityEngine.UI.Button>().enabled);
+		lGold = a.Gold;
+		Engine.Press("Offer_FREE");
+		Engine.RunFor(1f);
+		Assert.Equal(lGold, a.Gold);
 
 		lGold = GameManager.main.vUserData.aGold;
-		lAd.OnClickRequestReward();
+		Engine.Press("Offer_AD_MOVIE");
 		Assert.True(Until(() => lAd.vStateCoolTime.activeSelf));
 		Assert.Equal(lGold + 100, GameManager.main.vUserData.aGold);
+		Engine.Press("Offer_AD_MOVIE");
+		Engine.RunFor(1f);
 		Assert.Equal(3, a.FreeCharges.First(c => c.Type == 1).TodayCount);
+		Assert.Equal(lGold + 100, a.Gold);
 	}
 
 	[Fact]
