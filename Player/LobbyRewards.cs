@@ -1,5 +1,5 @@
 // The lobby's reward parts (jobs 38-43): the free charge, mailbox and treasure box buttons, the more-games tile, and what
-// the offer wall and treasure box popup prefabs hold besides their root (their item and button lists).
+// the offer wall and treasure box popup prefabs hold besides their root (their items and buttons).
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -8,9 +8,9 @@ public static partial class Scenes
 	static void LobbyRewards(PVPLobbyMgr pMgr)
 	{
 		LobbyManagerContents c = pMgr.vContents;
-		c.vButtonFreeCharge = LobbyButton(pMgr, "FreeChargeButton", pMgr.OnClickOfferwall);
-		c.vButtonMailBox = LobbyButton(pMgr, "MailBoxButton", pMgr.OnClickMailBox);
-		c.vButtonTreasureBox = LobbyButton(pMgr, "TreasureBoxButton", pMgr.OnClickTreasureBox);
+		c.vButtonFreeCharge = NamedButton(pMgr.gameObject, "FreeChargeButton", pMgr.OnClickOfferwall);
+		c.vButtonMailBox = NamedButton(pMgr.gameObject, "MailBoxButton", pMgr.OnClickMailBox);
+		c.vButtonTreasureBox = NamedButton(pMgr.gameObject, "TreasureBoxButton", pMgr.OnClickTreasureBox);
 		foreach (GameObject p in c.vMenuPanel)
 			if (p.GetComponent<MoreGameMgr>() != null) p.GetComponent<MoreGameMgr>().vMoreGamePrefab = (GameObject)Resources.Load("Prefabs0/Lobby/MoreGameItem", typeof(GameObject));
 		// The box opening's rows of rewards stack in a vertical layout.
@@ -29,14 +29,18 @@ public static partial class Scenes
 				OfferWallItem o = lItem.AddComponent<OfferWallItem>();
 				lItem.AddComponent<Button>().onClick.AddListener(o.OnClickRequestReward);
 				lPopup.listOffer.Add(o);
-				if (t != OfferWallItem.OFFER_WALL_TYPE.FREE) continue;
-				GameObject lWatch = new GameObject("Offer_FREE_WatchAd");
-				lWatch.transform.SetParent(lItem.transform);
-				o.vWatchAdBtn = lWatch.AddComponent<Button>();
-				o.vWatchAdBtn.onClick.AddListener(o.OnClickWatchAd);
+				if (t == OfferWallItem.OFFER_WALL_TYPE.FREE) o.vWatchAdBtn = NamedButton(lItem, "Offer_FREE_WatchAd", o.OnClickWatchAd).GetComponent<Button>();
 			}
 		});
-		// One button a box line; each state has its normal and pressed sprite.
+		// A box's detail: its start, open-at-once and watch-an-ad buttons.
+		Engine.RegisterPrefab("Prefabs0/Popup/Popup_OpenTreasureBox", g =>
+		{
+			PopupOpenTreasureBox p = g.GetComponent<PopupOpenTreasureBox>();
+			p.vOpenButton = NamedButton(g, "BoxOpenButton", p.OnClickOpen);
+			p.vSkipButton = NamedButton(g, "BoxSkipButton", p.OnClickSkip);
+			p.vWatchAdButton = NamedButton(g, "BoxWatchAdButton", p.OnClickWatchAd);
+		});
+		// One button a box line; each state has its object (the opening one holds the timer) and its normal and pressed sprite.
 		Engine.RegisterPrefab("Prefabs0/Popup/Popup_BoxReward", g =>
 		{
 			BoxRewardPopup lPopup = g.GetComponent<BoxRewardPopup>();
@@ -50,14 +54,20 @@ public static partial class Scenes
 				b.vBtnSpriteOpening = new[] { new Sprite(), new Sprite() };
 				b.vBtnSpriteComplete = new[] { new Sprite(), new Sprite() };
 				b.vBtnSpriteLock = new[] { new Sprite(), new Sprite() };
+				b.vWaitObj = LobbyPart(lButton, "Wait");
+				b.vOpenObj = LobbyPart(lButton, "Opening");
+				b.vTimer = LobbyPart<Text>(b.vOpenObj, "vTimer");
+				b.vSkipCost = LobbyPart<Text>(b.vOpenObj, "vSkipCost");
+				b.vCompleteObj = LobbyPart(lButton, "Complete");
+				b.vLockObj = LobbyPart(lButton, "Lock");
 			}
 		});
 	}
 
-	static GameObject LobbyButton(PVPLobbyMgr pMgr, string pName, UnityEngine.Events.UnityAction pAction)
+	static GameObject NamedButton(GameObject pParent, string pName, UnityEngine.Events.UnityAction pAction)
 	{
 		GameObject g = new GameObject(pName);
-		g.transform.SetParent(pMgr.transform);
+		g.transform.SetParent(pParent.transform);
 		g.AddComponent<Button>().onClick.AddListener(pAction);
 		return g;
 	}
