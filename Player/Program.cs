@@ -95,7 +95,7 @@ public static class Program
 				lOk = sServer != null && (lRest == "stop" || lRest == "start");
 				if (lOk && lRest == "stop") sServer.Stop();
 				else if (lOk) sServer = StandInServer.Start(38400, 38401, sTables, sServer.Accounts);
-				else lOk = sServer != null && lRest != null && lRest.StartsWith("played") && Played(lRest.Split(' '));
+				else lOk = sServer != null && lRest != null && (lRest.StartsWith("played") && Played(lRest.Split(' ')) || lRest.StartsWith("gift ") && Gift(lRest.Split(' ', 4)));
 				break;
 			default: lOk = false; break;
 		}
@@ -121,4 +121,18 @@ public static class Program
 		Console.WriteLine("[server] account " + a.Id + ": played, gold " + a.Gold + ", diamonds " + a.Diamond);
 		return true;
 	}
+
+	/// `server gift TYPE COUNT [MESSAGE]`: the operator sends this device's account a gift (type 0 gold, 1 diamonds) to its mailbox.
+	static bool Gift(string[] pArgs)
+	{
+		string lMember = null;
+		BribevelPlus.Unity.PPPlugController.Instance.Login("GUEST", SystemInfo.deviceUniqueIdentifier, (pOk, pId) => lMember = pId);
+		StandIn.Account a = sServer.Accounts.ByPlatformId(lMember);
+		if (a == null || pArgs.Length < 3) return false;
+		StandIn.Gift g = new StandIn.Gift { Gsn = ++sGiftSn, Type = int.Parse(pArgs[1]), Count = int.Parse(pArgs[2]), Sender = "GM", Message = pArgs.Length > 3 ? pArgs[3] : "" };
+		lock (a) a.Gifts.Add(g);
+		Console.WriteLine("[server] account " + a.Id + ": gift " + g.Gsn + " in the mailbox");
+		return true;
+	}
+	static int sGiftSn;
 }
