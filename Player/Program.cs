@@ -90,6 +90,9 @@ public static class Program
 				break;
 			case "show": Console.Write(Engine.Describe()); break;
 			case "quit": Application.Quit(); break;
+			// The app goes to the background (home button) and comes back.
+			case "pause": Engine.Pause(true); break;
+			case "resume": Engine.Pause(false); break;
 			// The network goes down and comes back: this process's stand-in server stops, or starts again with its accounts.
 			case "server":
 				lOk = sServer != null && (lRest == "stop" || lRest == "start");
