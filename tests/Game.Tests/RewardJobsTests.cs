@@ -88,21 +88,21 @@ public class RewardJobsTests
 
 		Engine.Click("BoxRewardPopup.OnClickBox", "0");
 		Assert.True(Until(() => Find<PopupOpenTreasureBox>() != null));
-		Engine.Click("PopupOpenTreasureBox.OnClickOpen", null);
+		Assert.True(Engine.Press("BoxOpenButton"));
 		Assert.True(Until(() => Find<BoxRewardPopup>().arrButtons[0].vButtonState == BoxRewardButton.BOX_BUTTON_STATE.OPENING));
 		Assert.Equal(BoxRewardButton.BOX_BUTTON_STATE.LOCK, Find<BoxRewardPopup>().arrButtons[1].vButtonState);
 
 		int lGold = a.Gold;
 		Engine.Click("BoxRewardPopup.OnClickBox", "0");
 		Assert.True(Until(() => Find<PopupOpenTreasureBox>() != null));
-		Engine.Click("PopupOpenTreasureBox.OnClickSkip", null);
+		Assert.True(Engine.Press("BoxSkipButton"));
 		Assert.True(Until(() => a.Boxes[0].LineIdx == 1));
 		Assert.True(a.Gold > lGold && a.Diamond < 100);
 		Assert.True(Until(() => GameManager.main.vUserData.aTotalCash == a.Diamond + a.PayDiamond));
 
 		Engine.Click("BoxRewardPopup.OnClickBox", "1");
 		Assert.True(Until(() => Find<PopupOpenTreasureBox>() != null));
-		Engine.Click("PopupOpenTreasureBox.OnClickOpen", null);
+		Assert.True(Engine.Press("BoxOpenButton"));
 		Assert.True(Until(() => a.Boxes[1].ReceivedIdx != a.Boxes[1].LineIdx));
 		lock (a) a.Boxes[1].CoolTime = DateTime.UtcNow;
 		Engine.Click("BoxRewardPopup.OnClickDestroy", null);
