@@ -74,6 +74,7 @@ public static partial class Scenes
 		lSelect.vSelectCharacterPrefab = (LobbyCharacterSelectItem)Resources.Load("Prefabs0/Lobby/CharacterSelectItem", typeof(LobbyCharacterSelectItem));
 		lSelect.vIconRootList = new List<GameObject>();
 		for (int i = 0; i < 5; i++) lSelect.vIconRootList.Add(LobbyPart(lSelect.gameObject, "IconRoot" + i));
+		lSelect.vUpgradeGaugeInfo = new MenuCharacterInfoUpgradeGauge { vFactor = LobbyPart<Text>(lSelect.gameObject, "vFactor").gameObject };
 		lSelect.vNameTagList = new List<Sprite>();
 		for (int i = 0; i < 4; i++) lSelect.vNameTagList.Add(new Sprite());
 		GameObject lSelect3D = LobbyPart(lSelectRoot, "Select3D");

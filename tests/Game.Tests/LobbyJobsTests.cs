@@ -65,4 +65,48 @@ public class LobbyJobsTests
 		Assert.Equal(50 + a.Daily[0].Reward, a.Diamond);
 		Assert.Equal(a.Diamond, GameManager.main.vUserData.aTotalCash);
 	}
+
+	[Fact]
+	public void Job13UnderButtonsSwitchThePanels()
+	{
+		Lobby();
+		PVPLobbyMgr lMgr = Shown<PVPLobbyMgr>();
+		Assert.True(Engine.Press("Button_Shop"));
+		Engine.RunFor(0.6f);
+		Assert.Equal("Shop", lMgr.GetCurrentMenuName());
+		Assert.True(Shown<LobbyMenuShop>().gameObject.activeInHierarchy);
+		Assert.Null(Shown<LobbyMenuMatch>());
+		Assert.True(Engine.Press("Button_Matching"));
+		Engine.RunFor(0.6f);
+		Assert.Equal("MainLobby", lMgr.GetCurrentMenuName());
+		Assert.NotNull(Shown<LobbyMenuMatch>());
+		Assert.Null(Shown<LobbyMenuShop>());
+	}
+
+	[Fact]
+	public void Job14StageSwitchPicksTheNextChannel()
+	{
+		Lobby();
+		int lFirst = GameManager.main.vUserData.aPVPChannel;
+		Assert.True(Engine.Click("LobbyMenuStage.SwitchStage", "1"));
+		Assert.Equal(lFirst + 1, GameManager.main.vUserData.aPVPChannel);
+		Assert.Same(JumpMapSpecTable.get.GetSpecByIdx(2), GameManager.main.vUserData.aPlayerJumpMapSpec);
+		Engine.RunFor(0.5f);
+		Assert.True(Engine.Click("LobbyMenuStage.SwitchStage", "-5"));
+		Assert.Equal(lFirst, GameManager.main.vUserData.aPVPChannel);
+	}
+
+	[Fact]
+	public void Job15SwitchCharacterSelectsIt()
+	{
+		Lobby();
+		Assert.True(Engine.Click("LobbyMenuMatch.ShowSelectCharacter", null));
+		Engine.RunFor(0.2f);
+		LobbyMenuSelectCharacter lSelect = Shown<LobbyMenuSelectCharacter>();
+		int lFrom = lSelect.aCurrentCharacterIndex;
+		Assert.True(Engine.Click("LobbyMenuSelectCharacter.OnClickSwitchCharacter", "1"));
+		Assert.Equal(lFrom + 1, lSelect.aCurrentCharacterIndex);
+		JumpCharacter lPicked = lSelect.characters[lFrom + 1].aJumpCharacter;
+		Assert.Same(lPicked, GameManager.main.vUserData.aPlayerCharacter);
+	}
 }
