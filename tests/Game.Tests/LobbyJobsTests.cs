@@ -109,4 +109,43 @@ public class LobbyJobsTests
 		JumpCharacter lPicked = lSelect.characters[lFrom + 1].aJumpCharacter;
 		Assert.Same(lPicked, GameManager.main.vUserData.aPlayerCharacter);
 	}
+
+	[Fact]
+	public void Job17NicknameChangeRefusesAnEmptyName()
+	{
+		Account a = Lobby();
+		string lOld = a.Nickname;
+		Assert.True(Engine.Click("TopUserInfo.OnClickModifyUserName", null));
+		Engine.RunFor(0.2f);
+		Assert.True(Engine.Type("vInputName", ""));
+		Engine.Click("NameChangePopup.OnClickChangeName", null);
+		Engine.RunFor(0.5f);
+		Assert.True(Shown<NameChangePopup>().aIsInvalid);
+		Assert.Equal("This nickname cannot be used", Shown<NameChangePopup>().vTextWarning.text);
+		Assert.Equal(lOld, a.Nickname);
+		Assert.True(Engine.Type("vInputName", "Hopper"));
+		Engine.Click("NameChangePopup.OnClickChangeName", null);
+		Assert.True(Engine.RunUntil(() => Shown<NameChangePopup>() == null, 3f));
+		Assert.Equal("Hopper", a.Nickname);
+		Assert.Equal("Hopper", Shown<TopUserInfo>().vUserName.text);
+	}
+
+	[Fact]
+	public void Job18OptionsSetSoundEffectsAndLanguage()
+	{
+		Lobby();
+		Assert.True(Engine.Click("TopUserInfo.OnClickOption", null));
+		Engine.RunFor(0.2f);
+		Engine.Click("OptionManager.SetVolume", "0");
+		Engine.Click("OptionManager.OnClickCheckBoxEffect", "0");
+		Assert.Equal(0f, SoundManager.main.aMasterVolume);
+		Assert.False(GameManager.main.aIsEffectOn);
+		Assert.True(Engine.Click("OptionManager.OnClickLaungageItem", ((int)LocalizingLanguage.Korean).ToString()));
+		Assert.True(TestGame.RunToScene("Loading", 3f));
+		Assert.True(TestGame.RunToScene("BattleLobby"));
+		Assert.Equal(LocalizingLanguage.Korean, LocalizingTable.get.aLanguage);
+		Engine.RunFor(0.5f);
+		Assert.Equal("얼음 성", Array.Find(Object.FindObjectsOfType<LocalizingText>(), x => x.vLocalizingKey == "Map_IceCastle").vText.text);
+		Assert.Equal(0f, SoundManager.main.aMasterVolume);
+	}
 }
