@@ -148,4 +148,24 @@ public class LobbyJobsTests
 		Assert.Equal("얼음 성", Array.Find(Object.FindObjectsOfType<LocalizingText>(), x => x.vLocalizingKey == "Map_IceCastle").vText.text);
 		Assert.Equal(0f, SoundManager.main.aMasterVolume);
 	}
+
+	[Fact]
+	public void Job21BackKeyGoesToTheMainMenuThenAsksToQuit()
+	{
+		Lobby();
+		PVPLobbyMgr lMgr = Shown<PVPLobbyMgr>();
+		Engine.Press("Button_Shop");
+		Engine.RunFor(0.5f);
+		Engine.Key(KeyCode.Escape);
+		Engine.RunFor(0.5f);
+		Assert.Equal("MainLobby", lMgr.GetCurrentMenuName());
+		Assert.Null(Shown<CommonPopup>());
+		Engine.Key(KeyCode.Escape);
+		Assert.True(Engine.RunUntil(() => Shown<CommonPopup>() != null, 2f));
+		Assert.Equal("Quit the game?", Shown<CommonPopup>().vMessageLabel.text);
+		Engine.Click("CommonPopup.OnClickedCancel", null);
+		Engine.RunFor(0.3f);
+		Assert.Null(Shown<CommonPopup>());
+		Assert.False(Engine.IsQuitting);
+	}
 }
