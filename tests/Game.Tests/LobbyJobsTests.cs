@@ -168,4 +168,41 @@ public class LobbyJobsTests
 		Assert.Null(Shown<CommonPopup>());
 		Assert.False(Engine.IsQuitting);
 	}
+
+	[Fact]
+	public void Job08LogOutReturnsToTheLoginPopup()
+	{
+		Lobby();
+		Assert.True(Engine.Click("TopUserInfo.OnClickOption", null));
+		Engine.RunFor(0.2f);
+		Assert.True(Engine.Click("OptionManager.OnClickLogOut", null));
+		Assert.True(TestGame.RunToScene("Loading", 3f));
+		Assert.True(Engine.RunUntil(() => GameObject.Find("GuestButton") != null, 10f));
+		Assert.Equal("null_0", GameManager.main.aAccountGuid);
+	}
+
+	[Fact]
+	public void Job08DeleteAccountAfterTwoConfirmsRemovesItOnTheServer()
+	{
+		Account a = Lobby();
+		Engine.Click("TopUserInfo.OnClickOption", null);
+		Engine.RunFor(0.2f);
+		Assert.True(Engine.Click("OptionManager.OnClickUnRegist", null));
+		Engine.RunFor(0.2f);
+		Engine.Click("CommonPopup.OnClickedOk", null);
+		Engine.RunFor(0.3f);
+		Assert.Equal("Delete your account now?", Shown<CommonPopup>().vMessageLabel.text);
+		// The server is held while the request goes out: its answer quits the app (the process is killed), so no
+		// frame runs after it and the test only looks at the server.
+		System.Threading.Monitor.Enter(a);
+		try
+		{
+			Engine.Click("CommonPopup.OnClickedOk", null);
+			Engine.RunFor(1f);
+			Assert.NotNull(TestGame.Server.Accounts.ById(a.Id));
+		}
+		finally { System.Threading.Monitor.Exit(a); }
+		for (int i = 0; i < 50 && TestGame.Server.Accounts.ById(a.Id) != null; i++) System.Threading.Thread.Sleep(20);
+		Assert.Null(TestGame.Server.Accounts.ById(a.Id));
+	}
 }
