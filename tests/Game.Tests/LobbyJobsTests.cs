@@ -205,4 +205,17 @@ public class LobbyJobsTests
 		for (int i = 0; i < 50 && TestGame.Server.Accounts.ById(a.Id) != null; i++) System.Threading.Thread.Sleep(20);
 		Assert.Null(TestGame.Server.Accounts.ById(a.Id));
 	}
+
+	[Fact]
+	public void Job20SystemAndInlineNoticesShow()
+	{
+		TestGame.RunToLobby(x => x.TutorialWinCount = 3);
+		SystemNotice lSystem = Shown<SystemNotice>();
+		Assert.True(Engine.RunUntil(() => lSystem.vNotice.activeSelf, 3f));
+		Assert.Equal("Welcome! Let's Jump", lSystem.vNotice.GetComponent<UnityEngine.UI.Text>().text);
+		Assert.True(Engine.RunUntil(() => GameSocketNetwork.main.aIsLogined, 5f));
+		TestGame.Server.InlineNotice(new System.Collections.Generic.Dictionary<string, object> { { "2", "Maintenance at 6" }, { "9", "6시 점검" } });
+		Assert.True(Engine.RunUntil(() => Shown<InlineNotice>() != null, 3f));
+		Assert.Equal("Maintenance at 6", Shown<InlineNotice>().vText.text);
+	}
 }
