@@ -218,4 +218,30 @@ public class LobbyJobsTests
 		Assert.True(Engine.RunUntil(() => Shown<InlineNotice>() != null, 3f));
 		Assert.Equal("Maintenance at 6", Shown<InlineNotice>().vText.text);
 	}
+
+	[Fact]
+	public void Job09LongPauseOnANewDayLogsInAgain()
+	{
+		Account a = Lobby();
+		Engine.Pause(true);
+		typeof(GameManager).GetField("mLastPauseTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(GameManager.main, DateTime.Now.AddMinutes(-60));
+		a.LastLogin = DateTime.UtcNow.AddDays(-1);
+		a.Gold = 7777;
+		Engine.Pause(false);
+		Assert.True(Engine.RunUntil(() => GameManager.main.vUserData.aGold == 7777, 5f));
+		Assert.True(a.LastLogin > DateTime.UtcNow.AddMinutes(-1));
+		Assert.True(TestGame.RunToScene("BattleLobby"));
+	}
+
+	[Fact]
+	public void Job09SocketReconnectsAfterTheServerComesBack()
+	{
+		Account a = Lobby();
+		Assert.True(Engine.RunUntil(() => GameSocketNetwork.main.aIsLogined, 5f));
+		TestGame.StopServer();
+		Assert.True(Engine.RunUntil(() => !GameSocketNetwork.main.aIsLogined, 5f));
+		TestGame.RestartServer();
+		Assert.True(Engine.RunUntil(() => GameSocketNetwork.main.aIsLogined, 8f));
+		Assert.True(a.SocketOnline);
+	}
 }
