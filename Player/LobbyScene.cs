@@ -54,7 +54,15 @@ public static partial class Scenes
 		c.vMenuPanel.Add(LobbyPanel<LobbyMenuShop>(lPanels, "LobbyMenuShop").gameObject);
 		LobbyMenuMatch lMatch = LobbyPart<LobbyMenuMatch>(lPanels, "LobbyMenuMatch");
 		c.vMenuPanel.Add(lMatch.gameObject);
-		c.vMenuPanel.Add(LobbyPanel<LobbyMenuCharacter>(lPanels, "LobbyMenuCharacter").gameObject);
+		LobbyMenuCharacter lCharacter = LobbyPanel<LobbyMenuCharacter>(lPanels, "LobbyMenuCharacter");
+		c.vMenuPanel.Add(lCharacter.gameObject);
+		lCharacter.vUpgradeSuccess = LobbyPart<UpgradeSuccess>(lCharacter.gameObject, "UpgradeSuccess");
+		lCharacter.vUpgradeFail = LobbyPart<UpgradeFail>(lCharacter.gameObject, "UpgradeFail");
+		foreach (UpgradeCharacter u in new UpgradeCharacter[] { lCharacter.vUpgradeSuccess, lCharacter.vUpgradeFail })
+		{
+			u.vCutScene = new Image[4];
+			u.gameObject.SetActive(false);
+		}
 		c.vMenuPanel.Add(LobbyPanel<LobbyMenuAccGachaCraft>(lPanels, "LobbyMenuAccGachaCraft").gameObject);
 
 		LobbyMenuStage lStage = lMatch.vStage = LobbyPart<LobbyMenuStage>(lMatch.gameObject, "LobbyMenuStage");

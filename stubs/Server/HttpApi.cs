@@ -662,6 +662,8 @@ public partial class StandInServer
 		bool lCash = I(f, "upgrade_type") == 1;
 		Row p = Tables.Find(lCash ? "UpgradePriceCashCSV" : "UpgradePriceGoldCSV", "CharNo", c.Number);
 		int lPrice = p == null ? -1 : p.I(-1, "Price_" + lLevel, "Level_" + lLevel, "Price" + lLevel);
+		string[] lPrices = p == null ? new string[0] : p.S("Price").Split('|');
+		if (lPrice < 0 && lPrices[0].Length > 0 && lLevel < 10) lPrice = int.Parse(lPrices[Math.Min(lLevel, lPrices.Length - 1)]);
 		if (lPrice < 0) return E(cMaxUpgrade);
 		if (!Pay(a, lCash ? 1 : 0, lPrice)) return E(lCash ? cNotEnoughDiamond : cNotEnoughGold);
 		switch (lLevel % 5) { case 0: c.Jump++; break; case 1: c.Spring++; break; case 2: c.SkillA++; break; case 3: c.SkillB++; break; default: c.Delay++; break; }

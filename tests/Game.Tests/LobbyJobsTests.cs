@@ -244,4 +244,22 @@ public class LobbyJobsTests
 		Assert.True(Engine.RunUntil(() => GameSocketNetwork.main.aIsLogined, 8f));
 		Assert.True(a.SocketOnline);
 	}
+
+	[Fact]
+	public void Job16UpgradeForGoldRaisesAFactorAndShowsTheCutScene()
+	{
+		Account a = Lobby(x => x.Gold = 1500);
+		Assert.True(Engine.Press("Button_CharacterInfo"));
+		Engine.RunFor(0.5f);
+		Assert.True(Engine.Click("LobbyMenuCharacter.OnClickUpgradeGold", null));
+		Assert.True(Engine.RunUntil(() => Shown<UpgradeSuccess>() != null, 3f));
+		Assert.Equal(500, a.Gold);
+		Assert.Equal(1, a.GetCharacter(1001).Jump);
+		Assert.Equal(1, GameManager.main.vUserData.aPlayerCharacter.aJumpFactor);
+		Assert.Equal(500, GameManager.main.vUserData.aGold);
+		Engine.Click("LobbyMenuCharacter.OnClickUpgradeGold", null);
+		Assert.True(Engine.RunUntil(() => Shown<CommonPopup>() != null, 3f));
+		Assert.Equal(500, a.Gold);
+		Assert.Equal(0, a.GetCharacter(1001).Spring);
+	}
 }
