@@ -310,7 +310,7 @@ public partial class StandInServer
 		{
 			Row r = Tables.Rows(sQuestTables).FirstOrDefault(x => x.I("ID") == q.Id);
 			int v = r == null ? 0 : r.I("RewardValue");
-			if (r != null && r.I("RewardType") == 1) lDiamond += v; else lGold += v;
+			if (r != null && (r.I("RewardType") == 1 || r.S("RewardType") == "DIAMOND")) lDiamond += v; else lGold += v;
 			q.Reward = 1;
 		}
 		a.Gold += lGold;

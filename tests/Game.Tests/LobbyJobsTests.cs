@@ -262,4 +262,26 @@ public class LobbyJobsTests
 		Assert.Equal(500, a.Gold);
 		Assert.Equal(0, a.GetCharacter(1001).Spring);
 	}
+
+	[Fact]
+	public void Job19DailyQuestRewardPaysItsGold()
+	{
+		Account a = TestGame.RunToLobby(x =>
+		{
+			x.TutorialWinCount = 3;
+			x.Daily[0].Received = 1;
+			x.Daily[0].RecvDate = DateTime.UtcNow;
+			x.Gold = 1000;
+			Quest q = x.GetQuest(1000);
+			q.Count = q.Complete = 1;
+		});
+		Assert.True(Engine.RunUntil(() => Shown<QuestMainDailyItem>() != null, 8f));
+		Engine.RunFor(0.3f);
+		Assert.True(Engine.Click("QuestMainDailyItem.OnClickDailyQuestReward", null));
+		Assert.True(Engine.RunUntil(() => a.GetQuest(1000).Reward == 1, 3f));
+		Engine.RunFor(0.5f);
+		Assert.Equal(1100, a.Gold);
+		Assert.Equal(1100, GameManager.main.vUserData.aGold);
+		Assert.Equal(1, GameManager.main.vUserData.GetQuest(1000).aRewarded);
+	}
 }
