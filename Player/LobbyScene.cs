@@ -18,10 +18,13 @@ public static partial class Scenes
 		LobbyPart(lCanvas, "CharacterSelectRootTarget");
 		LobbyPart<PopUpManager>(lCanvas, "PopUpManager");
 		LobbyPart<NetworkStatus>(lCanvas, "NetworkStatus");
-		LobbyPart<TopUserInfo>(lCanvas, "TopUserInfo");
+		TopUserInfo lTop = LobbyPart<TopUserInfo>(lCanvas, "TopUserInfo");
+		lTop.vPortrait = LobbyPart<RawImage>(lTop.gameObject, "vPortrait");
+		lTop.vPortrait.gameObject.AddComponent<DownloadProfileImage>();
 		LobbyPart<QuestNotice>(lCanvas, "QuestNotice");
 		LobbyPart<SystemNotice>(lCanvas, "SystemNotice").vNotice = LobbyPart<Text>(lCanvas, "SystemNoticeText").gameObject;
-		LobbyPart<BoxRewardOpenMgr>(lCanvas, "BoxRewardOpenMgr").gameObject.SetActive(false);
+		LobbyPart<BoxRewardOpenMgr>(lCanvas, "BoxRewardOpenMgr");
+		GameObject lPanels = LobbyPart(lCanvas, "MenuPanels");
 
 		PVPLobbyMgr lMgr = LobbyPart<PVPLobbyMgr>(lCanvas, "PVPLobbyMgr");
 		LobbyManagerContents c = lMgr.vContents = new LobbyManagerContents();
@@ -47,19 +50,29 @@ public static partial class Scenes
 		lMgr.vBGPos = LobbyPart<SlideObject>(lCanvas, "BGPos").transform;
 		lMgr.toggleSection = new[] { LobbyPart(lCanvas, "ToggleSection") };
 
-		GameObject lPanels = LobbyPart(lCanvas, "MenuPanels");
 		c.vMenuPanel.Add(LobbyPanel<MoreGameMgr>(lPanels, "MoreGame").gameObject);
 		c.vMenuPanel.Add(LobbyPanel<LobbyMenuShop>(lPanels, "LobbyMenuShop").gameObject);
 		LobbyMenuMatch lMatch = LobbyPart<LobbyMenuMatch>(lPanels, "LobbyMenuMatch");
 		c.vMenuPanel.Add(lMatch.gameObject);
-		c.vMenuPanel.Add(LobbyPanel<LobbyMenuCharacter>(lPanels, "LobbyMenuCharacter").gameObject);
+		LobbyMenuCharacter lCharacter = LobbyPanel<LobbyMenuCharacter>(lPanels, "LobbyMenuCharacter");
+		c.vMenuPanel.Add(lCharacter.gameObject);
+		lCharacter.vUpgradeSuccess = LobbyPart<UpgradeSuccess>(lCharacter.gameObject, "UpgradeSuccess");
+		lCharacter.vUpgradeFail = LobbyPart<UpgradeFail>(lCharacter.gameObject, "UpgradeFail");
+		foreach (UpgradeCharacter u in new UpgradeCharacter[] { lCharacter.vUpgradeSuccess, lCharacter.vUpgradeFail })
+		{
+			u.vCutScene = new Image[4];
+			u.gameObject.SetActive(false);
+		}
 		c.vMenuPanel.Add(LobbyPanel<LobbyMenuAccGachaCraft>(lPanels, "LobbyMenuAccGachaCraft").gameObject);
 
 		LobbyMenuStage lStage = lMatch.vStage = LobbyPart<LobbyMenuStage>(lMatch.gameObject, "LobbyMenuStage");
 		lStage.vEnableType = ButtonEnableAlarm.E_ENABLE_TYPE.E_POPUP_FLOW;
 		lStage.vContents = new LobbyMenuStage.LobbyMenuStageContents();
 		lStage.vContents.StagePrefab = (PvpLobbyStageInfo)Resources.Load("Prefabs0/Lobby/StagePortrait", typeof(PvpLobbyStageInfo));
+		if (lStage.vContents.StagePrefab.vTopUserInfo != null) Object.DestroyImmediate(lStage.vContents.StagePrefab.vTopUserInfo.gameObject);
 		lStage.stageModelRoot = (GameObject)Resources.Load("Prefabs0/Lobby/StageModelRoot", typeof(GameObject));
+		StageModelRoot lModel = lStage.stageModelRoot.GetComponent<StageModelRoot>();
+		if (lModel.pvpLobbyStageInfo != null) Object.DestroyImmediate(lModel.pvpLobbyStageInfo.gameObject);
 		lMatch.vSelectStageLists = new List<GameObject> { lStage.gameObject };
 
 		GameObject lSelectRoot = LobbyPart(lMatch.gameObject, "SelectCharacter");
@@ -69,12 +82,14 @@ public static partial class Scenes
 		lSelect.vSelectCharacterPrefab = (LobbyCharacterSelectItem)Resources.Load("Prefabs0/Lobby/CharacterSelectItem", typeof(LobbyCharacterSelectItem));
 		lSelect.vIconRootList = new List<GameObject>();
 		for (int i = 0; i < 5; i++) lSelect.vIconRootList.Add(LobbyPart(lSelect.gameObject, "IconRoot" + i));
+		lSelect.vUpgradeGaugeInfo = new MenuCharacterInfoUpgradeGauge { vFactor = LobbyPart<Text>(lSelect.gameObject, "vFactor").gameObject };
 		lSelect.vNameTagList = new List<Sprite>();
 		for (int i = 0; i < 4; i++) lSelect.vNameTagList.Add(new Sprite());
 		GameObject lSelect3D = LobbyPart(lSelectRoot, "Select3D");
 		lSelect3D.SetActive(false);
 		lMatch.vSelectCharacterLists = new List<GameObject> { lSelectRoot, LobbyPart(lSelectRoot, "SelectTop"), lSelect3D };
 		LobbyShop(lCanvas);
+		LobbyRewards(lMgr);
 	}
 
 	/// A lobby menu panel other than the main one: inactive until its under-button slides it in.

@@ -144,6 +144,7 @@ public partial class StandInServer
 			r["character"] = new J { ["list"] = a.Characters.Select(CharJ).ToList<object>() };
 			r["tutorials"] = Tutorials(a);
 			r["quests"] = QuestList(a);
+			r["updated_quests"] = a.Quests.Where(q => q.Complete > 0 && q.Reward == 0).Select(QuestJ).ToList<object>();
 			r["accs"] = new J { ["list"] = a.Accessories.Select(AccJ).ToList<object>() };
 			r["shop"] = Shop(a);
 			r["dailyReward"] = Daily(a);
@@ -309,7 +310,7 @@ public partial class StandInServer
 		{
 			Row r = Tables.Rows(sQuestTables).FirstOrDefault(x => x.I("ID") == q.Id);
 			int v = r == null ? 0 : r.I("RewardValue");
-			if (r != null && r.I("RewardType") == 1) lDiamond += v; else lGold += v;
+			if (r != null && (r.I("RewardType") == 1 || r.S("RewardType") == "DIAMOND")) lDiamond += v; else lGold += v;
 			q.Reward = 1;
 		}
 		a.Gold += lGold;
@@ -372,7 +373,7 @@ public partial class StandInServer
 
 	J FreeCharges(Account a)
 	{
-		return new J { ["time_zone_offset"] = a.TimeZoneOffset, ["list"] = a.FreeCharges.Select(c => (object)new J { ["free_reward_type"] = c.Type, ["today_count"] = c.TodayCount, ["recv_date"] = D(c.RecvDate) }).ToList() };
+		return new J { ["time_zone_offset"] = a.TimeZoneOffset, ["list"] = a.FreeCharges.Select(c => (object)new J { ["free_reward_type"] = c.Type, ["today_count"] = Today(a, c.Last) ? c.TodayCount : 0, ["recv_date"] = D(c.RecvDate) }).ToList() };
 	}
 
 	J FreeCharge(Account a, Dictionary<string, string> f)
@@ -382,10 +383,11 @@ public partial class StandInServer
 		if (s == null) return E(cBadFreeCharge);
 		FreeCharge c = a.FreeCharges.FirstOrDefault(x => x.Type == lType);
 		if (c == null) a.FreeCharges.Add(c = new FreeCharge { Type = lType, RecvDate = DateTime.UnixEpoch });
-		if (!Today(a, c.RecvDate) && c.RecvDate <= DateTime.UtcNow) c.TodayCount = 0;
+		if (!Today(a, c.Last)) c.TodayCount = 0;
 		int lLimit = s.I("today_limit_count");
 		if (c.RecvDate > DateTime.UtcNow || lLimit > 0 && c.TodayCount >= lLimit) return E(cFreeChargeDate);
 		c.TodayCount++;
+		c.Last = DateTime.UtcNow;
 		J r = new J { ["free_reward_type"] = lType, ["resultValue"] = 1 };
 		if (lType == 0)
 		{
@@ -404,6 +406,9 @@ public partial class StandInServer
 			if (s.I("reward_type") == 0) a.Gold += lAdd; else a.Diamond += lAdd;
 			r["addValue"] = lAdd;
 		}
+		// The client waits for recv_date; once the day's count is used up that is the next day.
+		DateTime lNextDay = DateTime.UtcNow.AddMinutes(a.TimeZoneOffset).Date.AddDays(1).AddMinutes(-a.TimeZoneOffset);
+		if (lLimit > 0 && c.TodayCount >= lLimit && c.RecvDate < lNextDay) c.RecvDate = lNextDay;
 		r["recv_date"] = D(c.RecvDate);
 		r["today_count"] = c.TodayCount;
 		return r;
@@ -657,6 +662,8 @@ public partial class StandInServer
 		bool lCash = I(f, "upgrade_type") == 1;
 		Row p = Tables.Find(lCash ? "UpgradePriceCashCSV" : "UpgradePriceGoldCSV", "CharNo", c.Number);
 		int lPrice = p == null ? -1 : p.I(-1, "Price_" + lLevel, "Level_" + lLevel, "Price" + lLevel);
+		string[] lPrices = p == null ? new string[0] : p.S("Price").Split('|');
+		if (lPrice < 0 && lPrices[0].Length > 0 && lLevel < 10) lPrice = int.Parse(lPrices[Math.Min(lLevel, lPrices.Length - 1)]);
 		if (lPrice < 0) return E(cMaxUpgrade);
 		if (!Pay(a, lCash ? 1 : 0, lPrice)) return E(lCash ? cNotEnoughDiamond : cNotEnoughGold);
 		switch (lLevel % 5) { case 0: c.Jump++; break; case 1: c.Spring++; break; case 2: c.SkillA++; break; case 3: c.SkillB++; break; default: c.Delay++; break; }

@@ -1,5 +1,6 @@
 // Stand-in for Unity's Resources folder (the output's Resources/: text files as TextAsset, <path>.prefab as GameObject
-// listing the root's component type names one a line, each optionally followed by array sizes `field=N` or prefab references `field=Path`), TextAsset, AssetBundle and Caching.
+// listing the root's component type names one a line, each optionally followed by array sizes `field=N` or prefab references `field=Path`;
+// a line `@vA.vB Type ...` adds or sizes a component on the placeholder that the fields vA.vB lead to), TextAsset, AssetBundle and Caching.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -43,7 +44,7 @@ namespace UnityEngine
 			if (sCache.TryGetValue(pPath, out o)) return o;
 			string lFull = Path.Combine(Root, pPath);
 			string lDir = Path.GetDirectoryName(lFull);
-			if (File.Exists(lFull + ".prefab")) o = Engine.LoadPrefab(Path.GetFileName(pPath), File.ReadAllLines(lFull + ".prefab"));
+			if (File.Exists(lFull + ".prefab")) o = Engine.LoadPrefab(pPath, File.ReadAllLines(lFull + ".prefab"));
 			else if (Directory.Exists(lDir))
 			{
 				string lFile = Directory.GetFiles(lDir, Path.GetFileName(pPath) + ".*").FirstOrDefault();
@@ -77,7 +78,12 @@ namespace UnityEngine
 
 	public static partial class Engine
 	{
-		static void ResetResources() { Resources.Clear(); }
+		static Dictionary<string, Action<GameObject>> sPrefabs = new Dictionary<string, Action<GameObject>>();
+		static void ResetResources() { Resources.Clear(); sPrefabs.Clear(); }
+
+		/// The start's part of a prefab that its file cannot list (children, arrays, values): pBuild runs on the root once its
+		/// components are added, before the placeholders are filled; objects it makes belong to the prefab.
+		public static void RegisterPrefab(string pPath, Action<GameObject> pBuild) { sPrefabs[pPath] = pBuild; }
 
 		internal static GameObject NewAssetObject(string pName)
 		{
@@ -86,8 +92,21 @@ namespace UnityEngine
 			try { return new GameObject(pName); } finally { sCreatingAsset = lWas; }
 		}
 
-		internal static GameObject LoadPrefab(string pName, string[] pLines)
+		/// The object a chain of serialised fields (`vA.vB`) of the prefab's components leads to.
+		static GameObject ChildOf(GameObject pRoot, string pPath)
 		{
+			object o = pRoot;
+			foreach (string f in pPath.Split('.'))
+			{
+				GameObject g = o as GameObject ?? (o as Component)?.mGameObject;
+				o = g?.mComponents.Select(c => c.GetType().GetField(f)?.GetValue(c)).FirstOrDefault(v => v != null);
+			}
+			return o as GameObject ?? (o as Component)?.mGameObject;
+		}
+
+		internal static GameObject LoadPrefab(string pPath, string[] pLines)
+		{
+			string pName = Path.GetFileName(pPath);
 			GameObject g = NewAssetObject(pName);
 			sLoadDepth++;
 			try
@@ -95,9 +114,18 @@ namespace UnityEngine
 				foreach (string lLine in pLines.Select(x => x.Trim()).Where(x => x.Length > 0))
 				{
 					string[] w = lLine.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+					GameObject h = g;
+					if (w[0].StartsWith("@"))
+					{
+						FillTree(new List<GameObject> { g });
+						h = ChildOf(g, w[0].Substring(1));
+						w = w.Skip(1).ToArray();
+					}
 					Type t = FindType(w[0]);
-					if (t == null) { Debug.LogError("Prefab " + pName + ": no component type " + w[0]); continue; }
-					Component c = g.AddComponent(t);
+					if (t == null || h == null) { Debug.LogError("Prefab " + pName + ": no component type " + w[0]); continue; }
+					Component c = h == g ? g.AddComponent(t) : h.ComponentOf(t) ?? h.AddComponent(t);
+					if (h != g) foreach (System.Reflection.FieldInfo f in t.GetFields())
+						if (f.GetValue(c) == null && typeof(Component).IsAssignableFrom(f.FieldType) && h.ComponentOf(f.FieldType) != null) f.SetValue(c, h.ComponentOf(f.FieldType));
 					foreach (string lSize in w.Skip(1))
 					{
 						string[] f = lSize.Split('=');
@@ -111,6 +139,9 @@ namespace UnityEngine
 						lField.SetValue(c, l);
 					}
 				}
+				Action<GameObject> lBuild;
+				bool lWas = sCreatingAsset;
+				if (sPrefabs.TryGetValue(pPath, out lBuild)) { sCreatingAsset = true; try { lBuild(g); } finally { sCreatingAsset = lWas; } }
 				FillTree(new List<GameObject> { g });
 			}
 			finally { sLoadDepth--; }
