@@ -60,7 +60,9 @@ public static partial class Scenes
 
 		BoxRewardOpenMgr lBox = pCanvas.GetComponentsInChildren<BoxRewardOpenMgr>(true)[0];
 		lBox.vLinePos = new GameObject[2];
-		for (int i = 0; i < 2; i++) lBox.vLinePos[i] = LobbyPart<HorizontalLayoutGroup>(lBox.gameObject, "LinePos" + i).gameObject;
+		lBox.vLineRoot = LobbyPart<VerticalLayoutGroup>(lBox.gameObject, "LineRoot").gameObject;
+		lBox.vLineRoot.SetActive(false);
+		for (int i = 0; i < 2; i++) lBox.vLinePos[i] = LobbyPart<HorizontalLayoutGroup>(lBox.vLineRoot, "LinePos" + i).gameObject;
 		lBox.vActiveObjects = new[] { LobbyPart(lBox.gameObject, "BoxScreen") };
 	}
 

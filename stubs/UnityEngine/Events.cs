@@ -13,6 +13,13 @@ namespace UnityEngine.Events
 		public void AddListener(UnityAction call) { mCalls.Add(call); }
 		public void RemoveListener(UnityAction call) { mCalls.Remove(call); }
 		public void Invoke() { foreach (UnityAction a in mCalls.ToArray()) a(); }
+
+		/// A listener on a component inside a copied prefab acts as its persistent call: the copy calls the copy's component.
+		internal void CopyCalls(UnityEvent pTo, Dictionary<Object, Object> pMap)
+		{
+			foreach (UnityAction a in mCalls)
+				if (a.Target is Object o && pMap.TryGetValue(o, out Object m)) pTo.mCalls.Add((UnityAction)System.Delegate.CreateDelegate(typeof(UnityAction), m, a.Method));
+		}
 	}
 
 	public abstract class UnityEvent<T0>

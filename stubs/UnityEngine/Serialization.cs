@@ -70,7 +70,10 @@ namespace UnityEngine
 				lCopy = CloneTree(lSource, null, lMap);
 				lCopy.mName = lSource.mName + "(Clone)";
 				foreach (KeyValuePair<Object, Object> p in lMap.ToList())
+				{
 					if (p.Key is Component) CopyFields(p.Key, p.Value, lMap, 0);
+					if (p.Key is UI.Button b) b.onClick.CopyCalls(((UI.Button)p.Value).onClick, lMap);
+				}
 			}
 			finally { sLoadDepth--; sCreatingAsset = lWasAsset; }
 			if (pPose) { lCopy.mTransform.position = pPosition; lCopy.mTransform.rotation = pRotation; }
