@@ -103,7 +103,7 @@ public static class Program
 		return 0;
 	}
 
-	/// `server played [GOLD DIAMONDS]`: this device's guest account on this server, made now as a player who has played
+	/// `server played [GOLD DIAMONDS [CRAFTPOINTS]]`: this device's guest account on this server, made now as a player who has played
 	/// (tutorial matches won, tutorials cleared) unless it exists, as the tests' fixture sets it up; optionally its money.
 	static bool Played(string[] pArgs)
 	{
@@ -117,8 +117,12 @@ public static class Program
 			foreach (int t in new System.Collections.Generic.List<int>(a.Tutorials.Keys)) a.Tutorials[t] = 1;
 			sServer.Accounts.Add(a);
 		}
-		lock (a) if (pArgs.Length == 3) { a.Gold = int.Parse(pArgs[1]); a.Diamond = int.Parse(pArgs[2]); }
-		Console.WriteLine("[server] account " + a.Id + ": played, gold " + a.Gold + ", diamonds " + a.Diamond);
+		lock (a)
+		{
+			if (pArgs.Length > 2) { a.Gold = int.Parse(pArgs[1]); a.Diamond = int.Parse(pArgs[2]); }
+			if (pArgs.Length > 3) a.CraftPoint = int.Parse(pArgs[3]);
+		}
+		Console.WriteLine("[server] account " + a.Id + ": played, gold " + a.Gold + ", diamonds " + a.Diamond + ", craft points " + a.CraftPoint);
 		return true;
 	}
 }
