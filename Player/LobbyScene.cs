@@ -54,7 +54,15 @@ public static partial class Scenes
 		c.vMenuPanel.Add(LobbyPanel<LobbyMenuShop>(lPanels, "LobbyMenuShop").gameObject);
 		LobbyMenuMatch lMatch = LobbyPart<LobbyMenuMatch>(lPanels, "LobbyMenuMatch");
 		c.vMenuPanel.Add(lMatch.gameObject);
-		c.vMenuPanel.Add(LobbyPanel<LobbyMenuCharacter>(lPanels, "LobbyMenuCharacter").gameObject);
+		LobbyMenuCharacter lCharacter = LobbyPanel<LobbyMenuCharacter>(lPanels, "LobbyMenuCharacter");
+		c.vMenuPanel.Add(lCharacter.gameObject);
+		lCharacter.vUpgradeSuccess = LobbyPart<UpgradeSuccess>(lCharacter.gameObject, "UpgradeSuccess");
+		lCharacter.vUpgradeFail = LobbyPart<UpgradeFail>(lCharacter.gameObject, "UpgradeFail");
+		foreach (UpgradeCharacter u in new UpgradeCharacter[] { lCharacter.vUpgradeSuccess, lCharacter.vUpgradeFail })
+		{
+			u.vCutScene = new Image[4];
+			u.gameObject.SetActive(false);
+		}
 		c.vMenuPanel.Add(LobbyPanel<LobbyMenuAccGachaCraft>(lPanels, "LobbyMenuAccGachaCraft").gameObject);
 
 		LobbyMenuStage lStage = lMatch.vStage = LobbyPart<LobbyMenuStage>(lMatch.gameObject, "LobbyMenuStage");
@@ -74,6 +82,7 @@ public static partial class Scenes
 		lSelect.vSelectCharacterPrefab = (LobbyCharacterSelectItem)Resources.Load("Prefabs0/Lobby/CharacterSelectItem", typeof(LobbyCharacterSelectItem));
 		lSelect.vIconRootList = new List<GameObject>();
 		for (int i = 0; i < 5; i++) lSelect.vIconRootList.Add(LobbyPart(lSelect.gameObject, "IconRoot" + i));
+		lSelect.vUpgradeGaugeInfo = new MenuCharacterInfoUpgradeGauge { vFactor = LobbyPart<Text>(lSelect.gameObject, "vFactor").gameObject };
 		lSelect.vNameTagList = new List<Sprite>();
 		for (int i = 0; i < 4; i++) lSelect.vNameTagList.Add(new Sprite());
 		GameObject lSelect3D = LobbyPart(lSelectRoot, "Select3D");

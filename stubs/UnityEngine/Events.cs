@@ -13,11 +13,12 @@ namespace UnityEngine.Events
 		public void AddListener(UnityAction call) { mCalls.Add(call); }
 		public void RemoveListener(UnityAction call) { mCalls.Remove(call); }
 		public void Invoke() { foreach (UnityAction a in mCalls.ToArray()) a(); }
-		/// Instantiate's copy of a prefab's calls (Unity's persistent calls): a call on an object of the copied tree calls its copy.
-		internal void CopyTo(UnityEvent pTo, System.Func<Object, Object> pCopyOf)
+
+		/// A listener on a component inside a copied prefab acts as its persistent call: the copy calls the copy's component.
+		internal void CopyCalls(UnityEvent pTo, Dictionary<Object, Object> pMap)
 		{
 			foreach (UnityAction a in mCalls)
-				pTo.mCalls.Add(a.Target is Object o && pCopyOf(o) != o ? (UnityAction)System.Delegate.CreateDelegate(typeof(UnityAction), pCopyOf(o), a.Method) : a);
+				if (a.Target is Object o && pMap.TryGetValue(o, out Object m)) pTo.mCalls.Add((UnityAction)System.Delegate.CreateDelegate(typeof(UnityAction), m, a.Method));
 		}
 	}
 
