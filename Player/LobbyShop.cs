@@ -64,6 +64,7 @@ public static partial class Scenes
 		lBox.vLineRoot.SetActive(false);
 		for (int i = 0; i < 2; i++) lBox.vLinePos[i] = LobbyPart<HorizontalLayoutGroup>(lBox.vLineRoot, "LinePos" + i).gameObject;
 		lBox.vActiveObjects = new[] { LobbyPart(lBox.gameObject, "BoxScreen") };
+		lBox.SetTreasureBoxActive(false);
 	}
 
 	/// The item name of a shop prefab is a localised text.

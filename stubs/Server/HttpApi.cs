@@ -770,7 +770,12 @@ public partial class StandInServer
 		if (lType == 0) { Character c = new Character { Number = lCharNo }; a.Characters.Add(c); lChar = CharJ(c); }
 		else if (lType == 1) lAddGold = lCount;
 		else if (lType == 2) lAddDiamond = lCount;
-		else if (lType == 3) lPackage = OpenBox(a, Tables.Find("BoxRewardCSV", "Box_Id", ShopIdx(r)));
+		else if (lType == 3)
+		{
+			// The client takes a package's diamond price off as the box's spendValue.
+			lPackage = OpenBox(a, Tables.Find("BoxRewardCSV", "Box_Id", ShopIdx(r)));
+			lPackage["spendValue"] = lPayType == 1 ? lPrice : 0;
+		}
 		else
 		{
 			// RandomBoxCSV: the row with the highest BuyCount not above the earlier purchases.

@@ -2,27 +2,134 @@ using StandIn;
 using UnityEngine;
 using Xunit;
 
+/// Jobs 22-30: the shop and the accessories, from the lobby of an account that has played.
 public class ShopJobsTests
 {
-	// Opens the lobby's shop panel through its under-button.
-	static void OpenShop()
+	/// The lobby of an account that has played (both tutorial wins) with the given money; then the panel pPanel.
+	static Account Lobby(string pPanel, int pGold, int pDiamond, int pCraftPoint = 0)
 	{
+		Account a = TestGame.RunToLobby(x => { x.Gold = pGold; x.Diamond = pDiamond; x.CraftPoint = pCraftPoint; x.TutorialWinCount = 2; });
 		Engine.RunFor(3f);
+		Engine.Click("PVPLobbyMgr.LobbyButtonAction", pPanel);
+		Engine.RunFor(1f);
+		return a;
+	}
+
+	static void Run(params string[] pClicks)
+	{
+		foreach (string c in pClicks) { Assert.True(Engine.Click(c, null), c); Engine.RunFor(0.2f); }
+		Engine.RunFor(1.5f);
+	}
+
+	static string PopupMessage() { return Object.FindObjectOfType<CommonPopup>()?.vMessageLabel.text; }
+
+	[Fact]
+	public void Job22BuyWithGoldAndDiamonds()
+	{
+		Account a = Lobby("Shop", 5000, 150);
+		Assert.True(Engine.Press("ShopGold0"));
+		Run("PurchaseGoldDiaPopup.OnClickPurchase");
+		Assert.Equal(6000, a.Gold);
+		Assert.Equal(140, a.Diamond);
+		Assert.True(Engine.Press("ShopCharacter0"));
+		Run("PurchaseCharPopup.OnClickPurchase");
+		Assert.Equal(40, a.Diamond);
+		Assert.NotNull(a.GetCharacter(2001));
+		Assert.NotNull(GameManager.main.vUserData.GetUnlockedCharacter(2001));
+		Assert.Equal("Character purchased.", PopupMessage());
+		Run("CommonPopup.OnClickedOk");
 		Engine.Click("PVPLobbyMgr.LobbyButtonAction", "Shop");
 		Engine.RunFor(1f);
+		Assert.True(Engine.Press("ShopPackage0"));
+		Run("PurchasePackagePopup.OnClickPurchase");
+		Assert.True(a.Gold > 6000 && a.Diamond >= 10);
+		Assert.Equal(a.Gold, GameManager.main.vUserData.aGold);
+		Assert.Equal(a.Diamond, GameManager.main.vUserData.aTotalCash);
+		Assert.NotNull(GameObject.Find("BoxScreen"));
+
+		// Refused: 10 diamonds left for the 50 of the gold chest; the client sends nothing and offers the shop.
+		int lDiamond = a.Diamond;
+		Assert.True(Engine.Press("ShopGold1"));
+		Run("PurchaseGoldDiaPopup.OnClickPurchase");
+		Assert.Equal(lDiamond, a.Diamond);
+		Assert.NotNull(Object.FindObjectOfType<GotoShopPopup>());
 	}
 
 	[Fact]
-	public void Job22BuyGoldWithDiamonds()
+	public void Job23RealMoneyPurchaseUnpaid()
 	{
-		Account a = TestGame.RunToLobby(x => { x.Gold = 5000; x.Diamond = 115; });
-		OpenShop();
-		Assert.True(Engine.Press("ShopGold0"));
-		Engine.RunFor(0.5f);
-		Assert.True(Engine.Click("PurchaseGoldDiaPopup.OnClickPurchase", null));
-		Engine.RunFor(2f);
-		Assert.Equal(6000, a.Gold);
-		Assert.Equal(105, a.Diamond);
-		Assert.Equal(6000, GameManager.main.vUserData.aGold);
+		Account a = Lobby("Shop", 5000, 40);
+		Assert.True(Engine.Press("ShopDiamond0"));
+		Run("PurchaseGoldDiaPopup.OnClickPurchase");
+		Assert.Equal(40, a.Diamond);
+		Assert.Equal(40, GameManager.main.vUserData.aTotalCash);
+		Assert.Equal("The payment failed.", PopupMessage());
+	}
+
+	[Fact]
+	public void Job24SpecialOfferStartPackageRandomOffer()
+	{
+		Account a = Lobby("Shop", 5000, 100);
+		Engine.Click("PVPLobbyMgr.OnClickSpecialOffer", "Gold");
+		Run("SpecialOfferItem.OnClickPurchase");
+		Assert.Equal("The payment failed.", PopupMessage());
+		Run("CommonPopup.OnClickedOk", "SpecialOfferPopup.OnClickDestroy", "PVPLobbyMgr.OnClickStartPackage", "StartPackageItem.OnClickPurchase");
+		Assert.Equal("The payment failed.", PopupMessage());
+		Assert.Equal(5000, a.Gold);
+		Run("CommonPopup.OnClickedOk", "StartPackageNewPopup.OnClickDestroy", "ShopRandomOfferItem.OnClickPurchase");
+		Assert.True(a.Gold >= 6000 && a.Diamond >= 80);
+		Assert.Equal(a.Gold, GameManager.main.vUserData.aGold);
+		Assert.Equal(a.Diamond, GameManager.main.vUserData.aTotalCash);
+		Assert.NotNull(Object.FindObjectOfType<ShopOfferRewardPopup>());
+	}
+
+	[Fact]
+	public void Job25AccessoryGachaWithBoxOpening()
+	{
+		Account a = Lobby("Accessory", 5000, 100);
+		Assert.True(Engine.Press("AccGachaButton0"));
+		Run("CostPopup.OnClickOK");
+		Assert.Equal(4000, a.Gold);
+		Assert.Single(a.Accessories);
+		Assert.True(GameManager.main.vUserData.aAccDic.ContainsKey(a.Accessories[0].Sn));
+		Assert.NotNull(GameObject.Find("BoxScreen"));
+		// The box's animation events and the player's taps.
+		Run("TreasureBoxAnimController.OnFirstAutoAction", "BoxRewardOpenItem.StopItemAnimation", "BoxRewardOpenItem.ItemInfoAnimation",
+			"BoxRewardOpenMgr.OnClickNextReward", "TreasureBoxAnimController.OnMoveDownEnd", "BoxRewardOpenMgr.OnClickNextReward", "TreasureBoxAnimController.OnOutEnd");
+		Assert.Null(GameObject.Find("BoxScreen"));
+	}
+
+	[Fact]
+	public void Job26CraftAnAccessory()
+	{
+		Account a = Lobby("Accessory", 5000, 100, 50);
+		Run("AccItem.OnClickAccItem", "AccItemSelect.OnClickCraft", "AccCraftDismantlePopup.OnClickCraft", "PayPopup.OnClickAction");
+		Assert.Equal(20, a.CraftPoint);
+		Assert.Single(a.Accessories);
+		Assert.Equal(20, GameManager.main.vUserData.aCraftPoint);
+		Assert.True(GameManager.main.vUserData.aAccDic.ContainsKey(a.Accessories[0].Sn));
+	}
+
+	[Fact]
+	public void Job27DismantleOneAndSeveral()
+	{
+		Account a = TestGame.RunToLobby(x =>
+		{
+			x.TutorialWinCount = 2;
+			for (int i = 0; i < 3; i++) x.Accessories.Add(new Accessory { Sn = x.NextAccSn++, Id = 1202001 });
+		});
+		Engine.RunFor(3f);
+		Engine.Click("PVPLobbyMgr.LobbyButtonAction", "Accessory");
+		Engine.RunFor(1f);
+		Run("AccItem.OnClickAccItem", "AccItemSelect.OnClickCraft", "AccCraftDismantlePopup.OnClickDismantle", "PayPopup.OnClickAction");
+		Assert.Equal(2, a.Accessories.Count);
+		Assert.Equal(15, a.CraftPoint);
+		Run("AccItem.OnClickAccItem", "AccItemSelect.OnClickCraft", "AccCraftDismantlePopup.OnClickDismantleAll");
+		Assert.True(Engine.Press("vRare"));
+		Run("AccDismantleMultiPopup.OnClickDismantleAll");
+		Assert.Empty(a.Accessories);
+		Assert.Equal(45, a.CraftPoint);
+		Assert.Empty(GameManager.main.vUserData.aAccDic);
+		Assert.Equal(45, GameManager.main.vUserData.aCraftPoint);
 	}
 }
