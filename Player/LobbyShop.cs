@@ -55,6 +55,9 @@ public static partial class Scenes
 		lCraft.vCharSection = new AccCraftContentPanel.AccCharacterSection { vCharAccPanel = CharAccPanel(lCraft.gameObject, lTemplates) };
 		lAcc.vTabContents = new[] { lGacha.gameObject, lCraft.gameObject };
 
+		AccItem lAccItem = (AccItem)Resources.Load("Prefabs0/Accessory/AccItem", typeof(AccItem));
+		lAccItem.vButton.onClick.AddListener(lAccItem.OnClickAccItem);
+
 		LobbyMenuSelectCharacter lSelect = pCanvas.GetComponentsInChildren<LobbyMenuSelectCharacter>(true)[0];
 		lSelect.vAccessory = CharAccPanel(lSelect.gameObject, lTemplates);
 

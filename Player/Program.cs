@@ -103,7 +103,7 @@ public static class Program
 		return 0;
 	}
 
-	/// `server played [GOLD DIAMONDS [CRAFTPOINTS]]`: this device's guest account on this server, made now as a player who has played
+	/// `server played [GOLD DIAMONDS [CRAFTPOINTS [LEVEL]]]`: this device's guest account on this server, made now as a player who has played
 	/// (tutorial matches won, tutorials cleared) unless it exists, as the tests' fixture sets it up; optionally its money.
 	static bool Played(string[] pArgs)
 	{
@@ -121,6 +121,7 @@ public static class Program
 		{
 			if (pArgs.Length > 2) { a.Gold = int.Parse(pArgs[1]); a.Diamond = int.Parse(pArgs[2]); }
 			if (pArgs.Length > 3) a.CraftPoint = int.Parse(pArgs[3]);
+			if (pArgs.Length > 4) foreach (StandIn.Character c in a.Characters) c.Jump = c.Spring = c.SkillA = c.SkillB = c.Delay = int.Parse(pArgs[4]);
 		}
 		Console.WriteLine("[server] account " + a.Id + ": played, gold " + a.Gold + ", diamonds " + a.Diamond + ", craft points " + a.CraftPoint);
 		return true;

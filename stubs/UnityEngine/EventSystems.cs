@@ -104,7 +104,10 @@ namespace UnityEngine
 		{
 			GameObject g = GameObject.Find(pName);
 			InputField f = g == null ? null : g.GetComponent<InputField>();
-			if (f == null) return false;
+			Dropdown d = g == null ? null : g.GetComponent<Dropdown>();
+			int lOption = d == null ? -1 : d.options.FindIndex(o => o.mText == pText);
+			if (lOption >= 0) Guard(() => d.value = lOption);
+			if (f == null) return lOption >= 0;
 			Guard(() => { f.text = pText; f.onEndEdit.Invoke(f.text); });
 			return true;
 		}
