@@ -55,6 +55,9 @@ public static partial class Scenes
 		lCraft.vCharSection = new AccCraftContentPanel.AccCharacterSection { vCharAccPanel = CharAccPanel(lCraft.gameObject, lTemplates) };
 		lAcc.vTabContents = new[] { lGacha.gameObject, lCraft.gameObject };
 
+		AccItem lAccItem = (AccItem)Resources.Load("Prefabs0/Accessory/AccItem", typeof(AccItem));
+		lAccItem.vButton.onClick.AddListener(lAccItem.OnClickAccItem);
+
 		LobbyMenuSelectCharacter lSelect = pCanvas.GetComponentsInChildren<LobbyMenuSelectCharacter>(true)[0];
 		lSelect.vAccessory = CharAccPanel(lSelect.gameObject, lTemplates);
 
@@ -64,6 +67,7 @@ public static partial class Scenes
 		lBox.vLineRoot.SetActive(false);
 		for (int i = 0; i < 2; i++) lBox.vLinePos[i] = LobbyPart<HorizontalLayoutGroup>(lBox.vLineRoot, "LinePos" + i).gameObject;
 		lBox.vActiveObjects = new[] { LobbyPart(lBox.gameObject, "BoxScreen") };
+		lBox.SetTreasureBoxActive(false);
 	}
 
 	/// The item name of a shop prefab is a localised text.
