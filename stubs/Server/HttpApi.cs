@@ -159,6 +159,11 @@ public partial class StandInServer
 		}
 	}
 
+	// The quest table names its category and type; the client reads them as JumpQuestSpec's enum values.
+	static readonly string[] sQuestCategories = { "Daily", "Achievement" };
+	static readonly string[] sQuestTypes = { "Win", "WinningStreak", "AccumHeight", "AccumAchieveHeight", "AccumReward", "UpdateCharacter", "Quest_Complete" };
+	static int Named(Row q, string pCol, string[] pNames) { int i = Array.IndexOf(pNames, q.S(pCol)); return i >= 0 ? i : q.I(pCol); }
+
 	public Account NewAccount(Dictionary<string, string> f)
 	{
 		Account a = new Account { PlatformId = F(f, "id"), Platform = F(f, "platform", "guest"), Country = F(f, "country", "kr") };
@@ -169,7 +174,7 @@ public partial class StandInServer
 		a.Characters.Add(new Character { Number = a.SelectedChar });
 		foreach (int t in sTutorialIds) a.Tutorials[t] = 0;
 		foreach (Row q in Tables.Rows(sQuestTables))
-			a.Quests.Add(new Quest { Id = q.I("ID"), Category = q.I("Category"), Type = q.I("Type"),
+			a.Quests.Add(new Quest { Id = q.I("ID"), Category = Named(q, "Category", sQuestCategories), Type = Named(q, "Type", sQuestTypes),
 				Group = q.I("Group"), Goal = q.I("ConditionCount", 1) });
 		for (int l = 0; l < 3; l++) a.Boxes.Add(new BoxLine { LineId = l });
 		foreach (Row d in Tables.Rows(sDailyTables))

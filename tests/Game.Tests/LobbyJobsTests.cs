@@ -284,4 +284,18 @@ public class LobbyJobsTests
 		Assert.Equal(1100, GameManager.main.vUserData.aGold);
 		Assert.Equal(1, GameManager.main.vUserData.GetQuest(1000).aRewarded);
 	}
+
+	[Fact]
+	public void Job19AchievementRewardPaysAndShowsTheNextStep()
+	{
+		Account a = Lobby(x => { x.Gold = 1000; Quest q = x.GetQuest(3001); q.Count = 10; q.Complete = 1; });
+		Assert.True(Engine.Click("PVPLobbyMgr.OnClickAchievement", null));
+		Engine.RunFor(0.3f);
+		Assert.NotNull(GameObject.Find("3001"));
+		Assert.True(Engine.Click("QuestAchivementItem.OnClickGetReward", null));
+		Assert.True(Engine.RunUntil(() => GameObject.Find("3002") != null, 5f));
+		Assert.Equal(1500, a.Gold);
+		Assert.Equal(1500, GameManager.main.vUserData.aGold);
+		Assert.Null(GameObject.Find("3001"));
+	}
 }
