@@ -298,4 +298,35 @@ public class LobbyJobsTests
 		Assert.Equal(1500, GameManager.main.vUserData.aGold);
 		Assert.Null(GameObject.Find("3001"));
 	}
+
+	/// The server account of this machine's Facebook user, signed out, made now as a player past the tutorial unless it exists.
+	static Account FacebookAccount()
+	{
+		Facebook.Unity.FB.LogInWithReadPermissions();
+		string lMember = null;
+		BribevelPlus.Unity.PPPlugController.Instance.Login("FACEBOOK", Facebook.Unity.AccessToken.CurrentAccessToken.UserId, (pOk, pId) => lMember = pId);
+		Facebook.Unity.FB.LogOut();
+		Account a = TestGame.Server.Accounts.ByPlatformId(lMember);
+		if (a != null) { a.SessionId = null; a.SocketOnline = false; return a; }
+		a = TestGame.Server.NewAccount(new System.Collections.Generic.Dictionary<string, string> { { "id", lMember }, { "platform", "facebook" } });
+		a.TutorialWinCount = 3;
+		foreach (int t in new System.Collections.Generic.List<int>(a.Tutorials.Keys)) a.Tutorials[t] = 1;
+		return TestGame.Server.Accounts.Add(a);
+	}
+
+	[Fact]
+	public void Job05FacebookLoginReachesTheLobbyWithThatAccount()
+	{
+		TestGame.Start();
+		PlayerPrefs.SetInt("isPlayed", 1);
+		Account a = FacebookAccount();
+		a.Gold = 4321;
+		Engine.LoadFirstScene("Launch");
+		Assert.True(Engine.RunUntil(() => GameObject.Find("FaceBookButton") != null, 15f));
+		Engine.Press("FaceBookButton");
+		Assert.True(TestGame.RunToScene("BattleLobby"));
+		Assert.Equal(GamePlatformProtocol.PLATFORM_TYPE.FACEBOOK, GameManager.main.aPlatformType);
+		Assert.Equal(a.Id, GameManager.main.aAccountGuid);
+		Assert.Equal(4321, GameManager.main.vUserData.aGold);
+	}
 }
