@@ -329,4 +329,45 @@ public class LobbyJobsTests
 		Assert.Equal(a.Id, GameManager.main.aAccountGuid);
 		Assert.Equal(4321, GameManager.main.vUserData.aGold);
 	}
+
+	[Fact]
+	public void Job07LinkingAFacebookUserWithItsOwnAccountLetsThePlayerKeepTheGuestOne()
+	{
+		Account lFacebook = FacebookAccount();
+		lFacebook.Gold = 9999;
+		Account a = Lobby(x => x.Gold = 1234);
+		Engine.Press("FreeChargeButton");
+		Engine.RunFor(0.5f);
+		Assert.True(Engine.Click("OfferWallPopup.LoginFaceBook", null));
+		Assert.True(Engine.RunUntil(() => Shown<AccountChoicePopup>() != null, 8f));
+		AccountChoicePopup lChoice = Shown<AccountChoicePopup>();
+		Assert.Equal("9,999", lChoice.vFaceBookInfo.vTextGold.text);
+		Assert.Equal("1,234", lChoice.vGuestInfo.vTextGold.text);
+		lChoice.vFaceBookInfo.vToggle.isOn = false;
+		Engine.Click("AccountChoicePopup.OnClickChoice", null);
+		Assert.True(Engine.RunUntil(() => Shown<AccountCompletePopup>() != null, 3f));
+		Assert.Null(lFacebook.PlatformId);
+		Engine.Click("AccountCompletePopup.OnClickDestroy", null);
+		Assert.True(Engine.RunUntil(() => GameManager.main.aAccountGuid == a.Id && GameManager.main.vUserData.aGold == 1234, 8f));
+		Assert.Equal("facebook", a.Platform);
+		Assert.Equal(GamePlatformProtocol.PLATFORM_TYPE.FACEBOOK, GameManager.main.aPlatformType);
+	}
+
+	[Fact]
+	public void Job07LinkingAFacebookUserWithoutAnAccountLinksTheGuest()
+	{
+		Account lOld = FacebookAccount();
+		string lMember = lOld.PlatformId;
+		TestGame.Server.Accounts.Remove(lOld.Id);
+		Account a = Lobby();
+		Engine.Press("FreeChargeButton");
+		Engine.RunFor(0.5f);
+		Assert.True(Engine.Click("OfferWallPopup.LoginFaceBook", null));
+		Assert.True(Engine.RunUntil(() => GameManager.main.aPlatformType == GamePlatformProtocol.PLATFORM_TYPE.FACEBOOK && Shown<PVPLobbyMgr>() != null, 8f));
+		Engine.RunFor(2f);
+		Assert.Null(Shown<AccountChoicePopup>());
+		Assert.Equal(lMember, a.PlatformId);
+		Assert.Equal("facebook", a.Platform);
+		Assert.Equal(a.Id, GameManager.main.aAccountGuid);
+	}
 }
