@@ -22,11 +22,12 @@ public class RewardJobsTests
 		return w.ToString();
 	}
 
-	/// A player with no attendance left today, so the lobby's entry popups let the lobby be used at once.
+	/// A player with no attendance left today in the lobby, the entry flow's quest popup (if any) closed.
 	static Account Lobby(Action<Account> pSetUp = null)
 	{
 		Account a = TestGame.RunToLobby(x => { foreach (DailyDay d in x.Daily) { d.Received = 1; d.RecvDate = DateTime.UtcNow; } pSetUp?.Invoke(x); });
 		Engine.RunFor(2f);
+		if (Engine.Click("QuestPopup.OnClickDestroy", null)) Engine.RunFor(0.5f);
 		return a;
 	}
 
@@ -60,6 +61,7 @@ public class RewardJobsTests
 		Engine.Click("StageOpenPopup.OnClickDestroy", null);
 		Assert.True(Until(() => a.GetChannel(1).RecvReward == 1 && Find<StageOpenPopup>() == null));
 		Assert.Equal(1050, GameManager.main.vUserData.aGold);
+		Assert.True(Until(() => Find<QuestNotice>().aEnabled));
 
 		GameManager.main.vUserData.SetSpecialOfferMapSpec(JumpMapSpecTable.get.FindSpec(1));
 		GameManager.main.QuitToLobby(true);
