@@ -343,7 +343,7 @@ public class LobbyJobsTests
 		AccountChoicePopup lChoice = Shown<AccountChoicePopup>();
 		Assert.Equal("9,999", lChoice.vFaceBookInfo.vTextGold.text);
 		Assert.Equal("1,234", lChoice.vGuestInfo.vTextGold.text);
-		lChoice.vFaceBookInfo.vToggle.isOn = false;
+		Assert.False(lChoice.vFaceBookInfo.vToggle.isOn);
 		Engine.Click("AccountChoicePopup.OnClickChoice", null);
 		Assert.True(Engine.RunUntil(() => Shown<AccountCompletePopup>() != null, 3f));
 		Assert.Null(lFacebook.PlatformId);
