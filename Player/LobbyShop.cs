@@ -9,6 +9,7 @@ public static partial class Scenes
 {
 	static void LobbyShop(GameObject pCanvas)
 	{
+		Root<Camera>("Main Camera").tag = "MainCamera";
 		GameObject lTemplates = LobbyPart(pCanvas, "ShopTemplates");
 		lTemplates.SetActive(false);
 
@@ -32,7 +33,13 @@ public static partial class Scenes
 		lOfferItem.vTextRemainTime.transform.SetParent(LobbyPart(lOfferItem.gameObject, "RemainTime").transform);
 		KeyText(((SpecialOfferPopup)Resources.Load("Prefabs0/Popup/Popup_SpecialOffer", typeof(SpecialOfferPopup))).vSpeicalOfferItems[0].vOfferReward.vTextRewardInfo);
 		SkillTexts(((PurchaseCharPopup)Resources.Load("Prefabs0/Shop/Popup_PurchaseChar", typeof(PurchaseCharPopup))).vCharacterCommonInfo.vInfoSkill);
-		SkillTexts(((FreeCharacterPopup)Resources.Load("Prefabs0/Popup/Popup_FreeCharacter", typeof(FreeCharacterPopup))).vCharacterCommonInfo.vInfoSkill);
+		FreeCharacterPopup lFree = (FreeCharacterPopup)Resources.Load("Prefabs0/Popup/Popup_FreeCharacter", typeof(FreeCharacterPopup));
+		SkillTexts(lFree.vCharacterCommonInfo.vInfoSkill);
+		TutorialUIControl lFreeTutorial = lFree.GetComponent<TutorialUIControl>();
+		lFreeTutorial.vTutorialID = (int)TUTORIAL_ID.SELECT_FREE_CHARACTER;
+		TutorialPhase lFreePhase = (TutorialPhase)Resources.Load("Prefabs0/Tutorial/TutorialPhase", typeof(TutorialPhase));
+		lFreePhase.camDestination = null;
+		lFreePhase.transform.SetParent(lFreeTutorial.phaseRoot.transform);
 
 		LobbyMenuAccGachaCraft lAcc = pCanvas.GetComponentsInChildren<LobbyMenuAccGachaCraft>(true)[0];
 		AccGachaContentPanel lGacha = LobbyPart<AccGachaContentPanel>(lAcc.gameObject, "AccGachaContent");

@@ -103,8 +103,10 @@ public static class Program
 		return 0;
 	}
 
-	/// `server played [GOLD DIAMONDS [CRAFTPOINTS [LEVEL]]]`: this device's guest account on this server, made now as a player who has played
-	/// (tutorial matches won, tutorials cleared) unless it exists, as the tests' fixture sets it up; optionally its money.
+	/// `server played [gold=N] [diamonds=N] [craft=N] [level=N] [open=TUTORIALID]`: this device's guest account on this
+	/// server, made now as a player who has played (tutorial matches won, tutorials cleared) unless it exists, as the
+	/// tests' fixture sets it up; then its money, craft points, each character's level of each upgrade factor, a
+	/// tutorial step left to do.
 	static bool Played(string[] pArgs)
 	{
 		string lMember = null;
@@ -118,11 +120,16 @@ public static class Program
 			sServer.Accounts.Add(a);
 		}
 		lock (a)
-		{
-			if (pArgs.Length > 2) { a.Gold = int.Parse(pArgs[1]); a.Diamond = int.Parse(pArgs[2]); }
-			if (pArgs.Length > 3) a.CraftPoint = int.Parse(pArgs[3]);
-			if (pArgs.Length > 4) foreach (StandIn.Character c in a.Characters) c.Jump = c.Spring = c.SkillA = c.SkillB = c.Delay = int.Parse(pArgs[4]);
-		}
+			foreach (string p in pArgs)
+			{
+				string[] kv = p.Split('=');
+				int v = kv.Length == 2 ? int.Parse(kv[1]) : 0;
+				if (kv[0] == "gold") a.Gold = v;
+				else if (kv[0] == "diamonds") a.Diamond = v;
+				else if (kv[0] == "craft") a.CraftPoint = v;
+				else if (kv[0] == "level") foreach (StandIn.Character c in a.Characters) c.Jump = c.Spring = c.SkillA = c.SkillB = c.Delay = v;
+				else if (kv[0] == "open") a.Tutorials[v] = 0;
+			}
 		Console.WriteLine("[server] account " + a.Id + ": played, gold " + a.Gold + ", diamonds " + a.Diamond + ", craft points " + a.CraftPoint);
 		return true;
 	}
