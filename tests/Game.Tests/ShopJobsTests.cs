@@ -132,4 +132,68 @@ public class ShopJobsTests
 		Assert.Empty(GameManager.main.vUserData.aAccDic);
 		Assert.Equal(45, GameManager.main.vUserData.aCraftPoint);
 	}
+
+	/// The craft tab filtered to one character (job 29's filter).
+	static void FilterBunny()
+	{
+		Assert.True(Engine.Click("AccCraftContentPanel.OnClickFilter", null));
+		Engine.RunFor(0.5f);
+		Assert.True(Engine.Type("AccFilter(Clone)/vDropDownCharacter", "Bunny"));
+		Run("AccItemFilterPanel.OnClickOK");
+	}
+
+	static int CraftListCount() { return GameObject.Find("AccCraftContent").GetComponentInChildren<AccScrollViewPanel>().GetComponentsInChildren<AccItem>().Length; }
+
+	[Fact]
+	public void Job28EquipAndTakeOffAnAccessory()
+	{
+		const string cInventoryItem = "AccInventory(Clone)/AccScrollView(Clone)/vContent/AccItem(Clone)/vButton";
+		Account a = TestGame.RunToLobby(x =>
+		{
+			x.TutorialWinCount = 2;
+			Character c = x.GetCharacter(1001);
+			c.Jump = c.Spring = c.SkillA = c.SkillB = c.Delay = 2;
+			x.Accessories.Add(new Accessory { Sn = x.NextAccSn++, Id = 1101001 });
+		});
+		long lSn = a.Accessories[0].Sn;
+		Engine.RunFor(3f);
+		Engine.Click("PVPLobbyMgr.LobbyButtonAction", "Accessory");
+		Engine.RunFor(1f);
+		FilterBunny();
+		Assert.True(Engine.Press("CharAccNecklace"));
+		Engine.RunFor(0.5f);
+		Assert.True(Engine.Press(cInventoryItem));
+		Run("AccItemSelect.OnClickAction");
+		Assert.Equal(lSn, a.GetCharacter(1001).Necklace);
+		Assert.Equal(1001, GameManager.main.vUserData.GetCharNumberEquipped(lSn));
+		Assert.True(Engine.Press(cInventoryItem));
+		Run("AccItemSelect.OnClickAction");
+		Assert.Equal(0, a.GetCharacter(1001).Necklace);
+		Assert.Equal(0, GameManager.main.vUserData.GetCharNumberEquipped(lSn));
+	}
+
+	[Fact]
+	public void Job29FilterTheInventory()
+	{
+		Lobby("Accessory", 5000, 100);
+		int lAll = CraftListCount();
+		FilterBunny();
+		Assert.Equal("Bunny", GameObject.Find("AccCraftContent/vDropDownCharacter").GetComponent<UnityEngine.UI.Dropdown>().captionText.text);
+		Assert.True(CraftListCount() < lAll);
+		foreach (AccItem i in GameObject.Find("AccCraftContent").GetComponentInChildren<AccScrollViewPanel>().GetComponentsInChildren<AccItem>())
+			Assert.NotEqual(2, i.aAccSpec.aId / 1000 % 100);
+	}
+
+	[Fact]
+	public void Job30FreeStarterCharacter()
+	{
+		Account a = TestGame.RunToLobby(x => { x.TutorialWinCount = 2; x.Tutorials[90] = 0; });
+		Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<FreeCharacterPopup>() != null, 5f));
+		Assert.True(Engine.Click("FreeCharacterPopup.OnClickSwitchCharacter", "1"));
+		Run("FreeCharacterPopup.OnClickRequestFreeCharacter");
+		Assert.NotNull(a.GetCharacter(2001));
+		Assert.Equal(1, a.Tutorials[90]);
+		Assert.NotNull(GameManager.main.vUserData.GetUnlockedCharacter(2001));
+		Assert.Equal("You got Cat!", PopupMessage());
+	}
 }
