@@ -63,8 +63,6 @@ public class RewardJobsTests
 	public void StageOpenAndInsuranceRewardsComeWithTheLobbyFlow()
 	{
 		Account a = Lobby(x => { x.Channels.Add(new Channel { Number = 1, Open = 1 }); x.Gold = 50; });
-		Assert.True(Until(() => Find<QuestPopup>() != null));
-		Engine.Click("QuestPopup.OnClickDestroy", null);
 		Assert.True(Until(() => Find<StageOpenPopup>() != null));
 		Engine.Click("StageOpenPopup.OnClickDestroy", null);
 		Assert.True(Until(() => a.GetChannel(1).RecvReward == 1 && Find<StageOpenPopup>() == null));
