@@ -13,9 +13,6 @@ public static partial class Scenes
 		c.vButtonTreasureBox = NamedButton(pMgr.gameObject, "TreasureBoxButton", pMgr.OnClickTreasureBox);
 		foreach (GameObject p in c.vMenuPanel)
 			if (p.GetComponent<MoreGameMgr>() != null) p.GetComponent<MoreGameMgr>().vMoreGamePrefab = (GameObject)Resources.Load("Prefabs0/Lobby/MoreGameItem", typeof(GameObject));
-		// The box opening's rows of rewards stack in a vertical layout.
-		BoxRewardOpenMgr lBox = pMgr.transform.parent.GetComponentsInChildren<BoxRewardOpenMgr>(true)[0];
-		lBox.vLineRoot = LobbyPart<VerticalLayoutGroup>(lBox.gameObject, "LineRoot").gameObject;
 
 		// One item a OFFER_WALL_TYPE, in its order; each item is a button, the free box's also has its watch-an-ad button.
 		Engine.RegisterPrefab("Prefabs0/Popup/Popup_OfferWall", g =>
