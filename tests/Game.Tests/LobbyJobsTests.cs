@@ -370,4 +370,27 @@ public class LobbyJobsTests
 		Assert.Equal("facebook", a.Platform);
 		Assert.Equal(a.Id, GameManager.main.aAccountGuid);
 	}
+
+	[Fact]
+	public void Job11PendingMatchResultIsWaitedForBeforeTheAttendance()
+	{
+		MatchServer lMatch = (MatchServer)typeof(StandInServer).GetField("mMatch", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(TestGame.Server);
+		MatchRoom lRoom = new MatchRoom { Id = "pending", Started = true, EndBy = DateTime.Now.AddSeconds(30) };
+		TestGame.RunToLobby(x =>
+		{
+			x.TutorialWinCount = 3;
+			lRoom.Players.Add(new MatchPlayer { Id = x.Id });
+			lMatch.Rooms[lRoom.Id] = lRoom;
+		});
+		try
+		{
+			Assert.True(Engine.RunUntil(() => Shown<WaitResultPopup>() != null, 8f));
+			Engine.RunFor(1f);
+			Assert.Null(Shown<AttendancePopupExtend>());
+			lRoom.Ended = true;
+			Assert.True(Engine.RunUntil(() => Shown<AttendancePopupExtend>() != null, 8f));
+			Assert.Null(Shown<WaitResultPopup>());
+		}
+		finally { lMatch.Rooms.TryRemove(lRoom.Id, out lRoom); }
+	}
 }
