@@ -393,4 +393,26 @@ public class LobbyJobsTests
 		}
 		finally { lMatch.Rooms.TryRemove(lRoom.Id, out lRoom); }
 	}
+
+	[Fact]
+	public void Job20AFriendComingOnlineShowsASystemNotice()
+	{
+		Account lFriend = TestGame.Server.NewAccount(new System.Collections.Generic.Dictionary<string, string> { { "id", Guid.NewGuid().ToString("N") } });
+		TestGame.Server.Accounts.Add(lFriend);
+		lFriend.Nickname = "Buddy";
+		lFriend.SessionId = "friend-session";
+		Account a = Lobby(x => x.Friends.Add(new Friend { Id = lFriend.Id, Status = "following" }));
+		lFriend.Friends.Add(new Friend { Id = a.Id, Status = "following" });
+		Assert.True(Engine.RunUntil(() => GameSocketNetwork.main.aIsLogined, 5f));
+		bool lConnected = false;
+		SocketIO.SocketIOConnection lOther = new SocketIO.SocketIOConnection("ws://127.0.0.1:" + TestGame.Server.HttpPort + "/socket.io/?EIO=4&transport=websocket", false, (e, d) => lConnected |= e == "connect");
+		try
+		{
+			Assert.True(Engine.RunUntil(() => { lOther.Dispatch(); return lConnected; }, 5f));
+			lOther.Emit("connectpmangid", "{\"pmangid\":\"" + lFriend.Id + "\",\"char_selection\":1001,\"sessionid\":\"friend-session\"}", null);
+			SystemNotice lNotice = Shown<SystemNotice>();
+			Assert.True(Engine.RunUntil(() => lNotice.vNotice.activeSelf && lNotice.vNotice.GetComponent<UnityEngine.UI.Text>().text.Contains("Buddy"), 5f));
+		}
+		finally { lOther.Close(); }
+	}
 }
