@@ -4,6 +4,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -103,7 +104,7 @@ public static class Program
 		return 0;
 	}
 
-	/// `server played [gold=N] [diamonds=N] [craft=N] [level=N] [open=TUTORIALID]`: this device's guest account on this
+	/// `server played [GOLD DIAMONDS] [gold=N] [diamonds=N] [craft=N] [level=N] [open=TUTORIALID]`: this device's guest account on this
 	/// server, made now as a player who has played (tutorial matches won, tutorials cleared) unless it exists, as the
 	/// tests' fixture sets it up; then its money, craft points, each character's level of each upgrade factor, a
 	/// tutorial step left to do.
@@ -119,11 +120,13 @@ public static class Program
 			foreach (int t in new System.Collections.Generic.List<int>(a.Tutorials.Keys)) a.Tutorials[t] = 1;
 			sServer.Accounts.Add(a);
 		}
+		string[] lBare = { "gold", "diamonds" };
+		int lBareCount = 0;
 		lock (a)
-			foreach (string p in pArgs)
+			foreach (string p in pArgs.Skip(1))
 			{
-				string[] kv = p.Split('=');
-				int v = kv.Length == 2 ? int.Parse(kv[1]) : 0;
+				string[] kv = p.Contains('=') ? p.Split('=') : new[] { lBare[Math.Min(lBareCount++, 1)], p };
+				int v = int.Parse(kv[1]);
 				if (kv[0] == "gold") a.Gold = v;
 				else if (kv[0] == "diamonds") a.Diamond = v;
 				else if (kv[0] == "craft") a.CraftPoint = v;
