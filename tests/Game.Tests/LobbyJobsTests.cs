@@ -343,7 +343,7 @@ public class LobbyJobsTests
 		AccountChoicePopup lChoice = Shown<AccountChoicePopup>();
 		Assert.Equal("9,999", lChoice.vFaceBookInfo.vTextGold.text);
 		Assert.Equal("1,234", lChoice.vGuestInfo.vTextGold.text);
-		lChoice.vFaceBookInfo.vToggle.isOn = false;
+		Assert.False(lChoice.vFaceBookInfo.vToggle.isOn);
 		Engine.Click("AccountChoicePopup.OnClickChoice", null);
 		Assert.True(Engine.RunUntil(() => Shown<AccountCompletePopup>() != null, 3f));
 		Assert.Null(lFacebook.PlatformId);
@@ -369,5 +369,28 @@ public class LobbyJobsTests
 		Assert.Equal(lMember, a.PlatformId);
 		Assert.Equal("facebook", a.Platform);
 		Assert.Equal(a.Id, GameManager.main.aAccountGuid);
+	}
+
+	[Fact]
+	public void Job11PendingMatchResultIsWaitedForBeforeTheAttendance()
+	{
+		MatchServer lMatch = (MatchServer)typeof(StandInServer).GetField("mMatch", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(TestGame.Server);
+		MatchRoom lRoom = new MatchRoom { Id = "pending", Started = true, EndBy = DateTime.Now.AddSeconds(30) };
+		TestGame.RunToLobby(x =>
+		{
+			x.TutorialWinCount = 3;
+			lRoom.Players.Add(new MatchPlayer { Id = x.Id });
+			lMatch.Rooms[lRoom.Id] = lRoom;
+		});
+		try
+		{
+			Assert.True(Engine.RunUntil(() => Shown<WaitResultPopup>() != null, 8f));
+			Engine.RunFor(1f);
+			Assert.Null(Shown<AttendancePopupExtend>());
+			lRoom.Ended = true;
+			Assert.True(Engine.RunUntil(() => Shown<AttendancePopupExtend>() != null, 8f));
+			Assert.Null(Shown<WaitResultPopup>());
+		}
+		finally { lMatch.Rooms.TryRemove(lRoom.Id, out lRoom); }
 	}
 }
