@@ -26,20 +26,7 @@ public static partial class Scenes
 		lShop.vHorizontalScrollSnap = LobbyPart<HorizontalScrollSnap>(lOffer, "RandomOfferPages");
 		lShop.vRandomOfferHorizontal = (RectTransform)lShop.vHorizontalScrollSnap.transform;
 
-		KeyText(((PurchaseGoldDiaPopup)Resources.Load("Prefabs0/Shop/Popup_PurchaseGoldDia", typeof(PurchaseGoldDiaPopup))).vTextItemName);
-		KeyText(((PurchasePackagePopup)Resources.Load("Prefabs0/Shop/Popup_PurchasePackage", typeof(PurchasePackagePopup))).vTextItemName);
-		ShopRandomOfferItem lOfferItem = (ShopRandomOfferItem)Resources.Load("Prefabs0/Shop/ShopOfferItem", typeof(ShopRandomOfferItem));
-		KeyText(lOfferItem.vTextItemName);
-		lOfferItem.vTextRemainTime.transform.SetParent(LobbyPart(lOfferItem.gameObject, "RemainTime").transform);
-		KeyText(((SpecialOfferPopup)Resources.Load("Prefabs0/Popup/Popup_SpecialOffer", typeof(SpecialOfferPopup))).vSpeicalOfferItems[0].vOfferReward.vTextRewardInfo);
-		SkillTexts(((PurchaseCharPopup)Resources.Load("Prefabs0/Shop/Popup_PurchaseChar", typeof(PurchaseCharPopup))).vCharacterCommonInfo.vInfoSkill);
-		FreeCharacterPopup lFree = (FreeCharacterPopup)Resources.Load("Prefabs0/Popup/Popup_FreeCharacter", typeof(FreeCharacterPopup));
-		SkillTexts(lFree.vCharacterCommonInfo.vInfoSkill);
-		TutorialUIControl lFreeTutorial = lFree.GetComponent<TutorialUIControl>();
-		lFreeTutorial.vTutorialID = (int)TUTORIAL_ID.SELECT_FREE_CHARACTER;
-		TutorialPhase lFreePhase = (TutorialPhase)Resources.Load("Prefabs0/Tutorial/TutorialPhase", typeof(TutorialPhase));
-		lFreePhase.camDestination = null;
-		lFreePhase.transform.SetParent(lFreeTutorial.phaseRoot.transform);
+		ShopAssets();
 
 		LobbyMenuAccGachaCraft lAcc = pCanvas.GetComponentsInChildren<LobbyMenuAccGachaCraft>(true)[0];
 		AccGachaContentPanel lGacha = LobbyPart<AccGachaContentPanel>(lAcc.gameObject, "AccGachaContent");
@@ -62,9 +49,6 @@ public static partial class Scenes
 		lCraft.vCharSection = new AccCraftContentPanel.AccCharacterSection { vCharAccPanel = CharAccPanel(lCraft.gameObject, lTemplates) };
 		lAcc.vTabContents = new[] { lGacha.gameObject, lCraft.gameObject };
 
-		AccItem lAccItem = (AccItem)Resources.Load("Prefabs0/Accessory/AccItem", typeof(AccItem));
-		lAccItem.vButton.onClick.AddListener(lAccItem.OnClickAccItem);
-
 		LobbyMenuSelectCharacter lSelect = pCanvas.GetComponentsInChildren<LobbyMenuSelectCharacter>(true)[0];
 		lSelect.vAccessory = CharAccPanel(lSelect.gameObject, lTemplates);
 
@@ -75,6 +59,31 @@ public static partial class Scenes
 		for (int i = 0; i < 2; i++) lBox.vLinePos[i] = LobbyPart<HorizontalLayoutGroup>(lBox.vLineRoot, "LinePos" + i).gameObject;
 		lBox.vActiveObjects = new[] { LobbyPart(lBox.gameObject, "BoxScreen") };
 		lBox.SetTreasureBoxActive(false);
+	}
+
+	/// The loaded prefabs as Unity's would be (once: they stay loaded): localised texts, the random offer's remain-time
+	/// panel, the free character popup's tutorial step, the accessory item's button calling its item.
+	static void ShopAssets()
+	{
+		FreeCharacterPopup lFree = (FreeCharacterPopup)Resources.Load("Prefabs0/Popup/Popup_FreeCharacter", typeof(FreeCharacterPopup));
+		TutorialUIControl lFreeTutorial = lFree.GetComponent<TutorialUIControl>();
+		TutorialPhase lFreePhase = (TutorialPhase)Resources.Load("Prefabs0/Tutorial/TutorialPhase", typeof(TutorialPhase));
+		if (lFreePhase.transform.parent == lFreeTutorial.phaseRoot.transform) return;
+		lFreeTutorial.vTutorialID = (int)TUTORIAL_ID.SELECT_FREE_CHARACTER;
+		lFreePhase.camDestination = null;
+		lFreePhase.transform.SetParent(lFreeTutorial.phaseRoot.transform);
+		SkillTexts(lFree.vCharacterCommonInfo.vInfoSkill);
+		KeyText(((PurchaseGoldDiaPopup)Resources.Load("Prefabs0/Shop/Popup_PurchaseGoldDia", typeof(PurchaseGoldDiaPopup))).vTextItemName);
+		KeyText(((PurchasePackagePopup)Resources.Load("Prefabs0/Shop/Popup_PurchasePackage", typeof(PurchasePackagePopup))).vTextItemName);
+		ShopRandomOfferItem lOfferItem = (ShopRandomOfferItem)Resources.Load("Prefabs0/Shop/ShopOfferItem", typeof(ShopRandomOfferItem));
+		KeyText(lOfferItem.vTextItemName);
+		Transform lRemainTime = ((GameObject)Resources.Load("Prefabs0/Shop/ShopOfferRemainTime", typeof(GameObject))).transform;
+		lRemainTime.SetParent(lOfferItem.transform);
+		lOfferItem.vTextRemainTime.transform.SetParent(lRemainTime);
+		KeyText(((SpecialOfferPopup)Resources.Load("Prefabs0/Popup/Popup_SpecialOffer", typeof(SpecialOfferPopup))).vSpeicalOfferItems[0].vOfferReward.vTextRewardInfo);
+		SkillTexts(((PurchaseCharPopup)Resources.Load("Prefabs0/Shop/Popup_PurchaseChar", typeof(PurchaseCharPopup))).vCharacterCommonInfo.vInfoSkill);
+		AccItem lAccItem = (AccItem)Resources.Load("Prefabs0/Accessory/AccItem", typeof(AccItem));
+		lAccItem.vButton.onClick.AddListener(lAccItem.OnClickAccItem);
 	}
 
 	/// The item name of a shop prefab is a localised text.
