@@ -370,4 +370,49 @@ public class LobbyJobsTests
 		Assert.Equal("facebook", a.Platform);
 		Assert.Equal(a.Id, GameManager.main.aAccountGuid);
 	}
+
+	[Fact]
+	public void Job11PendingMatchResultIsWaitedForBeforeTheAttendance()
+	{
+		MatchServer lMatch = (MatchServer)typeof(StandInServer).GetField("mMatch", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(TestGame.Server);
+		MatchRoom lRoom = new MatchRoom { Id = "pending", Started = true, EndBy = DateTime.Now.AddSeconds(30) };
+		TestGame.RunToLobby(x =>
+		{
+			x.TutorialWinCount = 3;
+			lRoom.Players.Add(new MatchPlayer { Id = x.Id });
+			lMatch.Rooms[lRoom.Id] = lRoom;
+		});
+		try
+		{
+			Assert.True(Engine.RunUntil(() => Shown<WaitResultPopup>() != null, 8f));
+			Engine.RunFor(1f);
+			Assert.Null(Shown<AttendancePopupExtend>());
+			lRoom.Ended = true;
+			Assert.True(Engine.RunUntil(() => Shown<AttendancePopupExtend>() != null, 8f));
+			Assert.Null(Shown<WaitResultPopup>());
+		}
+		finally { lMatch.Rooms.TryRemove(lRoom.Id, out lRoom); }
+	}
+
+	[Fact]
+	public void Job20AFriendComingOnlineShowsASystemNotice()
+	{
+		Account lFriend = TestGame.Server.NewAccount(new System.Collections.Generic.Dictionary<string, string> { { "id", Guid.NewGuid().ToString("N") } });
+		TestGame.Server.Accounts.Add(lFriend);
+		lFriend.Nickname = "Buddy";
+		lFriend.SessionId = "friend-session";
+		Account a = Lobby(x => x.Friends.Add(new Friend { Id = lFriend.Id, Status = "following" }));
+		lFriend.Friends.Add(new Friend { Id = a.Id, Status = "following" });
+		Assert.True(Engine.RunUntil(() => GameSocketNetwork.main.aIsLogined, 5f));
+		bool lConnected = false;
+		SocketIO.SocketIOConnection lOther = new SocketIO.SocketIOConnection("ws://127.0.0.1:" + TestGame.Server.HttpPort + "/socket.io/?EIO=4&transport=websocket", false, (e, d) => lConnected |= e == "connect");
+		try
+		{
+			Assert.True(Engine.RunUntil(() => { lOther.Dispatch(); return lConnected; }, 5f));
+			lOther.Emit("connectpmangid", "{\"pmangid\":\"" + lFriend.Id + "\",\"char_selection\":1001,\"sessionid\":\"friend-session\"}", null);
+			SystemNotice lNotice = Shown<SystemNotice>();
+			Assert.True(Engine.RunUntil(() => lNotice.vNotice.activeSelf && lNotice.vNotice.GetComponent<UnityEngine.UI.Text>().text.Contains("Buddy"), 5f));
+		}
+		finally { lOther.Close(); }
+	}
 }
