@@ -1,5 +1,6 @@
 // Stand-in for Unity's Resources folder (the output's Resources/: text files as TextAsset, <path>.prefab as GameObject
-// listing the root's component type names one a line, each optionally followed by array sizes `field=N` or prefab references `field=Path`), TextAsset, AssetBundle and Caching.
+// listing the root's component type names one a line, each optionally followed by array sizes `field=N` or prefab references `field=Path`;
+// a line `/child/path Type ...` adds children), TextAsset, AssetBundle and Caching.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -95,6 +96,7 @@ namespace UnityEngine
 				foreach (string lLine in pLines.Select(x => x.Trim()).Where(x => x.Length > 0))
 				{
 					string[] w = lLine.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+					if (w[0].StartsWith("/")) { PrefabChild(g, w); continue; }
 					Type t = FindType(w[0]);
 					if (t == null) { Debug.LogError("Prefab " + pName + ": no component type " + w[0]); continue; }
 					Component c = g.AddComponent(t);
@@ -111,10 +113,29 @@ namespace UnityEngine
 						lField.SetValue(c, l);
 					}
 				}
+				foreach (Component c in g.mComponents.ToArray())
+					foreach (System.Reflection.FieldInfo f in SerializedFields(c.GetType()))
+					{
+						Transform lChild = g.mTransform.mChildren.FirstOrDefault(x => x.mGameObject.mName == f.Name);
+						if (lChild != null && f.FieldType == typeof(GameObject) && f.GetValue(c) == null) f.SetValue(c, lChild.mGameObject);
+					}
 				FillTree(new List<GameObject> { g });
 			}
 			finally { sLoadDepth--; }
 			return g;
+		}
+
+		/// A line `/a/b Type ...` makes the child path a/b under the prefab's root with those components; a root GameObject field named a points at it.
+		static void PrefabChild(GameObject pRoot, string[] w)
+		{
+			Transform lParent = pRoot.mTransform;
+			foreach (string lName in w[0].Split('/', StringSplitOptions.RemoveEmptyEntries))
+			{
+				Transform lChild = lParent.mChildren.FirstOrDefault(x => x.mGameObject.mName == lName);
+				if (lChild == null) { lChild = NewAssetObject(lName).mTransform; Reparent(lChild, lParent); }
+				lParent = lChild;
+			}
+			foreach (string lType in w.Skip(1)) lParent.mGameObject.AddComponent(FindType(lType));
 		}
 	}
 }
