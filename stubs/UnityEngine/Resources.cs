@@ -1,9 +1,7 @@
 // Stand-in for Unity's Resources folder (the output's Resources/: text files as TextAsset, <path>.prefab as GameObject
 // listing the root's component type names one a line, each optionally followed by array sizes `field=N` or prefab references `field=Path`;
-<<<<<<< HEAD
-// a line `/child/path Type ...` adds children), TextAsset, AssetBundle and Caching.
-=======
-// a line `@vA.vB Type ...` adds or sizes a component on the placeholder that the fields vA.vB lead to), TextAsset, AssetBundle and Caching.
+// a line `@vA.vB Type ...` adds or sizes a component on the placeholder that the fields vA.vB lead to; `/child/path Type ...` adds children),
+// TextAsset, AssetBundle and Caching.
 using System;
 using System.Collections.Generic;
 using System.IO;
