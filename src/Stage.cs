@@ -42,7 +42,7 @@ public class Stage : MonoBehaviour
 	{
 		aJumpProtocol = GetComponent<StageProtocol>();
 		if (aJumpProtocol == null)
-			aJumpProtocol = GameManager.main.aGameMode == GameMode.Tutorial ? (StageProtocol)gameObject.AddComponent<StageLocalProtocol>() : gameObject.AddComponent<StageFingerProtocol>();
+			aJumpProtocol = !GameManager.main.vUserData.IsClearTutorial() ? (StageProtocol)gameObject.AddComponent<StageLocalProtocol>() : gameObject.AddComponent<StageFingerProtocol>();
 		aJumpProtocol.aOnStartPlayDelegate += _OnStartPlay;
 		aPlayers = new StagePlayer[GameConfig.get.aMaxPlayerCount];
 	}

@@ -254,7 +254,7 @@ public partial class StandInServer
 		J lInfo = UserInfo(pFor);
 		List<Row> lChars = Tables.Rows("CharacterTableCSV").Where(r => r.I("밸런스") == Tables.ConfigInt("DefaultBalanceNo", 0)).ToList();
 		Row lChar = lChars.Count > 0 ? lChars[mRandom.Next(lChars.Count)] : null;
-		double lAirMs = 2000.0 * (lChar?.I("기본 점프 속도") ?? 0) / Math.Max(1, Tables.ConfigInt("Gravity", 1));
+		double lAirMs = 2000.0 * (lChar?.I("기본 점프 속도") ?? 0) / Math.Max(1, Math.Abs(Tables.ConfigInt("Gravity", 1)));
 		int lLimit = (int)(1000 * double.Parse(Tables.Config("TimeAttackModeTimeLimit", 0, "90"), System.Globalization.CultureInfo.InvariantCulture));
 		StringBuilder lRecord = new StringBuilder();
 		for (int ms = 300 + mRandom.Next(500); ms < lLimit; ms += (int)Math.Max(300, lAirMs * (1 + mRandom.NextDouble())))
