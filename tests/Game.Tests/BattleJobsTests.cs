@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using StandIn;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -8,36 +9,57 @@ using Object = UnityEngine.Object;
 /// Jobs 33, 34, 36, 37: matchmaking, playing a stage against a bot through the match server, the result, the tutorial.
 public class BattleJobsTests
 {
-	/// A player past the tutorial in the lobby, the entry popups closed, on the character view of the first stage.
-	static Account Lobby()
+	static string Scene() { return SceneManager.GetActiveScene().name; }
+
+	/// A player past the tutorial in the lobby, the entry popups closed, presses start on the first stage's character view.
+	static Account StartMatching()
 	{
 		Account a = TestGame.RunToLobby(x => { x.TutorialWinCount = 3; x.Daily[0].Received = 1; x.Daily[0].RecvDate = DateTime.UtcNow; });
 		Assert.True(Engine.RunUntil(() => { Engine.Click("QuestPopup.OnClickDestroy", null); QuestNotice q = Object.FindObjectOfType<QuestNotice>(); return q != null && q.aEnabled; }, 10f));
 		Engine.Click("PvpLobbyStageInfo.OnClickSelectCharacterButton", null);
 		Engine.RunFor(1f);
+		Assert.True(Engine.Click("LobbyMenuSelectCharacter.OnClickStartButton", null));
+		Assert.True(TestGame.RunToScene("Matching"));
 		return a;
 	}
 
-	static Stage PlayingStage()
+	/// The match the server made with a bot after the wait, on the stage, in play.
+	static StageProtocol Playing()
 	{
-		Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "BattleStage", 25f));
-		Stage lStage = Object.FindObjectOfType<Stage>();
-		Assert.True(Engine.RunUntil(() => lStage.aJumpProtocol.aGameState == StageProtocol.GameState.Play, 15f));
-		return lStage;
+		Assert.True(TestGame.RunToScene("BattleStage", 30f));
+		StageProtocol p = Object.FindObjectOfType<Stage>().aJumpProtocol;
+		Assert.IsType<StageFingerProtocol>(p);
+		Assert.True(Engine.RunUntil(() => p.aGameState == StageProtocol.GameState.Play, 25f));
+		return p;
 	}
 
+	/// Job 33: the search waits on the server; cancel leaves the search and goes back to the lobby, and no match follows.
+	[Fact]
+	public void Job33CancelSearch()
+	{
+		StartMatching();
+		MatchingMgr lMgr = Object.FindObjectOfType<MatchingMgr>();
+		Assert.True(Engine.RunUntil(() => lMgr.matchingState == MatchingMgr.MatchingState.Find, 5f));
+		Engine.RunFor(2.5f);
+		Assert.True(Engine.Click("MatchingMgr.ExitMatching", null));
+		Assert.True(TestGame.RunToScene("BattleLobby"));
+		Engine.RunFor(6f);
+		Assert.Equal("BattleLobby", Scene());
+	}
+
+	/// Job 34: after the wait the server matches a bot (matchinfo); on the stage taps make the player jump and climb
+	/// while the bot plays its jump record; left alone, the player is caught by the bottom flame.
 	[Fact]
 	public void Job34PlayAgainstBot()
 	{
-		Account a = Lobby();
-		Engine.Click("LobbyMenuSelectCharacter.OnClickStartButton", null);
-		Stage lStage = PlayingStage();
-		for (int i = 0; i < 30 && SceneManager.GetActiveScene().name == "BattleStage"; i++)
-		{
-			Engine.Tap();
-			Engine.RunFor(1f);
-			JumpPlayer p = lStage.aJumpProtocol.aControlJumpPlayer;
-			Console.WriteLine("t " + i + " me " + p.aRecordHeight + " vy " + p.aJumpObject.aVelocityY + " combo " + p.aComboCount + " skill " + p.aJumpObject.aPlayingSkillSpec + " items " + p.aItemUseCount + " spd " + p.aJumpObject.aPassiveJumpSpeedAdd + "/" + p.aJumpObject.aBuffJumpSpeedAdd + " g " + p.aRoom.aMap.aGravityAccel + " sp " + p.aRoom.aMap.aNextPlatformHeight + " go " + p.aGameOverState + " y " + p.aPlayCenterCoordY);
-		}
+		StartMatching();
+		StageProtocol p = Playing();
+		JumpPlayer lMe = p.aControlJumpPlayer;
+		JumpPlayer lBot = p.aJumpRooms.Select(r => r.aPlayers.FirstOrDefault(x => x != null && x != lMe)).First(x => x != null);
+		Assert.True(lBot.aIsBot);
+		for (int i = 0; i < 12; i++) { Engine.Tap(); Engine.RunFor(0.4f); }
+		Assert.True(lMe.aRecordHeight > 0);
+		Assert.True(Engine.RunUntil(() => lMe.aGameOverState == JumpPlayer.GameOverState.FlameTouch, 40f));
+		Assert.True(lBot.aRecordHeight > 0);
 	}
 }
