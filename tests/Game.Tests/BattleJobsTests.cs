@@ -62,4 +62,25 @@ public class BattleJobsTests
 		Assert.True(Engine.RunUntil(() => lMe.aGameOverState == JumpPlayer.GameOverState.FlameTouch, 40f));
 		Assert.True(lBot.aRecordHeight > 0);
 	}
+
+	/// Job 36: the match ends by time on the match server; the result screen settles it as resultinfo says (gold, a win or a
+	/// loss, the channels), then find a new player searches again and exit goes back to the lobby.
+	[Fact]
+	public void Job36ResultThenFindAndExit()
+	{
+		Account a = StartMatching();
+		int lGold = a.Gold;
+		Playing();
+		Assert.True(TestGame.RunToScene("Matching", 120f));
+		MatchingMgr lMgr = Object.FindObjectOfType<MatchingMgr>();
+		Assert.True(Engine.RunUntil(() => lMgr.matchingState == MatchingMgr.MatchingState.Rematch, 15f));
+		Assert.Equal(1, a.Win + a.Lose + a.Draw);
+		Assert.NotEqual(lGold, a.Gold);
+		Assert.Equal(a.Gold, GameManager.main.vUserData.aGold);
+		Assert.True(Engine.Click("MatchingMgr.FindPlayer", null));
+		Assert.True(Engine.RunUntil(() => lMgr.matchingState == MatchingMgr.MatchingState.Find, 3f));
+		Engine.RunFor(2.5f);
+		Assert.True(Engine.Click("MatchingMgr.ExitMatching", null));
+		Assert.True(TestGame.RunToScene("BattleLobby"));
+	}
 }
