@@ -83,4 +83,28 @@ public class BattleJobsTests
 		Assert.True(Engine.Click("MatchingMgr.ExitMatching", null));
 		Assert.True(TestGame.RunToScene("BattleLobby"));
 	}
+
+	/// Job 37: a new account's first stage runs offline against the tutorial bot; taps climb; at its end the match result
+	/// goes to the server (tutorialmatchresult), which counts a win, and the result screen follows.
+	[Fact]
+	public void Job37Tutorial()
+	{
+		TestGame.Start();
+		PlayerPrefs.SetInt("isPlayed", 1);
+		Engine.LoadFirstScene("Launch");
+		Assert.True(Engine.RunUntil(() => GameObject.Find("GuestButton") != null, 15f));
+		Engine.Press("GuestButton");
+		Assert.True(TestGame.RunToScene("BattleStage"));
+		StageProtocol p = Object.FindObjectOfType<Stage>().aJumpProtocol;
+		Assert.IsType<StageLocalProtocol>(p);
+		Assert.True(Engine.RunUntil(() => p.aGameState == StageProtocol.GameState.Play, 10f));
+		Engine.Click("TutorialBEPopup.OnClickCloseTutorialPopup", null);
+		Engine.RunFor(1f);
+		for (int i = 0; i < 20; i++) { Engine.Tap(); Engine.RunFor(0.3f); }
+		Assert.True(p.aControlJumpPlayer.aRecordHeight > 0);
+		Assert.True(TestGame.RunToScene("Matching", 90f));
+		Account a = TestGame.Server.Accounts.ById(GameManager.main.aAccountGuid);
+		Assert.Equal(PlayerPrefs.GetInt("Tutorial_MyInfo_Height") > PlayerPrefs.GetInt("Tutorial_BotInfo_Height") ? 1 : 0, a.TutorialWinCount);
+		Assert.Equal(a.TutorialWinCount, GameManager.main.vUserData.aTutorialWinCount);
+	}
 }
