@@ -27,6 +27,7 @@ public static partial class Scenes
 			u.vAccPanel = Part<MenuCharacterAccessoryPanel>(u.gameObject, "vAccPanel");
 			u.vAccPanel.gameObject.AddComponent<AccItemTooltipController>();
 			u.vAccPanel.gameObject.AddComponent<Animator>();
+			u.vBubbleMsgPrefab = (GameObject)Resources.Load("Prefabs0/Matching/BubbleMsg", typeof(GameObject));
 		}
 		lMgr.vArrPlayerInfo = new GameEndPlayerInfo[2];
 		for (int i = 0; i < 2; i++)
