@@ -4,15 +4,12 @@ using Xunit;
 /// The match simulation as the stage drives it, on the tables of src/Resources/Tables0.
 public class JumpSimTests
 {
-	/// A GameManager from a test scene (its parts filled as a scene would) with the data tables loaded.
+	/// The Loading scene's GameManager and AssetManager (resource mode) with the data tables loaded.
 	internal static void StartWithTables()
 	{
 		TestGame.Start();
-		Engine.RegisterScene("SimTest", () => new GameObject("GameManager").AddComponent<GameManager>());
-		Engine.LoadFirstScene("SimTest");
-		bool lDone = false;
-		GameManager.main.vPatchMgr.StartLoadDataTable((i, n) => lDone = i == n);
-		Assert.True(Engine.RunUntil(() => lDone, 20f));
+		Engine.LoadFirstScene("Loading");
+		Assert.True(Engine.RunUntil(() => GameObject.Find("GuestButton") != null, 20f));
 		JumpSkillSpecTable.get.LoadBalance(GameConfig.get.aDefaultBalanceNo);
 		JumpCharacterSpecTable.get.LoadBalance(GameConfig.get.aDefaultBalanceNo);
 		GameManager.main.SetGameMode(GameMode.TimeAttack);
