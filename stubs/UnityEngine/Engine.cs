@@ -312,7 +312,7 @@ namespace UnityEngine
 				if (t != null) break;
 				Type[] lTypes;
 				try { lTypes = a.GetTypes(); } catch (ReflectionTypeLoadException e) { lTypes = e.Types.Where(x => x != null).ToArray(); }
-				t = lTypes.FirstOrDefault(x => x.Name == pName);
+				t = lTypes.FirstOrDefault(x => x.Name == pName && typeof(Object).IsAssignableFrom(x));
 				if (t != null) break;
 			}
 			sTypes[pName] = t;
