@@ -9,6 +9,7 @@ public static partial class Scenes
 {
 	static void LobbyShop(GameObject pCanvas)
 	{
+		Root<Camera>("Main Camera").tag = "MainCamera";
 		GameObject lTemplates = LobbyPart(pCanvas, "ShopTemplates");
 		lTemplates.SetActive(false);
 
@@ -32,7 +33,13 @@ public static partial class Scenes
 		lOfferItem.vTextRemainTime.transform.SetParent(LobbyPart(lOfferItem.gameObject, "RemainTime").transform);
 		KeyText(((SpecialOfferPopup)Resources.Load("Prefabs0/Popup/Popup_SpecialOffer", typeof(SpecialOfferPopup))).vSpeicalOfferItems[0].vOfferReward.vTextRewardInfo);
 		SkillTexts(((PurchaseCharPopup)Resources.Load("Prefabs0/Shop/Popup_PurchaseChar", typeof(PurchaseCharPopup))).vCharacterCommonInfo.vInfoSkill);
-		SkillTexts(((FreeCharacterPopup)Resources.Load("Prefabs0/Popup/Popup_FreeCharacter", typeof(FreeCharacterPopup))).vCharacterCommonInfo.vInfoSkill);
+		FreeCharacterPopup lFree = (FreeCharacterPopup)Resources.Load("Prefabs0/Popup/Popup_FreeCharacter", typeof(FreeCharacterPopup));
+		SkillTexts(lFree.vCharacterCommonInfo.vInfoSkill);
+		TutorialUIControl lFreeTutorial = lFree.GetComponent<TutorialUIControl>();
+		lFreeTutorial.vTutorialID = (int)TUTORIAL_ID.SELECT_FREE_CHARACTER;
+		TutorialPhase lFreePhase = (TutorialPhase)Resources.Load("Prefabs0/Tutorial/TutorialPhase", typeof(TutorialPhase));
+		lFreePhase.camDestination = null;
+		lFreePhase.transform.SetParent(lFreeTutorial.phaseRoot.transform);
 
 		LobbyMenuAccGachaCraft lAcc = pCanvas.GetComponentsInChildren<LobbyMenuAccGachaCraft>(true)[0];
 		AccGachaContentPanel lGacha = LobbyPart<AccGachaContentPanel>(lAcc.gameObject, "AccGachaContent");
@@ -55,6 +62,9 @@ public static partial class Scenes
 		lCraft.vCharSection = new AccCraftContentPanel.AccCharacterSection { vCharAccPanel = CharAccPanel(lCraft.gameObject, lTemplates) };
 		lAcc.vTabContents = new[] { lGacha.gameObject, lCraft.gameObject };
 
+		AccItem lAccItem = (AccItem)Resources.Load("Prefabs0/Accessory/AccItem", typeof(AccItem));
+		lAccItem.vButton.onClick.AddListener(lAccItem.OnClickAccItem);
+
 		LobbyMenuSelectCharacter lSelect = pCanvas.GetComponentsInChildren<LobbyMenuSelectCharacter>(true)[0];
 		lSelect.vAccessory = CharAccPanel(lSelect.gameObject, lTemplates);
 
@@ -64,6 +74,7 @@ public static partial class Scenes
 		lBox.vLineRoot.SetActive(false);
 		for (int i = 0; i < 2; i++) lBox.vLinePos[i] = LobbyPart<HorizontalLayoutGroup>(lBox.vLineRoot, "LinePos" + i).gameObject;
 		lBox.vActiveObjects = new[] { LobbyPart(lBox.gameObject, "BoxScreen") };
+		lBox.SetTreasureBoxActive(false);
 	}
 
 	/// The item name of a shop prefab is a localised text.

@@ -90,12 +90,15 @@ public static class Program
 				break;
 			case "show": Console.Write(Engine.Describe()); break;
 			case "quit": Application.Quit(); break;
+			// The app goes to the background (home button) and comes back.
+			case "pause": Engine.Pause(true); break;
+			case "resume": Engine.Pause(false); break;
 			// The network goes down and comes back: this process's stand-in server stops, or starts again with its accounts.
 			case "server":
 				lOk = sServer != null && (lRest == "stop" || lRest == "start");
 				if (lOk && lRest == "stop") sServer.Stop();
 				else if (lOk) sServer = StandInServer.Start(38400, 38401, sTables, sServer.Accounts);
-				else lOk = sServer != null && lRest != null && lRest.StartsWith("played") && Played(lRest.Split(' '));
+				else lOk = sServer != null && lRest != null && (lRest.StartsWith("played") && Played(lRest.Split(' ')) || lRest.StartsWith("gift ") && Gift(lRest.Split(' ', 4)));
 				break;
 			default: lOk = false; break;
 		}
@@ -103,8 +106,10 @@ public static class Program
 		return 0;
 	}
 
-	/// `server played [GOLD DIAMONDS [CRAFTPOINTS]]`: this device's guest account on this server, made now as a player who has played
-	/// (tutorial matches won, tutorials cleared) unless it exists, as the tests' fixture sets it up; optionally its money.
+	/// `server played [gold=N] [diamonds=N] [craft=N] [level=N] [open=TUTORIALID]`: this device's guest account on this
+	/// server, made now as a player who has played (tutorial matches won, tutorials cleared) unless it exists, as the
+	/// tests' fixture sets it up; then its money, craft points, each character's level of each upgrade factor, a
+	/// tutorial step left to do.
 	static bool Played(string[] pArgs)
 	{
 		string lMember = null;
@@ -118,11 +123,31 @@ public static class Program
 			sServer.Accounts.Add(a);
 		}
 		lock (a)
-		{
-			if (pArgs.Length > 2) { a.Gold = int.Parse(pArgs[1]); a.Diamond = int.Parse(pArgs[2]); }
-			if (pArgs.Length > 3) a.CraftPoint = int.Parse(pArgs[3]);
-		}
+			foreach (string p in pArgs)
+			{
+				string[] kv = p.Split('=');
+				int v = kv.Length == 2 ? int.Parse(kv[1]) : 0;
+				if (kv[0] == "gold") a.Gold = v;
+				else if (kv[0] == "diamonds") a.Diamond = v;
+				else if (kv[0] == "craft") a.CraftPoint = v;
+				else if (kv[0] == "level") foreach (StandIn.Character c in a.Characters) c.Jump = c.Spring = c.SkillA = c.SkillB = c.Delay = v;
+				else if (kv[0] == "open") a.Tutorials[v] = 0;
+			}
 		Console.WriteLine("[server] account " + a.Id + ": played, gold " + a.Gold + ", diamonds " + a.Diamond + ", craft points " + a.CraftPoint);
 		return true;
 	}
+
+	/// `server gift TYPE COUNT [MESSAGE]`: the operator sends this device's account a gift (type 0 gold, 1 diamonds) to its mailbox.
+	static bool Gift(string[] pArgs)
+	{
+		string lMember = null;
+		BribevelPlus.Unity.PPPlugController.Instance.Login("GUEST", SystemInfo.deviceUniqueIdentifier, (pOk, pId) => lMember = pId);
+		StandIn.Account a = sServer.Accounts.ByPlatformId(lMember);
+		if (a == null || pArgs.Length < 3) return false;
+		StandIn.Gift g = new StandIn.Gift { Gsn = ++sGiftSn, Type = int.Parse(pArgs[1]), Count = int.Parse(pArgs[2]), Sender = "GM", Message = pArgs.Length > 3 ? pArgs[3] : "" };
+		lock (a) a.Gifts.Add(g);
+		Console.WriteLine("[server] account " + a.Id + ": gift " + g.Gsn + " in the mailbox");
+		return true;
+	}
+	static int sGiftSn;
 }
