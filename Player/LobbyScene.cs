@@ -80,6 +80,7 @@ public static partial class Scenes
 		lSelect3D.SetActive(false);
 		lMatch.vSelectCharacterLists = new List<GameObject> { lSelectRoot, LobbyPart(lSelectRoot, "SelectTop"), lSelect3D };
 		LobbyShop(lCanvas);
+		LobbyFriends();
 	}
 
 	/// A lobby menu panel other than the main one: inactive until its under-button slides it in.

@@ -18,12 +18,18 @@ public static class Program
 	public static int Main(string[] pArgs)
 	{
 		string lData = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".game-player");
-		for (int i = 0; i + 1 < pArgs.Length; i++) if (pArgs[i] == "--data") lData = pArgs[i + 1];
+		string lServer = null;
+		for (int i = 0; i + 1 < pArgs.Length; i++)
+		{
+			if (pArgs[i] == "--data") lData = pArgs[i + 1];
+			if (pArgs[i] == "--server") lServer = pArgs[i + 1];
+		}
 
 		Engine.Reset(lData);
 		// The stand-in server (stubs/Server) on 127.0.0.1:38400 (HTTP, socket.io) and 38401 (match server); a second
-		// client finds the ports taken and plays against the first one's server.
-		try
+		// client finds the ports taken and plays against the first one's server, or is pointed at one by --server URL.
+		if (lServer != null) Scenes.sServerUrl = lServer;
+		else try
 		{
 			sServer = StandInServer.Start(38400, 38401, sTables);
 			Console.WriteLine("[server] stand-in server on 127.0.0.1:38400, match server on 127.0.0.1:38401");

@@ -277,7 +277,7 @@ public class FriendListItem : MonoBehaviour
         vButtonDeco.color = lDecoColor;
 
         // Button
-        Button lCacheButton = vPanelFollowing.GetComponentInChildren<Button>();
+        Button lCacheButton = vPanelFollowing.GetComponentInChildren<Button>(true);
 
         lCacheButton.enabled = aConnected;
 

@@ -97,9 +97,12 @@ namespace UnityEngine.UI
 		public class OnChangeEvent : UnityEvent<string> { }
 		public class SubmitEvent : UnityEvent<string> { }
 		internal string mText = "";
+		internal Text mTextComponent;
 		public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
 		public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
-		public string text { get { return mText; } set { value = value ?? ""; if (mText == value) return; mText = value; onValueChanged.Invoke(value); } }
+		/// The Text that shows what is typed.
+		public Text textComponent { get { return mTextComponent; } set { mTextComponent = value; } }
+		public string text { get { return mText; } set { value = value ?? ""; if (mText == value) return; mText = value; if (mTextComponent != null) mTextComponent.text = value; onValueChanged.Invoke(value); } }
 	}
 
 	public class Dropdown : Selectable
