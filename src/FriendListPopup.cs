@@ -3,7 +3,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Friend list: requests first, then followed friends, one row each, built from the hidden row
-/// template. The list is fetched again from the server when the user data marks it as changed.
+/// template. The list is fetched again from the server when the user data marks it as changed; the fetched
+/// friends start offline until the socket names those who are connected.
 /// </summary>
 public class FriendListPopup : PopUpManagerObject
 {
@@ -39,6 +40,7 @@ public class FriendListPopup : PopUpManagerObject
 			{
 				GameManager.main.vUserData.SetFriendData(pResult);
 				GameManager.main.vUserData.SetFriendListUpdate(false);
+				GameSocketNetwork.main.Request_ConnectedFriends();
 			}
 
 			RefreshFriendList();

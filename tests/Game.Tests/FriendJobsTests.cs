@@ -1,9 +1,11 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Text;
 using StandIn;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using Xunit;
 
 /// Issue 15: jobs 31, 32 and 35 between two players: this test's game and a second start (Player.dll) in its own
@@ -26,44 +28,69 @@ public class FriendJobsTests
 
 		public string Output { get { lock (mOut) return mOut.ToString(); } }
 
-		public void Send(string pLine) { mProcess.StandardInput.WriteLine(pLine); mProcess.StandardInput.Flush(); }
+		public void Send(params string[] pLines) { foreach (string l in pLines) mProcess.StandardInput.WriteLine(l); mProcess.StandardInput.Flush(); }
 
 		/// Runs this test's game meanwhile until the second player's console shows pText.
 		public bool WaitFor(string pText, float pSeconds) { return Engine.RunUntil(() => Output.Contains(pText), pSeconds); }
 
-		public void Dispose() { if (!mProcess.HasExited) mProcess.Kill(); File.WriteAllText("/tmp/bb/second.log", Output); }
+		public void Dispose() { if (!mProcess.HasExited) mProcess.Kill(); }
 	}
 
-	[Fact]
-	public void Scratch()
+	/// A player past the tutorial with today's attendance taken.
+	static void Played(Account a, string pName)
 	{
-		string lDataB = TestGame.Start();
+		a.Nickname = pName;
+		a.TutorialWinCount = 3;
+		a.Daily[0].Received = 1;
+		a.Daily[0].RecvDate = DateTime.UtcNow;
+	}
+
+	/// Two players in the lobby with the entry popups closed: the second one's account is made for its own data
+	/// folder, then this game's; pFriends makes them friends on the server.
+	static SecondPlayer TwoInLobby(out Account a, out Account b, bool pFriends)
+	{
+		string lData = TestGame.Start();
 		PlayerPrefs.SetInt("isPlayed", 1);
-		Account b = TestGame.PlayedAccount(x => x.Nickname = "Bee");
-		Account a = TestGame.RunToLobby(x => x.Nickname = "Ay");
-		using SecondPlayer lB = new SecondPlayer(lDataB);
-		for (int i = 0; i < 15 && !lB.WaitFor("[scene] BattleLobby", 2f); i++) lB.Send("press GuestButton");
-		Assert.Contains("[scene] BattleLobby", lB.Output);
-		Engine.RunFor(3f);
+		Account lB = b = TestGame.PlayedAccount(x => Played(x, "Bee"));
+		a = TestGame.RunToLobby(x =>
+		{
+			Played(x, "Ay");
+			if (pFriends) { x.Friends.Add(new Friend { Id = lB.Id, Status = "following" }); lB.Friends.Add(new Friend { Id = x.Id, Status = "following" }); }
+		});
+		SecondPlayer p = new SecondPlayer(lData);
+		for (int i = 0; i < 15 && !p.WaitFor("[scene] BattleLobby", 2f); i++) p.Send("press GuestButton");
+		Assert.True(p.WaitFor("E_DAILY_CHALLENGE", 10f));
+		p.Send("wait 1", "click QuestPopup.OnClickDestroy");
+		for (int i = 0; i < 10; i++) { Engine.RunFor(0.3f); Engine.Click("QuestPopup.OnClickDestroy", null); }
+		Assert.True(p.WaitFor("E_END", 5f));
+		return p;
+	}
+
+	static FriendListItem Row() { return Object.FindObjectOfType<FriendListItem>(); }
+
+	[Fact]
+	public void Job31FindAddAndAcceptAFriend()
+	{
+		using SecondPlayer lB = TwoInLobby(out Account a, out Account b, false);
 		Assert.True(Engine.Click("TopUserInfo.OnClickFriend", null));
-		Engine.RunFor(1f);
+		Engine.RunFor(0.5f);
 		Assert.True(Engine.Click("FriendListPopup.OnClickFindFriend", null));
-		Engine.RunFor(1f);
+		Engine.RunFor(0.5f);
 		Assert.True(Engine.Type("vInputAccountGUID", b.Id));
 		Assert.True(Engine.Click("FindFriendPopup.OnRequestFriend", null));
-		Engine.RunFor(2f);
-		lB.Send("click TopUserInfo.OnClickFriend");
-		lB.Send("wait 2");
-		lB.Send("show");
-		lB.Send("click FriendListItem.OnRequestAccept");
-		lB.Send("wait 2");
-		lB.Send("show");
-		Assert.True(lB.WaitFor("AcceptFriendPopup", 10f));
-		Engine.RunFor(2f);
+		Assert.True(lB.WaitFor("_OnAddFriend pmangid : " + a.Id, 5f));
+		lB.Send("click TopUserInfo.OnClickFriend", "wait 1", "click FriendListItem.OnRequestAccept", "wait 1", "show");
+		Assert.True(lB.WaitFor("Popup_AcceptFriend(Clone)", 10f));
+		Assert.Equal("following", a.GetFriend(b.Id).Status);
+		Assert.Equal("following", b.GetFriend(a.Id).Status);
+		string lShown = lB.Output.Substring(lB.Output.LastIndexOf("> show"));
+		Assert.Matches("vNickname \"Ay\"\\s+vLoginDate \"[^\"]*\"\\s+vTextScore \"W: 0 L: 0 D: 0\"\\s+vPanelFollowing", lShown);
+
+		Assert.True(Engine.RunUntil(() => GameManager.main.vUserData.aIsFriendUpdated, 5f));
 		Assert.True(Engine.Click("FriendListPopup.OnClickDestroy", null));
-		Engine.RunFor(0.5f);
 		Assert.True(Engine.Click("TopUserInfo.OnClickFriend", null));
-		Engine.RunFor(2f);
-		System.Console.Write(Engine.Describe());
+		Assert.True(Engine.RunUntil(() => Row() != null && Row().aConnected, 5f));
+		Assert.Equal("Bee", Row().vNickname.text);
+		Assert.True(Row().vPanelFollowing.activeSelf);
 	}
 }
