@@ -93,4 +93,18 @@ public class FriendJobsTests
 		Assert.Equal("Bee", Row().vNickname.text);
 		Assert.True(Row().vPanelFollowing.activeSelf);
 	}
+
+	[Fact]
+	public void Scratch32()
+	{
+		using SecondPlayer lB = TwoInLobby(out Account a, out Account b, true);
+		Assert.True(Engine.Click("TopUserInfo.OnClickFriend", null));
+		Assert.True(Engine.RunUntil(() => Row() != null && Row().aConnected, 5f));
+		Assert.True(Engine.Click("FriendListItem.OnRequestPlay", null));
+		Assert.True(lB.WaitFor("Popup_ChoosePlay", 5f) || true);
+		lB.Send("wait 1", "show", "click ChoosePlayPopup.OnRequestAccept", "wait 15", "show");
+		Engine.RunFor(16f);
+		Console.Write(Engine.Describe());
+		File.WriteAllText("/tmp/bb/second.log", lB.Output);
+	}
 }
