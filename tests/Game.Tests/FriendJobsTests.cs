@@ -94,17 +94,47 @@ public class FriendJobsTests
 		Assert.True(Row().vPanelFollowing.activeSelf);
 	}
 
-	[Fact]
-	public void Scratch32()
+	/// The player JumpPlayer of id pId in this game's match rooms.
+	static JumpPlayer InMatch(string pId)
 	{
-		using SecondPlayer lB = TwoInLobby(out Account a, out Account b, true);
+		StageProtocol p = StageProtocol.main;
+		if (p == null || p.aJumpRooms == null) return null;
+		return p.aJumpRooms.Where(r => r != null).SelectMany(r => r.aPlayers).FirstOrDefault(x => x != null && x.aBribevelID == pId);
+	}
+
+	/// Two friends in one match: this game asks the second player to play, the second accepts.
+	static SecondPlayer FriendMatch(out Account a, out Account b)
+	{
+		SecondPlayer lB = TwoInLobby(out a, out b, true);
 		Assert.True(Engine.Click("TopUserInfo.OnClickFriend", null));
 		Assert.True(Engine.RunUntil(() => Row() != null && Row().aConnected, 5f));
 		Assert.True(Engine.Click("FriendListItem.OnRequestPlay", null));
-		Assert.True(lB.WaitFor("Popup_ChoosePlay", 5f) || true);
-		lB.Send("wait 1", "show", "click ChoosePlayPopup.OnRequestAccept", "wait 15", "show");
-		Engine.RunFor(16f);
-		Console.Write(Engine.Describe());
-		File.WriteAllText("/tmp/bb/second.log", lB.Output);
+		Assert.True(lB.WaitFor("target id : " + a.Id, 5f));
+		lB.Send("wait 0.5", "click ChoosePlayPopup.OnRequestAccept");
+		Assert.True(TestGame.RunToScene("BattleStage", 20f));
+		return lB;
+	}
+
+	[Fact]
+	public void Job32FriendMatchRequestedAndAcceptedPutsBothInOneMatch()
+	{
+		using SecondPlayer lB = FriendMatch(out Account a, out Account b);
+		Assert.True(GameManager.main.aFriendMatch);
+		Assert.IsType<StageFingerProtocol>(StageProtocol.main);
+		Assert.True(Engine.RunUntil(() => InMatch(b.Id) != null, 10f));
+		Assert.False(InMatch(b.Id).aIsBot);
+		Assert.True(lB.WaitFor("[scene] BattleStage", 5f));
+	}
+
+	[Fact]
+	public void Job35EmoticonReachesTheOtherPlayer()
+	{
+		using SecondPlayer lB = FriendMatch(out Account a, out Account b);
+		Assert.True(Engine.RunUntil(() => StageProtocol.main.aGameState == StageProtocol.GameState.Play, 20f));
+		Transform lRoot = Object.FindObjectOfType<StageUi_UGUI>().vPlayerHuds[InMatch(b.Id).aPlayerIdx].vEmoticonRoot;
+		Func<bool> lShown = () => lRoot.GetComponentsInChildren<StageEmoticonItem>().Any(e => e.name.StartsWith("Emoticon_2"));
+		Assert.False(lShown());
+		lB.Send("click StageEmoticonMgr.OnClickEmoticon 2");
+		Assert.True(Engine.RunUntil(lShown, 5f));
 	}
 }
