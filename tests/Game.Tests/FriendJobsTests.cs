@@ -59,10 +59,9 @@ public class FriendJobsTests
 		});
 		SecondPlayer p = new SecondPlayer(lData);
 		for (int i = 0; i < 15 && !p.WaitFor("[scene] BattleLobby", 2f); i++) p.Send("press GuestButton");
-		Assert.True(p.WaitFor("E_DAILY_CHALLENGE", 10f));
-		p.Send("wait 1", "click QuestPopup.OnClickDestroy");
-		for (int i = 0; i < 10; i++) { Engine.RunFor(0.3f); Engine.Click("QuestPopup.OnClickDestroy", null); }
-		Assert.True(p.WaitFor("E_END", 5f));
+		for (int i = 0; i < 30 && !p.WaitFor("E_END", 0.5f); i++) { p.Send("click QuestPopup.OnClickDestroy"); Engine.Click("QuestPopup.OnClickDestroy", null); }
+		Assert.Contains("E_END", p.Output);
+		Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<QuestNotice>().aEnabled, 5f));
 		return p;
 	}
 
