@@ -310,7 +310,7 @@ public partial class StandInServer
 		{
 			Row r = Tables.Rows(sQuestTables).FirstOrDefault(x => x.I("ID") == q.Id);
 			int v = r == null ? 0 : r.I("RewardValue");
-			if (r != null && r.I("RewardType") == 1) lDiamond += v; else lGold += v;
+			if (r != null && (r.I("RewardType") == 1 || r.S("RewardType") == "DIAMOND")) lDiamond += v; else lGold += v;
 			q.Reward = 1;
 		}
 		a.Gold += lGold;
@@ -662,6 +662,8 @@ public partial class StandInServer
 		bool lCash = I(f, "upgrade_type") == 1;
 		Row p = Tables.Find(lCash ? "UpgradePriceCashCSV" : "UpgradePriceGoldCSV", "CharNo", c.Number);
 		int lPrice = p == null ? -1 : p.I(-1, "Price_" + lLevel, "Level_" + lLevel, "Price" + lLevel);
+		string[] lPrices = p == null ? new string[0] : p.S("Price").Split('|');
+		if (lPrice < 0 && lPrices[0].Length > 0 && lLevel < 10) lPrice = int.Parse(lPrices[Math.Min(lLevel, lPrices.Length - 1)]);
 		if (lPrice < 0) return E(cMaxUpgrade);
 		if (!Pay(a, lCash ? 1 : 0, lPrice)) return E(lCash ? cNotEnoughDiamond : cNotEnoughGold);
 		switch (lLevel % 5) { case 0: c.Jump++; break; case 1: c.Spring++; break; case 2: c.SkillA++; break; case 3: c.SkillB++; break; default: c.Delay++; break; }

@@ -218,4 +218,70 @@ public class LobbyJobsTests
 		Assert.True(Engine.RunUntil(() => Shown<InlineNotice>() != null, 3f));
 		Assert.Equal("Maintenance at 6", Shown<InlineNotice>().vText.text);
 	}
+
+	[Fact]
+	public void Job09LongPauseOnANewDayLogsInAgain()
+	{
+		Account a = Lobby();
+		Engine.Pause(true);
+		typeof(GameManager).GetField("mLastPauseTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(GameManager.main, DateTime.Now.AddMinutes(-60));
+		a.LastLogin = DateTime.UtcNow.AddDays(-1);
+		a.Gold = 7777;
+		Engine.Pause(false);
+		Assert.True(Engine.RunUntil(() => GameManager.main.vUserData.aGold == 7777, 5f));
+		Assert.True(a.LastLogin > DateTime.UtcNow.AddMinutes(-1));
+		Assert.True(TestGame.RunToScene("BattleLobby"));
+	}
+
+	[Fact]
+	public void Job09SocketReconnectsAfterTheServerComesBack()
+	{
+		Account a = Lobby();
+		Assert.True(Engine.RunUntil(() => GameSocketNetwork.main.aIsLogined, 5f));
+		TestGame.StopServer();
+		Assert.True(Engine.RunUntil(() => !GameSocketNetwork.main.aIsLogined, 5f));
+		TestGame.RestartServer();
+		Assert.True(Engine.RunUntil(() => GameSocketNetwork.main.aIsLogined, 8f));
+		Assert.True(a.SocketOnline);
+	}
+
+	[Fact]
+	public void Job16UpgradeForGoldRaisesAFactorAndShowsTheCutScene()
+	{
+		Account a = Lobby(x => x.Gold = 1500);
+		Assert.True(Engine.Press("Button_CharacterInfo"));
+		Engine.RunFor(0.5f);
+		Assert.True(Engine.Click("LobbyMenuCharacter.OnClickUpgradeGold", null));
+		Assert.True(Engine.RunUntil(() => Shown<UpgradeSuccess>() != null, 3f));
+		Assert.Equal(500, a.Gold);
+		Assert.Equal(1, a.GetCharacter(1001).Jump);
+		Assert.Equal(1, GameManager.main.vUserData.aPlayerCharacter.aJumpFactor);
+		Assert.Equal(500, GameManager.main.vUserData.aGold);
+		Engine.Click("LobbyMenuCharacter.OnClickUpgradeGold", null);
+		Assert.True(Engine.RunUntil(() => Shown<CommonPopup>() != null, 3f));
+		Assert.Equal(500, a.Gold);
+		Assert.Equal(0, a.GetCharacter(1001).Spring);
+	}
+
+	[Fact]
+	public void Job19DailyQuestRewardPaysItsGold()
+	{
+		Account a = TestGame.RunToLobby(x =>
+		{
+			x.TutorialWinCount = 3;
+			x.Daily[0].Received = 1;
+			x.Daily[0].RecvDate = DateTime.UtcNow;
+			x.Gold = 1000;
+			Quest q = x.GetQuest(1000);
+			q.Count = q.Complete = 1;
+		});
+		Assert.True(Engine.RunUntil(() => Shown<QuestMainDailyItem>() != null, 8f));
+		Engine.RunFor(0.3f);
+		Assert.True(Engine.Click("QuestMainDailyItem.OnClickDailyQuestReward", null));
+		Assert.True(Engine.RunUntil(() => a.GetQuest(1000).Reward == 1, 3f));
+		Engine.RunFor(0.5f);
+		Assert.Equal(1100, a.Gold);
+		Assert.Equal(1100, GameManager.main.vUserData.aGold);
+		Assert.Equal(1, GameManager.main.vUserData.GetQuest(1000).aRewarded);
+	}
 }
