@@ -284,4 +284,90 @@ public class LobbyJobsTests
 		Assert.Equal(1100, GameManager.main.vUserData.aGold);
 		Assert.Equal(1, GameManager.main.vUserData.GetQuest(1000).aRewarded);
 	}
+
+	[Fact]
+	public void Job19AchievementRewardPaysAndShowsTheNextStep()
+	{
+		Account a = Lobby(x => { x.Gold = 1000; Quest q = x.GetQuest(3001); q.Count = 10; q.Complete = 1; });
+		Assert.True(Engine.Click("PVPLobbyMgr.OnClickAchievement", null));
+		Engine.RunFor(0.3f);
+		Assert.NotNull(GameObject.Find("3001"));
+		Assert.True(Engine.Click("QuestAchivementItem.OnClickGetReward", null));
+		Assert.True(Engine.RunUntil(() => GameObject.Find("3002") != null, 5f));
+		Assert.Equal(1500, a.Gold);
+		Assert.Equal(1500, GameManager.main.vUserData.aGold);
+		Assert.Null(GameObject.Find("3001"));
+	}
+
+	/// The server account of this machine's Facebook user, signed out, made now as a player past the tutorial unless it exists.
+	static Account FacebookAccount()
+	{
+		Facebook.Unity.FB.LogInWithReadPermissions();
+		string lMember = null;
+		BribevelPlus.Unity.PPPlugController.Instance.Login("FACEBOOK", Facebook.Unity.AccessToken.CurrentAccessToken.UserId, (pOk, pId) => lMember = pId);
+		Facebook.Unity.FB.LogOut();
+		Account a = TestGame.Server.Accounts.ByPlatformId(lMember);
+		if (a != null) { a.SessionId = null; a.SocketOnline = false; return a; }
+		a = TestGame.Server.NewAccount(new System.Collections.Generic.Dictionary<string, string> { { "id", lMember }, { "platform", "facebook" } });
+		a.TutorialWinCount = 3;
+		foreach (int t in new System.Collections.Generic.List<int>(a.Tutorials.Keys)) a.Tutorials[t] = 1;
+		return TestGame.Server.Accounts.Add(a);
+	}
+
+	[Fact]
+	public void Job05FacebookLoginReachesTheLobbyWithThatAccount()
+	{
+		TestGame.Start();
+		PlayerPrefs.SetInt("isPlayed", 1);
+		Account a = FacebookAccount();
+		a.Gold = 4321;
+		Engine.LoadFirstScene("Launch");
+		Assert.True(Engine.RunUntil(() => GameObject.Find("FaceBookButton") != null, 15f));
+		Engine.Press("FaceBookButton");
+		Assert.True(TestGame.RunToScene("BattleLobby"));
+		Assert.Equal(GamePlatformProtocol.PLATFORM_TYPE.FACEBOOK, GameManager.main.aPlatformType);
+		Assert.Equal(a.Id, GameManager.main.aAccountGuid);
+		Assert.Equal(4321, GameManager.main.vUserData.aGold);
+	}
+
+	[Fact]
+	public void Job07LinkingAFacebookUserWithItsOwnAccountLetsThePlayerKeepTheGuestOne()
+	{
+		Account lFacebook = FacebookAccount();
+		lFacebook.Gold = 9999;
+		Account a = Lobby(x => x.Gold = 1234);
+		Engine.Press("FreeChargeButton");
+		Engine.RunFor(0.5f);
+		Assert.True(Engine.Click("OfferWallPopup.LoginFaceBook", null));
+		Assert.True(Engine.RunUntil(() => Shown<AccountChoicePopup>() != null, 8f));
+		AccountChoicePopup lChoice = Shown<AccountChoicePopup>();
+		Assert.Equal("9,999", lChoice.vFaceBookInfo.vTextGold.text);
+		Assert.Equal("1,234", lChoice.vGuestInfo.vTextGold.text);
+		lChoice.vFaceBookInfo.vToggle.isOn = false;
+		Engine.Click("AccountChoicePopup.OnClickChoice", null);
+		Assert.True(Engine.RunUntil(() => Shown<AccountCompletePopup>() != null, 3f));
+		Assert.Null(lFacebook.PlatformId);
+		Engine.Click("AccountCompletePopup.OnClickDestroy", null);
+		Assert.True(Engine.RunUntil(() => GameManager.main.aAccountGuid == a.Id && GameManager.main.vUserData.aGold == 1234, 8f));
+		Assert.Equal("facebook", a.Platform);
+		Assert.Equal(GamePlatformProtocol.PLATFORM_TYPE.FACEBOOK, GameManager.main.aPlatformType);
+	}
+
+	[Fact]
+	public void Job07LinkingAFacebookUserWithoutAnAccountLinksTheGuest()
+	{
+		Account lOld = FacebookAccount();
+		string lMember = lOld.PlatformId;
+		TestGame.Server.Accounts.Remove(lOld.Id);
+		Account a = Lobby();
+		Engine.Press("FreeChargeButton");
+		Engine.RunFor(0.5f);
+		Assert.True(Engine.Click("OfferWallPopup.LoginFaceBook", null));
+		Assert.True(Engine.RunUntil(() => GameManager.main.aPlatformType == GamePlatformProtocol.PLATFORM_TYPE.FACEBOOK && Shown<PVPLobbyMgr>() != null, 8f));
+		Engine.RunFor(2f);
+		Assert.Null(Shown<AccountChoicePopup>());
+		Assert.Equal(lMember, a.PlatformId);
+		Assert.Equal("facebook", a.Platform);
+		Assert.Equal(a.Id, GameManager.main.aAccountGuid);
+	}
 }
