@@ -4,6 +4,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -109,8 +110,10 @@ public static class Program
 		return 0;
 	}
 
-	/// `server played [GOLD DIAMONDS [CRAFTPOINTS]]`: this device's guest account on this server, made now as a player who has played
-	/// (tutorial matches won, tutorials cleared) unless it exists, as the tests' fixture sets it up; optionally its money.
+	/// `server played [GOLD DIAMONDS] [gold=N] [diamonds=N] [craft=N] [level=N] [open=TUTORIALID]`: this device's guest account on this
+	/// server, made now as a player who has played (tutorial matches won, tutorials cleared) unless it exists, as the
+	/// tests' fixture sets it up; then its money, craft points, each character's level of each upgrade factor, a
+	/// tutorial step left to do.
 	static bool Played(string[] pArgs)
 	{
 		string lMember = null;
@@ -123,11 +126,19 @@ public static class Program
 			foreach (int t in new System.Collections.Generic.List<int>(a.Tutorials.Keys)) a.Tutorials[t] = 1;
 			sServer.Accounts.Add(a);
 		}
+		string[] lBare = { "gold", "diamonds" };
+		int lBareCount = 0;
 		lock (a)
-		{
-			if (pArgs.Length > 2) { a.Gold = int.Parse(pArgs[1]); a.Diamond = int.Parse(pArgs[2]); }
-			if (pArgs.Length > 3) a.CraftPoint = int.Parse(pArgs[3]);
-		}
+			foreach (string p in pArgs.Skip(1))
+			{
+				string[] kv = p.Contains('=') ? p.Split('=') : new[] { lBare[Math.Min(lBareCount++, 1)], p };
+				int v = int.Parse(kv[1]);
+				if (kv[0] == "gold") a.Gold = v;
+				else if (kv[0] == "diamonds") a.Diamond = v;
+				else if (kv[0] == "craft") a.CraftPoint = v;
+				else if (kv[0] == "level") foreach (StandIn.Character c in a.Characters) c.Jump = c.Spring = c.SkillA = c.SkillB = c.Delay = v;
+				else if (kv[0] == "open") a.Tutorials[v] = 0;
+			}
 		Console.WriteLine("[server] account " + a.Id + ": played, gold " + a.Gold + ", diamonds " + a.Diamond + ", craft points " + a.CraftPoint);
 		return true;
 	}
