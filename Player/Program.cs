@@ -110,7 +110,8 @@ public static class Program
 		return 0;
 	}
 
-	/// `server played [GOLD DIAMONDS] [gold=N] [diamonds=N] [craft=N] [level=N] [open=TUTORIALID]`: this device's guest account on this
+	/// `server played [GOLD DIAMONDS] [gold=N] [diamonds=N] [craft=N] [level=N] [open=TUTORIALID] [id=ACCOUNT]`: this device's guest account (or
+	/// the account ACCOUNT, e.g. a second client's) on this
 	/// server, made now as a player who has played (tutorial matches won, tutorials cleared) unless it exists, as the
 	/// tests' fixture sets it up; then its money, craft points, each character's level of each upgrade factor, a
 	/// tutorial step left to do.
@@ -118,18 +119,19 @@ public static class Program
 	{
 		string lMember = null;
 		BribevelPlus.Unity.PPPlugController.Instance.Login("GUEST", SystemInfo.deviceUniqueIdentifier, (pOk, pId) => lMember = pId);
-		StandIn.Account a = sServer.Accounts.ByPlatformId(lMember);
-		if (a == null)
+		string lId = pArgs.Skip(1).FirstOrDefault(p => p.StartsWith("id="));
+		StandIn.Account a = lId != null ? sServer.Accounts.ById(lId.Substring(3)) : sServer.Accounts.ByPlatformId(lMember);
+		if (a == null && lId != null) return false;
+		if (a == null || lId != null)
 		{
-			a = sServer.NewAccount(new System.Collections.Generic.Dictionary<string, string> { { "id", lMember } });
+			if (a == null) sServer.Accounts.Add(a = sServer.NewAccount(new System.Collections.Generic.Dictionary<string, string> { { "id", lMember } }));
 			a.TutorialWinCount = sServer.Tables.ConfigInt("TutorialWinCount", 1);
 			foreach (int t in new System.Collections.Generic.List<int>(a.Tutorials.Keys)) a.Tutorials[t] = 1;
-			sServer.Accounts.Add(a);
 		}
 		string[] lBare = { "gold", "diamonds" };
 		int lBareCount = 0;
 		lock (a)
-			foreach (string p in pArgs.Skip(1))
+			foreach (string p in pArgs.Skip(1).Where(x => x != lId))
 			{
 				string[] kv = p.Contains('=') ? p.Split('=') : new[] { lBare[Math.Min(lBareCount++, 1)], p };
 				int v = int.Parse(kv[1]);
