@@ -41,16 +41,22 @@ public class RewardJobsTests
 		OfferWallItem lFree = Find<OfferWallPopup>().listOffer[0], lAd = Find<OfferWallPopup>().listOffer[1];
 		Assert.True(lAd.vStateActive.activeSelf);
 
-		lFree.OnClickRequestReward();
+		Assert.True(Engine.Press("Offer_FREE"));
 		Assert.True(Until(() => lFree.vStateCoolTime.activeSelf));
 		Assert.True(a.Gold > lGold);
-		Assert.False(lFree.GetComponent<UnityEngine.UI.Button>().enabled);
+		lGold = a.Gold;
+		Engine.Press("Offer_FREE");
+		Engine.RunFor(1f);
+		Assert.Equal(lGold, a.Gold);
 
 		lGold = GameManager.main.vUserData.aGold;
-		lAd.OnClickRequestReward();
+		Engine.Press("Offer_AD_MOVIE");
 		Assert.True(Until(() => lAd.vStateCoolTime.activeSelf));
 		Assert.Equal(lGold + 100, GameManager.main.vUserData.aGold);
+		Engine.Press("Offer_AD_MOVIE");
+		Engine.RunFor(1f);
 		Assert.Equal(3, a.FreeCharges.First(c => c.Type == 1).TodayCount);
+		Assert.Equal(lGold + 100, a.Gold);
 	}
 
 	[Fact]
@@ -61,7 +67,7 @@ public class RewardJobsTests
 		Engine.Click("StageOpenPopup.OnClickDestroy", null);
 		Assert.True(Until(() => a.GetChannel(1).RecvReward == 1 && Find<StageOpenPopup>() == null));
 		Assert.Equal(1050, GameManager.main.vUserData.aGold);
-		Assert.True(Until(() => Find<QuestNotice>().aEnabled));
+		Assert.True(Until(() => PVPLobbyMgr.sMain.vContents.vUnderButtons[0].enabled));
 
 		GameManager.main.vUserData.SetSpecialOfferMapSpec(JumpMapSpecTable.get.FindSpec(1));
 		GameManager.main.QuitToLobby(true);
@@ -81,21 +87,21 @@ public class RewardJobsTests
 
 		Engine.Click("BoxRewardPopup.OnClickBox", "0");
 		Assert.True(Until(() => Find<PopupOpenTreasureBox>() != null));
-		Engine.Click("PopupOpenTreasureBox.OnClickOpen", null);
+		Assert.True(Engine.Press("BoxOpenButton"));
 		Assert.True(Until(() => Find<BoxRewardPopup>().arrButtons[0].vButtonState == BoxRewardButton.BOX_BUTTON_STATE.OPENING));
 		Assert.Equal(BoxRewardButton.BOX_BUTTON_STATE.LOCK, Find<BoxRewardPopup>().arrButtons[1].vButtonState);
 
 		int lGold = a.Gold;
 		Engine.Click("BoxRewardPopup.OnClickBox", "0");
 		Assert.True(Until(() => Find<PopupOpenTreasureBox>() != null));
-		Engine.Click("PopupOpenTreasureBox.OnClickSkip", null);
+		Assert.True(Engine.Press("BoxSkipButton"));
 		Assert.True(Until(() => a.Boxes[0].LineIdx == 1));
 		Assert.True(a.Gold > lGold && a.Diamond < 100);
 		Assert.True(Until(() => GameManager.main.vUserData.aTotalCash == a.Diamond + a.PayDiamond));
 
 		Engine.Click("BoxRewardPopup.OnClickBox", "1");
 		Assert.True(Until(() => Find<PopupOpenTreasureBox>() != null));
-		Engine.Click("PopupOpenTreasureBox.OnClickOpen", null);
+		Assert.True(Engine.Press("BoxOpenButton"));
 		Assert.True(Until(() => a.Boxes[1].ReceivedIdx != a.Boxes[1].LineIdx));
 		lock (a) a.Boxes[1].CoolTime = DateTime.UtcNow;
 		Engine.Click("BoxRewardPopup.OnClickDestroy", null);
