@@ -3,12 +3,14 @@ using Xunit;
 
 public class PopupTests
 {
+	/// The Loading scene's popup manager, once the tables are loaded and the login popup shows.
 	static PopUpManager NewPopUpManager()
 	{
 		TestGame.Start();
-		PopUpManager lManager = new GameObject("PopUpManager").AddComponent<PopUpManager>();
-		Engine.Step();
-		return lManager;
+		PlayerPrefs.SetInt("isPlayed", 1);
+		Engine.LoadFirstScene("Launch");
+		Assert.True(Engine.RunUntil(() => GameObject.Find("GuestButton") != null, 15f));
+		return PopUpManager.main;
 	}
 
 	[Fact]
