@@ -89,6 +89,7 @@ public static partial class Scenes
 		lSelect3D.SetActive(false);
 		lMatch.vSelectCharacterLists = new List<GameObject> { lSelectRoot, LobbyPart(lSelectRoot, "SelectTop"), lSelect3D };
 		LobbyShop(lCanvas);
+		LobbyFriends();
 		LobbyRewards(lMgr);
 	}
 
