@@ -23,23 +23,23 @@ public static partial class Scenes
 		lManager.vPatchMgr.vUseClientTable = true;
 		Object.DestroyImmediate(lManager.vTutorialMgr.aActiveTutorial.gameObject);
 		Transform lPlatforms = lManager.vGamePlatform.transform;
-		Child<GameGuest>(lPlatforms, "GameGuest");
-		GameFaceBook lFaceBook = Child<GameFaceBook>(lPlatforms, "GameFaceBook");
+		Part<GameGuest>(lPlatforms.gameObject, "GameGuest");
+		GameFaceBook lFaceBook = Part<GameFaceBook>(lPlatforms.gameObject, "GameFaceBook");
 		lFaceBook.vLinkURL = lFaceBook.vLinkPrevImageURL = "https://play.google.com/store/apps/details?id=YOUR_PACKAGE_NAME";
-		Child<GameBot>(lPlatforms, "GameBot");
+		Part<GameBot>(lPlatforms.gameObject, "GameBot");
 
 		Root<SoundManager>("SoundManager");
 		Root<PopUpManager>("PopUpManager");
 		EventSystem lEvents = Root<EventSystem>("EventSystem");
 		lEvents.gameObject.AddComponent<EventSystemControl>().eventSystem = lEvents;
-		Child<NetworkStatus>(Root<Canvas>("Canvas").transform, "NetworkStatus");
+		Part<NetworkStatus>(Root<Canvas>("Canvas").gameObject, "NetworkStatus");
 
 		LoadingControl lLoading = Root<LoadingControl>("LoadingControl");
-		lLoading.vLoginPopUpObject = Child<Transform>(lLoading.transform, "LoginPopUp").gameObject;
-		Button(lLoading.vLoginPopUpObject.transform, "GuestButton", lLoading.OnLoginGuest);
-		Button(lLoading.vLoginPopUpObject.transform, "FaceBookButton", lLoading.OnLoginFaceBook);
-		Button(lLoading.vLoginPopUpObject.transform, "QuitButton", lLoading.QuitGame);
-		Button(lLoading.vLoginPopUpObject.transform, "SingleVersionButton", lLoading.OnClickOffLine_SingleVersion);
+		lLoading.vLoginPopUpObject = Part(lLoading.gameObject, "LoginPopUp");
+		Button(lLoading.vLoginPopUpObject, "GuestButton", lLoading.OnLoginGuest);
+		Button(lLoading.vLoginPopUpObject, "FaceBookButton", lLoading.OnLoginFaceBook);
+		Button(lLoading.vLoginPopUpObject, "QuitButton", lLoading.QuitGame);
+		Button(lLoading.vLoginPopUpObject, "SingleVersionButton", lLoading.OnClickOffLine_SingleVersion);
 		lLoading.vLoginPopUpObject.SetActive(false);
 		Engine.Fill(lLoading.gameObject);
 		lLoading.vClauseAgreePopup.gameObject.SetActive(false);
@@ -50,17 +50,5 @@ public static partial class Scenes
 	static AssetBundleLoader.AssetBundleInfo Bundle(string pName)
 	{
 		return new AssetBundleLoader.AssetBundleInfo { vName = pName, vProjectFolder = pName };
-	}
-
-	static T Child<T>(Transform pParent, string pName) where T : Component
-	{
-		GameObject g = new GameObject(pName);
-		g.transform.SetParent(pParent);
-		return g.GetComponent<T>() ?? g.AddComponent<T>();
-	}
-
-	static void Button(Transform pParent, string pName, UnityEngine.Events.UnityAction pAction)
-	{
-		Child<Button>(pParent, pName).onClick.AddListener(pAction);
 	}
 }

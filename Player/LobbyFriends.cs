@@ -11,7 +11,7 @@ public static partial class Scenes
 		FriendListItem lItem = ((FriendListPopup)Resources.Load("Prefabs0/Popup/Popup_FriendList", typeof(FriendListPopup))).vFriendListItem;
 		Portrait(lItem.vPortrait);
 		Portrait(lItem.vRequestPlayPopup.vPortrait);
-		if (lItem.vPanelFollowing.GetComponentInChildren<Button>(true) == null) LobbyPart<Button>(lItem.vPanelFollowing, "ButtonPlay");
+		if (lItem.vPanelFollowing.GetComponentInChildren<Button>(true) == null) Part<Button>(lItem.vPanelFollowing, "ButtonPlay");
 		Portrait(((AcceptFriendPopup)Resources.Load("Prefabs0/Popup/Popup_AcceptFriend", typeof(AcceptFriendPopup))).vPortrait);
 		Portrait(((ChoosePlayPopup)Resources.Load("Prefabs0/Popup/Popup_ChoosePlay", typeof(ChoosePlayPopup))).vPortrait);
 		Text lInput = ((FindFriendPopup)Resources.Load("Prefabs0/Popup/Popup_FindFriend", typeof(FindFriendPopup))).vInputAccountGUID;

@@ -8,9 +8,9 @@ public static partial class Scenes
 	static void LobbyRewards(PVPLobbyMgr pMgr)
 	{
 		LobbyManagerContents c = pMgr.vContents;
-		c.vButtonFreeCharge = NamedButton(pMgr.gameObject, "FreeChargeButton", pMgr.OnClickOfferwall);
-		c.vButtonMailBox = NamedButton(pMgr.gameObject, "MailBoxButton", pMgr.OnClickMailBox);
-		c.vButtonTreasureBox = NamedButton(pMgr.gameObject, "TreasureBoxButton", pMgr.OnClickTreasureBox);
+		c.vButtonFreeCharge = Button(pMgr.gameObject, "FreeChargeButton", pMgr.OnClickOfferwall);
+		c.vButtonMailBox = Button(pMgr.gameObject, "MailBoxButton", pMgr.OnClickMailBox);
+		c.vButtonTreasureBox = Button(pMgr.gameObject, "TreasureBoxButton", pMgr.OnClickTreasureBox);
 		foreach (GameObject p in c.vMenuPanel)
 			if (p.GetComponent<MoreGameMgr>() != null) p.GetComponent<MoreGameMgr>().vMoreGamePrefab = (GameObject)Resources.Load("Prefabs0/Lobby/MoreGameItem", typeof(GameObject));
 
@@ -26,16 +26,16 @@ public static partial class Scenes
 				OfferWallItem o = lItem.AddComponent<OfferWallItem>();
 				lItem.AddComponent<Button>().onClick.AddListener(o.OnClickRequestReward);
 				lPopup.listOffer.Add(o);
-				if (t == OfferWallItem.OFFER_WALL_TYPE.FREE) o.vWatchAdBtn = NamedButton(lItem, "Offer_FREE_WatchAd", o.OnClickWatchAd).GetComponent<Button>();
+				if (t == OfferWallItem.OFFER_WALL_TYPE.FREE) o.vWatchAdBtn = Button(lItem, "Offer_FREE_WatchAd", o.OnClickWatchAd).GetComponent<Button>();
 			}
 		});
 		// A box's detail: its start, open-at-once and watch-an-ad buttons.
 		Engine.RegisterPrefab("Prefabs0/Popup/Popup_OpenTreasureBox", g =>
 		{
 			PopupOpenTreasureBox p = g.GetComponent<PopupOpenTreasureBox>();
-			p.vOpenButton = NamedButton(g, "BoxOpenButton", p.OnClickOpen);
-			p.vSkipButton = NamedButton(g, "BoxSkipButton", p.OnClickSkip);
-			p.vWatchAdButton = NamedButton(g, "BoxWatchAdButton", p.OnClickWatchAd);
+			p.vOpenButton = Button(g, "BoxOpenButton", p.OnClickOpen);
+			p.vSkipButton = Button(g, "BoxSkipButton", p.OnClickSkip);
+			p.vWatchAdButton = Button(g, "BoxWatchAdButton", p.OnClickWatchAd);
 		});
 		// One button a box line; each state has its object (the opening one holds the timer) and its normal and pressed sprite.
 		Engine.RegisterPrefab("Prefabs0/Popup/Popup_BoxReward", g =>
@@ -51,21 +51,13 @@ public static partial class Scenes
 				b.vBtnSpriteOpening = new[] { new Sprite(), new Sprite() };
 				b.vBtnSpriteComplete = new[] { new Sprite(), new Sprite() };
 				b.vBtnSpriteLock = new[] { new Sprite(), new Sprite() };
-				b.vWaitObj = LobbyPart(lButton, "Wait");
-				b.vOpenObj = LobbyPart(lButton, "Opening");
-				b.vTimer = LobbyPart<Text>(b.vOpenObj, "vTimer");
-				b.vSkipCost = LobbyPart<Text>(b.vOpenObj, "vSkipCost");
-				b.vCompleteObj = LobbyPart(lButton, "Complete");
-				b.vLockObj = LobbyPart(lButton, "Lock");
+				b.vWaitObj = Part(lButton, "Wait");
+				b.vOpenObj = Part(lButton, "Opening");
+				b.vTimer = Part<Text>(b.vOpenObj, "vTimer");
+				b.vSkipCost = Part<Text>(b.vOpenObj, "vSkipCost");
+				b.vCompleteObj = Part(lButton, "Complete");
+				b.vLockObj = Part(lButton, "Lock");
 			}
 		});
-	}
-
-	static GameObject NamedButton(GameObject pParent, string pName, UnityEngine.Events.UnityAction pAction)
-	{
-		GameObject g = new GameObject(pName);
-		g.transform.SetParent(pParent.transform);
-		g.AddComponent<Button>().onClick.AddListener(pAction);
-		return g;
 	}
 }

@@ -11,53 +11,53 @@ public static partial class Scenes
 	{
 		Root<GameSocketNetwork>("GameSocketNetwork").gameObject.AddComponent<SocketIOComponent>();
 		GameObject lCanvas = Root<Canvas>("CanvasTransRoot").gameObject;
-		LobbyPart(lCanvas, "BottomSection");
-		LobbyPart(lCanvas, "MainCanvas_Depth0");
-		LobbyPart(lCanvas, "DepthCanvas");
-		LobbyPart(lCanvas, "CommonCharacterObj");
-		LobbyPart(lCanvas, "CharacterSelectRootTarget");
-		LobbyPart<PopUpManager>(lCanvas, "PopUpManager");
-		LobbyPart<NetworkStatus>(lCanvas, "NetworkStatus");
-		TopUserInfo lTop = LobbyPart<TopUserInfo>(lCanvas, "TopUserInfo");
-		lTop.vPortrait = LobbyPart<RawImage>(lTop.gameObject, "vPortrait");
+		Part(lCanvas, "BottomSection");
+		Part(lCanvas, "MainCanvas_Depth0");
+		Part(lCanvas, "DepthCanvas");
+		Part(lCanvas, "CommonCharacterObj");
+		Part(lCanvas, "CharacterSelectRootTarget");
+		Part<PopUpManager>(lCanvas, "PopUpManager");
+		Part<NetworkStatus>(lCanvas, "NetworkStatus");
+		TopUserInfo lTop = Part<TopUserInfo>(lCanvas, "TopUserInfo");
+		lTop.vPortrait = Part<RawImage>(lTop.gameObject, "vPortrait");
 		lTop.vPortrait.gameObject.AddComponent<DownloadProfileImage>();
-		LobbyPart<QuestNotice>(lCanvas, "QuestNotice");
-		LobbyPart<SystemNotice>(lCanvas, "SystemNotice").vNotice = LobbyPart<Text>(lCanvas, "SystemNoticeText").gameObject;
-		LobbyPart<BoxRewardOpenMgr>(lCanvas, "BoxRewardOpenMgr");
-		GameObject lPanels = LobbyPart(lCanvas, "MenuPanels");
+		Part<QuestNotice>(lCanvas, "QuestNotice");
+		Part<SystemNotice>(lCanvas, "SystemNotice").vNotice = Part<Text>(lCanvas, "SystemNoticeText").gameObject;
+		Part<BoxRewardOpenMgr>(lCanvas, "BoxRewardOpenMgr");
+		GameObject lPanels = Part(lCanvas, "MenuPanels");
 
-		PVPLobbyMgr lMgr = LobbyPart<PVPLobbyMgr>(lCanvas, "PVPLobbyMgr");
+		PVPLobbyMgr lMgr = Part<PVPLobbyMgr>(lCanvas, "PVPLobbyMgr");
 		LobbyManagerContents c = lMgr.vContents = new LobbyManagerContents();
 		c.vUnderButtonPos = new List<GameObject>();
 		c.vUnderButtons = new List<PvpButtonUnder>();
 		c.vMenuPanel = new List<GameObject>();
-		GameObject lUnder = LobbyPart(lCanvas, "UnderButtons");
+		GameObject lUnder = Part(lCanvas, "UnderButtons");
 		PvpButton.PvpButtonType[] lTypes = { PvpButton.PvpButtonType.MoreGame, PvpButton.PvpButtonType.Shop, PvpButton.PvpButtonType.Matching, PvpButton.PvpButtonType.CharacterInfo, PvpButton.PvpButtonType.Accessory };
 		for (int i = 0; i < lTypes.Length; i++)
 		{
-			GameObject lPos = LobbyPart(lUnder, "UnderButtonPos" + i);
-			LobbyPart(lPos, "Left");
-			LobbyPart(lPos, "Right");
+			GameObject lPos = Part(lUnder, "UnderButtonPos" + i);
+			Part(lPos, "Left");
+			Part(lPos, "Right");
 			c.vUnderButtonPos.Add(lPos);
-			PvpButtonUnder b = LobbyPart<PvpButtonUnder>(lPos.transform.GetChild(0).gameObject, "Button_" + lTypes[i]);
+			PvpButtonUnder b = Part<PvpButtonUnder>(lPos.transform.GetChild(0).gameObject, "Button_" + lTypes[i]);
 			b.index = i;
 			b.vButtonType = lTypes[i];
 			c.vUnderButtons.Add(b);
 		}
-		ButtonAlarmExecutor lEnable = LobbyPart<ButtonAlarmExecutor>(lCanvas, "ButtonAlarmExecutor");
+		ButtonAlarmExecutor lEnable = Part<ButtonAlarmExecutor>(lCanvas, "ButtonAlarmExecutor");
 		lEnable.vEnableType = ButtonEnableAlarm.E_ENABLE_TYPE.E_POPUP_FLOW;
 		lEnable.vButtons = c.vUnderButtons.ConvertAll(b => b.gameObject).ToArray();
-		lMgr.vBGPos = LobbyPart<SlideObject>(lCanvas, "BGPos").transform;
-		lMgr.toggleSection = new[] { LobbyPart(lCanvas, "ToggleSection") };
+		lMgr.vBGPos = Part<SlideObject>(lCanvas, "BGPos").transform;
+		lMgr.toggleSection = new[] { Part(lCanvas, "ToggleSection") };
 
 		c.vMenuPanel.Add(LobbyPanel<MoreGameMgr>(lPanels, "MoreGame").gameObject);
 		c.vMenuPanel.Add(LobbyPanel<LobbyMenuShop>(lPanels, "LobbyMenuShop").gameObject);
-		LobbyMenuMatch lMatch = LobbyPart<LobbyMenuMatch>(lPanels, "LobbyMenuMatch");
+		LobbyMenuMatch lMatch = Part<LobbyMenuMatch>(lPanels, "LobbyMenuMatch");
 		c.vMenuPanel.Add(lMatch.gameObject);
 		LobbyMenuCharacter lCharacter = LobbyPanel<LobbyMenuCharacter>(lPanels, "LobbyMenuCharacter");
 		c.vMenuPanel.Add(lCharacter.gameObject);
-		lCharacter.vUpgradeSuccess = LobbyPart<UpgradeSuccess>(lCharacter.gameObject, "UpgradeSuccess");
-		lCharacter.vUpgradeFail = LobbyPart<UpgradeFail>(lCharacter.gameObject, "UpgradeFail");
+		lCharacter.vUpgradeSuccess = Part<UpgradeSuccess>(lCharacter.gameObject, "UpgradeSuccess");
+		lCharacter.vUpgradeFail = Part<UpgradeFail>(lCharacter.gameObject, "UpgradeFail");
 		foreach (UpgradeCharacter u in new UpgradeCharacter[] { lCharacter.vUpgradeSuccess, lCharacter.vUpgradeFail })
 		{
 			u.vCutScene = new Image[4];
@@ -65,7 +65,7 @@ public static partial class Scenes
 		}
 		c.vMenuPanel.Add(LobbyPanel<LobbyMenuAccGachaCraft>(lPanels, "LobbyMenuAccGachaCraft").gameObject);
 
-		LobbyMenuStage lStage = lMatch.vStage = LobbyPart<LobbyMenuStage>(lMatch.gameObject, "LobbyMenuStage");
+		LobbyMenuStage lStage = lMatch.vStage = Part<LobbyMenuStage>(lMatch.gameObject, "LobbyMenuStage");
 		lStage.vEnableType = ButtonEnableAlarm.E_ENABLE_TYPE.E_POPUP_FLOW;
 		lStage.vContents = new LobbyMenuStage.LobbyMenuStageContents();
 		lStage.vContents.StagePrefab = (PvpLobbyStageInfo)Resources.Load("Prefabs0/Lobby/StagePortrait", typeof(PvpLobbyStageInfo));
@@ -75,19 +75,19 @@ public static partial class Scenes
 		if (lModel.pvpLobbyStageInfo != null) Object.DestroyImmediate(lModel.pvpLobbyStageInfo.gameObject);
 		lMatch.vSelectStageLists = new List<GameObject> { lStage.gameObject };
 
-		GameObject lSelectRoot = LobbyPart(lMatch.gameObject, "SelectCharacter");
+		GameObject lSelectRoot = Part(lMatch.gameObject, "SelectCharacter");
 		lSelectRoot.SetActive(false);
-		LobbyMenuSelectCharacter lSelect = lMatch.vSelectCharacter = LobbyPart<LobbyMenuSelectCharacter>(lSelectRoot, "LobbyMenuSelectCharacter");
+		LobbyMenuSelectCharacter lSelect = lMatch.vSelectCharacter = Part<LobbyMenuSelectCharacter>(lSelectRoot, "LobbyMenuSelectCharacter");
 		lSelect.aLobbyMenuMatch = lMatch;
 		lSelect.vSelectCharacterPrefab = (LobbyCharacterSelectItem)Resources.Load("Prefabs0/Lobby/CharacterSelectItem", typeof(LobbyCharacterSelectItem));
 		lSelect.vIconRootList = new List<GameObject>();
-		for (int i = 0; i < 5; i++) lSelect.vIconRootList.Add(LobbyPart(lSelect.gameObject, "IconRoot" + i));
-		lSelect.vUpgradeGaugeInfo = new MenuCharacterInfoUpgradeGauge { vFactor = LobbyPart<Text>(lSelect.gameObject, "vFactor").gameObject };
+		for (int i = 0; i < 5; i++) lSelect.vIconRootList.Add(Part(lSelect.gameObject, "IconRoot" + i));
+		lSelect.vUpgradeGaugeInfo = new MenuCharacterInfoUpgradeGauge { vFactor = Part<Text>(lSelect.gameObject, "vFactor").gameObject };
 		lSelect.vNameTagList = new List<Sprite>();
 		for (int i = 0; i < 4; i++) lSelect.vNameTagList.Add(new Sprite());
-		GameObject lSelect3D = LobbyPart(lSelectRoot, "Select3D");
+		GameObject lSelect3D = Part(lSelectRoot, "Select3D");
 		lSelect3D.SetActive(false);
-		lMatch.vSelectCharacterLists = new List<GameObject> { lSelectRoot, LobbyPart(lSelectRoot, "SelectTop"), lSelect3D };
+		lMatch.vSelectCharacterLists = new List<GameObject> { lSelectRoot, Part(lSelectRoot, "SelectTop"), lSelect3D };
 		LobbyShop(lCanvas);
 		LobbyFriends();
 		LobbyRewards(lMgr);
@@ -96,20 +96,8 @@ public static partial class Scenes
 	/// A lobby menu panel other than the main one: inactive until its under-button slides it in.
 	static T LobbyPanel<T>(GameObject pParent, string pName) where T : Component
 	{
-		T lPanel = LobbyPart<T>(pParent, pName);
+		T lPanel = Part<T>(pParent, pName);
 		lPanel.gameObject.SetActive(false);
 		return lPanel;
-	}
-
-	static GameObject LobbyPart(GameObject pParent, string pName)
-	{
-		GameObject g = new GameObject(pName);
-		g.transform.SetParent(pParent.transform);
-		return g;
-	}
-
-	static T LobbyPart<T>(GameObject pParent, string pName) where T : Component
-	{
-		return LobbyPart(pParent, pName).AddComponent<T>();
 	}
 }

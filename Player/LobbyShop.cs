@@ -10,33 +10,33 @@ public static partial class Scenes
 	static void LobbyShop(GameObject pCanvas)
 	{
 		Root<Camera>("Main Camera").tag = "MainCamera";
-		GameObject lTemplates = LobbyPart(pCanvas, "ShopTemplates");
+		GameObject lTemplates = Part(pCanvas, "ShopTemplates");
 		lTemplates.SetActive(false);
 
-		LobbyPart(LobbyPart(pCanvas, "GoldField"), "IconGold");
-		LobbyPart(LobbyPart(pCanvas, "CashField"), "Icon_Cash");
+		Part(Part(pCanvas, "GoldField"), "IconGold");
+		Part(Part(pCanvas, "CashField"), "Icon_Cash");
 		LobbyMenuShop lShop = pCanvas.GetComponentsInChildren<LobbyMenuShop>(true)[0];
 		lShop.vCategoryRecommend = new LobbyMenuShop.CategoryRecommend { vShopItem = new ShopItem[0] };
 		lShop.vCategoryCharacter = new LobbyMenuShop.CategoryCharacter { vShopItem = ShopSlots(lShop.gameObject, "ShopCharacter", 1) };
 		lShop.vCategoryPackage = new LobbyMenuShop.CategoryPackage { vShopItem = ShopSlots(lShop.gameObject, "ShopPackage", 1) };
 		lShop.vCategoryGold = new LobbyMenuShop.CategoryGold { vShopItem = ShopSlots(lShop.gameObject, "ShopGold", 2) };
 		lShop.vCategoryDiamond = new LobbyMenuShop.CategoryDiamond { vShopItem = ShopSlots(lShop.gameObject, "ShopDiamond", 2) };
-		GameObject lOffer = LobbyPart(lShop.gameObject, "RandomOffer");
+		GameObject lOffer = Part(lShop.gameObject, "RandomOffer");
 		lShop.vCategoryRandomOffer = new LobbyMenuShop.CategoryRandomOffer { vRoot = lOffer, vShopItem = new ShopRandomOfferItem[0] };
-		lShop.vHorizontalScrollSnap = LobbyPart<HorizontalScrollSnap>(lOffer, "RandomOfferPages");
+		lShop.vHorizontalScrollSnap = Part<HorizontalScrollSnap>(lOffer, "RandomOfferPages");
 		lShop.vRandomOfferHorizontal = (RectTransform)lShop.vHorizontalScrollSnap.transform;
 
 		ShopAssets();
 
 		LobbyMenuAccGachaCraft lAcc = pCanvas.GetComponentsInChildren<LobbyMenuAccGachaCraft>(true)[0];
-		AccGachaContentPanel lGacha = LobbyPart<AccGachaContentPanel>(lAcc.gameObject, "AccGachaContent");
+		AccGachaContentPanel lGacha = Part<AccGachaContentPanel>(lAcc.gameObject, "AccGachaContent");
 		lGacha.vLobbyMenuAcc = lAcc;
-		AccGachaPageList lPages = LobbyPart<AccGachaPageList>(lGacha.gameObject, "AccGachaPageList");
-		AccGachaListItem lItem = LobbyPart<AccGachaListItem>(lTemplates, "AccGachaListItem");
+		AccGachaPageList lPages = Part<AccGachaPageList>(lGacha.gameObject, "AccGachaPageList");
+		AccGachaListItem lItem = Part<AccGachaListItem>(lTemplates, "AccGachaListItem");
 		lItem.vGachaButtons = new AccGachaButton[2];
 		for (int i = 0; i < 2; i++)
 		{
-			AccGachaButton b = lItem.vGachaButtons[i] = LobbyPart<AccGachaButton>(lItem.gameObject, "AccGachaButton" + i);
+			AccGachaButton b = lItem.vGachaButtons[i] = Part<AccGachaButton>(lItem.gameObject, "AccGachaButton" + i);
 			b.gameObject.AddComponent<Button>().onClick.AddListener(b.OnClickGacha);
 		}
 		lPages.vListItemPrefab = lItem.gameObject;
@@ -45,7 +45,7 @@ public static partial class Scenes
 			vInnerBgSprites = new Sprite[0], vCostSprites = new[] { new Sprite(), new Sprite() },
 			vButtonSprites = new[] { new Sprite(), new Sprite(), new Sprite(), new Sprite() },
 		};
-		AccCraftContentPanel lCraft = LobbyPart<AccCraftContentPanel>(lAcc.gameObject, "AccCraftContent");
+		AccCraftContentPanel lCraft = Part<AccCraftContentPanel>(lAcc.gameObject, "AccCraftContent");
 		lCraft.vCharSection = new AccCraftContentPanel.AccCharacterSection { vCharAccPanel = CharAccPanel(lCraft.gameObject, lTemplates) };
 		lAcc.vTabContents = new[] { lGacha.gameObject, lCraft.gameObject };
 
@@ -54,10 +54,10 @@ public static partial class Scenes
 
 		BoxRewardOpenMgr lBox = pCanvas.GetComponentsInChildren<BoxRewardOpenMgr>(true)[0];
 		lBox.vLinePos = new GameObject[2];
-		lBox.vLineRoot = LobbyPart<VerticalLayoutGroup>(lBox.gameObject, "LineRoot").gameObject;
+		lBox.vLineRoot = Part<VerticalLayoutGroup>(lBox.gameObject, "LineRoot").gameObject;
 		lBox.vLineRoot.SetActive(false);
-		for (int i = 0; i < 2; i++) lBox.vLinePos[i] = LobbyPart<HorizontalLayoutGroup>(lBox.vLineRoot, "LinePos" + i).gameObject;
-		lBox.vActiveObjects = new[] { LobbyPart(lBox.gameObject, "BoxScreen") };
+		for (int i = 0; i < 2; i++) lBox.vLinePos[i] = Part<HorizontalLayoutGroup>(lBox.vLineRoot, "LinePos" + i).gameObject;
+		lBox.vActiveObjects = new[] { Part(lBox.gameObject, "BoxScreen") };
 		lBox.SetTreasureBoxActive(false);
 	}
 
@@ -104,15 +104,15 @@ public static partial class Scenes
 		ShopItem[] l = new ShopItem[pCount];
 		for (int i = 0; i < pCount; i++)
 		{
-			ShopItem s = l[i] = LobbyPart<ShopItem>(pParent, pName + i);
+			ShopItem s = l[i] = Part<ShopItem>(pParent, pName + i);
 			s.vButtonBuy = s.gameObject.AddComponent<Button>();
 			s.vButtonBuy.onClick.AddListener(s.OnClickPurchase);
-			s.vTextItemName = LobbyPart<Text>(s.gameObject, "ItemName");
+			s.vTextItemName = Part<Text>(s.gameObject, "ItemName");
 			s.vTextItemName.gameObject.AddComponent<LocalizingText>().vText = s.vTextItemName;
-			s.vPanelCharacter = LobbyPart<ShopItemContent>(s.gameObject, "PanelCharacter").gameObject;
-			s.vPanelGold = LobbyPart<ShopItemContent>(s.gameObject, "PanelGold").gameObject;
-			s.vPanelDiamond = LobbyPart<ShopItemContent>(s.gameObject, "PanelDiamond").gameObject;
-			s.vPanelPackage = LobbyPart<ShopItemContent>(s.gameObject, "PanelPackage").gameObject;
+			s.vPanelCharacter = Part<ShopItemContent>(s.gameObject, "PanelCharacter").gameObject;
+			s.vPanelGold = Part<ShopItemContent>(s.gameObject, "PanelGold").gameObject;
+			s.vPanelDiamond = Part<ShopItemContent>(s.gameObject, "PanelDiamond").gameObject;
+			s.vPanelPackage = Part<ShopItemContent>(s.gameObject, "PanelPackage").gameObject;
 		}
 		return l;
 	}
@@ -120,12 +120,12 @@ public static partial class Scenes
 	/// The character's accessory slots: necklace, left ring, right ring (the order of JumpAccSpec.Parts).
 	static MenuCharacterAccessoryPanel CharAccPanel(GameObject pParent, GameObject pTemplates)
 	{
-		MenuCharacterAccessoryPanel p = LobbyPart<MenuCharacterAccessoryPanel>(pParent, "CharAccPanel");
-		p.vResourceAccInventory = LobbyPart<AccInventoryPanel>(pTemplates, "AccInventory").gameObject;
+		MenuCharacterAccessoryPanel p = Part<MenuCharacterAccessoryPanel>(pParent, "CharAccPanel");
+		p.vResourceAccInventory = Part<AccInventoryPanel>(pTemplates, "AccInventory").gameObject;
 		p.vCharAccButtons = new CharAccButton[3];
 		for (int i = 0; i < 3; i++)
 		{
-			CharAccButton b = p.vCharAccButtons[i] = LobbyPart<CharAccButton>(p.gameObject, "CharAcc" + (JumpAccSpec.Parts)(i + 1));
+			CharAccButton b = p.vCharAccButtons[i] = Part<CharAccButton>(p.gameObject, "CharAcc" + (JumpAccSpec.Parts)(i + 1));
 			b.vParts = (JumpAccSpec.Parts)(i + 1);
 			b.gameObject.AddComponent<Button>().onClick.AddListener(() => p.OnClickAccParts(b));
 		}

@@ -45,4 +45,23 @@ public static partial class Scenes
 	{
 		return new GameObject(pName).AddComponent<T>();
 	}
+
+	static GameObject Part(GameObject pParent, string pName)
+	{
+		GameObject g = new GameObject(pName);
+		g.transform.SetParent(pParent.transform);
+		return g;
+	}
+
+	static T Part<T>(GameObject pParent, string pName) where T : Component
+	{
+		return Part(pParent, pName).AddComponent<T>();
+	}
+
+	static GameObject Button(GameObject pParent, string pName, UnityEngine.Events.UnityAction pOnClick)
+	{
+		Button b = Part<Button>(pParent, pName);
+		b.onClick.AddListener(pOnClick);
+		return b.gameObject;
+	}
 }
