@@ -2,6 +2,7 @@
 // Screen, SystemInfo, Debug (to the console), ScreenCapture, Social.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text.Json;
 using UnityEngine.SocialPlatforms;
@@ -52,7 +53,18 @@ namespace UnityEngine
 		public static bool isPlaying { get { return true; } }
 		public static string productName { get { return "Game"; } }
 		public static string version { get { return "1.0.0"; } }
-		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
+		/// The machine's UI language (on Linux from LC_ALL or LANG) as one of the values above; English for any other.
+		public static SystemLanguage systemLanguage
+		{
+			get
+			{
+				CultureInfo lCulture = CultureInfo.CurrentUICulture;
+				if (lCulture.TwoLetterISOLanguageName == "zh")
+					return lCulture.Name == "zh-Hant" || lCulture.Parent.Name == "zh-Hant" ? SystemLanguage.ChineseTraditional : SystemLanguage.ChineseSimplified;
+				SystemLanguage lLanguage;
+				return Enum.TryParse(CultureInfo.GetCultureInfo(lCulture.TwoLetterISOLanguageName).EnglishName, out lLanguage) ? lLanguage : SystemLanguage.English;
+			}
+		}
 		public static int targetFrameRate { get; set; } = -1;
 		public static void OpenURL(string url) { Console.WriteLine("[url] " + url); }
 		public static void Quit() { Engine.RequestQuit(); }
