@@ -1,5 +1,6 @@
 // The Loading scene (FLOW.md §1.3, §1.7): the GameManager object with its child managers pointed at this machine,
-// LoadingControl with its login popup, StoryLoadingActor, and the DDOL roots the loading and login use.
+// LoadingControl with its login popup and the Korean terms popup (its toggles and all-agree button), StoryLoadingActor,
+// and the DDOL roots the loading and login use.
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -42,6 +43,7 @@ public static partial class Scenes
 		Button(lLoading.vLoginPopUpObject, "SingleVersionButton", lLoading.OnClickOffLine_SingleVersion);
 		lLoading.vLoginPopUpObject.SetActive(false);
 		Engine.Fill(lLoading.gameObject);
+		Button(lLoading.vClauseAgreePopup.gameObject, "AllAgreeButton", lLoading.vClauseAgreePopup.OnClickAllAgree);
 		lLoading.vClauseAgreePopup.gameObject.SetActive(false);
 		lLoading.vPushStateInfo.gameObject.SetActive(false);
 		Root<StoryLoadingActor>("StoryLoadingActor");
