@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using StandIn;
@@ -31,11 +32,29 @@ public class LoadingJobsTests
 		Assert.Equal(1, PlayerPrefs.GetInt("isEndStory"));
 	}
 
-	[Fact]
-	public void LoadingFillsTheSliderLoadsTheTablesAndShowsTheLoginPopup()
+	/// A device in Korean (issue 24) first sees the terms popup; agreeing to both shows the push notice, then the login popup.
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void LoadingFillsTheSliderLoadsTheTablesAndShowsTheLoginPopup(bool pKorean)
 	{
 		TestGame.Start();
-		LaunchToLoginPopup();
+		CultureInfo lCulture = CultureInfo.CurrentUICulture;
+		if (pKorean) CultureInfo.CurrentUICulture = new CultureInfo("ko-KR");
+		try
+		{
+			PlayerPrefs.SetInt("isPlayed", 1);
+			Engine.LoadFirstScene("Launch");
+			if (pKorean)
+			{
+				Assert.True(Engine.RunUntil(() => GameObject.Find("AllAgreeButton") != null, 15f));
+				Engine.Press("AllAgreeButton");
+				Assert.True(Engine.RunUntil(() => GameObject.Find("vPushStateInfo") != null, 1f));
+				Assert.True(GameManager.main.GetKoreaPrivacy());
+			}
+			Assert.True(Engine.RunUntil(LoginPopupShown, 15f));
+		}
+		finally { CultureInfo.CurrentUICulture = lCulture; }
 		Assert.Equal(1f, Object.FindObjectOfType<LoadingControl>().vLoadingSlider.value);
 		Assert.True(GameManager.main.vUserData.gameObject.activeSelf);
 		Assert.NotNull(JumpMapSpecTable.get.GetSpecByIdx(0));
