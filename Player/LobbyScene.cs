@@ -21,7 +21,8 @@ public static partial class Scenes
 		TopUserInfo lTop = Part<TopUserInfo>(lCanvas, "TopUserInfo");
 		lTop.vPortrait = Part<RawImage>(lTop.gameObject, "vPortrait");
 		lTop.vPortrait.gameObject.AddComponent<DownloadProfileImage>();
-		Part<QuestNotice>(lCanvas, "QuestNotice");
+		QuestNotice lNotice = Part<QuestNotice>(lCanvas, "QuestNotice");
+		Part<QuestNoticeAchievement>(lNotice.vNotice = Part(lNotice.gameObject, "vNotice"), "QuestNoticeAchievement");
 		Part<SystemNotice>(lCanvas, "SystemNotice").vNotice = Part<Text>(lCanvas, "SystemNoticeText").gameObject;
 		Part<BoxRewardOpenMgr>(lCanvas, "BoxRewardOpenMgr");
 		GameObject lPanels = Part(lCanvas, "MenuPanels");

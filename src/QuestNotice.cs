@@ -116,7 +116,7 @@ public class QuestNotice : MonoBehaviour, IGameAlarmExecutor
 			// s before hiding.
 			yield return new WaitForSeconds(0.2f);
 
-            QuestNoticeAchievement lQuestNotice = vNotice.GetComponentInChildren<QuestNoticeAchievement>();
+            QuestNoticeAchievement lQuestNotice = vNotice.GetComponentInChildren<QuestNoticeAchievement>(true);
             lQuestNotice.Init(pQuestNoticeAlarm.aGameUserQuests[i]);
             vNotice.SetActive(true);
 

@@ -289,6 +289,8 @@ public class LobbyJobsTests
 	public void Job19AchievementRewardPaysAndShowsTheNextStep()
 	{
 		Account a = Lobby(x => { x.Gold = 1000; Quest q = x.GetQuest(3001); q.Count = 10; q.Complete = 1; });
+		Assert.True(Engine.RunUntil(() => Shown<QuestNoticeAchievement>() != null, 2f));
+		Assert.Equal("Win 10 matches", Shown<QuestNoticeAchievement>().vTitle.text);
 		Assert.True(Engine.Click("PVPLobbyMgr.OnClickAchievement", null));
 		Engine.RunFor(0.3f);
 		Assert.NotNull(GameObject.Find("3001"));
