@@ -31,6 +31,9 @@ public static partial class Scenes
 		LobbyMenuAccGachaCraft lAcc = pCanvas.GetComponentsInChildren<LobbyMenuAccGachaCraft>(true)[0];
 		AccGachaContentPanel lGacha = Part<AccGachaContentPanel>(lAcc.gameObject, "AccGachaContent");
 		lGacha.vLobbyMenuAcc = lAcc;
+		// The menu opens on its craft (or closed) tab, the animator's state on enable, which runs no controller here: the gacha
+		// panel is not the tab shown, so it is off the popup stack and takes no back key; its pages stay pressable.
+		lGacha.enabled = false;
 		AccGachaPageList lPages = Part<AccGachaPageList>(lGacha.gameObject, "AccGachaPageList");
 		AccGachaListItem lItem = Part<AccGachaListItem>(lTemplates, "AccGachaListItem");
 		lItem.vGachaButtons = new AccGachaButton[2];

@@ -154,7 +154,7 @@ public class LobbyJobsTests
 	{
 		Lobby();
 		PVPLobbyMgr lMgr = Shown<PVPLobbyMgr>();
-		Engine.Press("Button_Shop");
+		Engine.Press("Button_Accessory");
 		Engine.RunFor(0.5f);
 		Engine.Key(KeyCode.Escape);
 		Engine.RunFor(0.5f);
