@@ -1,5 +1,5 @@
-// The lobby's reward parts (jobs 38-43): the free charge, mailbox and treasure box buttons, the more-games tile, and what
-// the offer wall and treasure box popup prefabs hold besides their root (their items and buttons).
+// The lobby's reward parts (jobs 12, 38-43): the free charge, mailbox and treasure box buttons, the more-games tile, and what
+// the attendance, offer wall and treasure box popup prefabs hold besides their root (their items and buttons).
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -14,6 +14,12 @@ public static partial class Scenes
 		foreach (GameObject p in c.vMenuPanel)
 			if (p.GetComponent<MoreGameMgr>() != null) p.GetComponent<MoreGameMgr>().vMoreGamePrefab = (GameObject)Resources.Load("Prefabs0/Lobby/MoreGameItem", typeof(GameObject));
 
+		// The attendance popup's receive button calls its reward request.
+		Engine.RegisterPrefab("Prefabs0/Popup/Popup_AttendanceExtend", g =>
+		{
+			AttendancePopupExtend p = g.GetComponent<AttendancePopupExtend>();
+			p.vButtonReceive = Button(g, "vButtonReceive", p.OnClickRewardRecvButton).GetComponent<Button>();
+		});
 		// One item a OFFER_WALL_TYPE, in its order; each item is a button, the free box's also has its watch-an-ad button.
 		Engine.RegisterPrefab("Prefabs0/Popup/Popup_OfferWall", g =>
 		{

@@ -59,7 +59,7 @@ public class LobbyJobsTests
 	{
 		Account a = TestGame.RunToLobby(x => { x.TutorialWinCount = 3; x.Diamond = 50; });
 		Assert.True(Engine.RunUntil(() => Shown<AttendancePopupExtend>() != null, 8f));
-		Engine.Click("AttendancePopupExtend.OnClickRewardRecvButton", null);
+		Assert.True(Engine.Press("vButtonReceive"));
 		Engine.RunFor(1.5f);
 		Assert.Equal(1, a.Daily[0].Received);
 		Assert.Equal(50 + a.Daily[0].Reward, a.Diamond);
