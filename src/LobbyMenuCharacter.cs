@@ -127,6 +127,11 @@ public class LobbyMenuCharacter : MonoBehaviour, PVPLobbyMgr.ILobbyMenuPanel
 		mRequesting = true;
 		GameManager.main.vHttpNetwork.Request_CharacterUpgrade(lChar.aCharNumber, pType, delegate (int pError, object pResult) {
 			mRequesting = false;
+			if (pError == GameNetworkProtocol.ERRCODE.NOT_ENOUGH_GOLD)
+			{
+				CommonPopup.MessageBox(LocalizingTable.get.GetLocalizingText("Gold_NotEnough"), null, UIPopupState.OK, UIPopupImageList.NONE);
+				return;
+			}
 			if (pError != 0)
 			{
 				CommonPopup.MessageBox(string.Format("UNKNOWN ERROR : {0}", pError), null, UIPopupState.OK, UIPopupImageList.WARNING);

@@ -259,6 +259,7 @@ public class LobbyJobsTests
 		Assert.Equal(500, GameManager.main.vUserData.aGold);
 		Engine.Click("LobbyMenuCharacter.OnClickUpgradeGold", null);
 		Assert.True(Engine.RunUntil(() => Shown<CommonPopup>() != null, 3f));
+		Assert.Equal("Not enough gold", Shown<CommonPopup>().vMessageLabel.text);
 		Assert.Equal(500, a.Gold);
 		Assert.Equal(0, a.GetCharacter(1001).Spring);
 	}
