@@ -59,7 +59,7 @@ public class LobbyJobsTests
 	{
 		Account a = TestGame.RunToLobby(x => { x.TutorialWinCount = 3; x.Diamond = 50; });
 		Assert.True(Engine.RunUntil(() => Shown<AttendancePopupExtend>() != null, 8f));
-		Engine.Click("AttendancePopupExtend.OnClickRewardRecvButton", null);
+		Assert.True(Engine.Press("vButtonReceive"));
 		Engine.RunFor(1.5f);
 		Assert.Equal(1, a.Daily[0].Received);
 		Assert.Equal(50 + a.Daily[0].Reward, a.Diamond);
@@ -154,7 +154,7 @@ public class LobbyJobsTests
 	{
 		Lobby();
 		PVPLobbyMgr lMgr = Shown<PVPLobbyMgr>();
-		Engine.Press("Button_Shop");
+		Engine.Press("Button_Accessory");
 		Engine.RunFor(0.5f);
 		Engine.Key(KeyCode.Escape);
 		Engine.RunFor(0.5f);
@@ -259,6 +259,7 @@ public class LobbyJobsTests
 		Assert.Equal(500, GameManager.main.vUserData.aGold);
 		Engine.Click("LobbyMenuCharacter.OnClickUpgradeGold", null);
 		Assert.True(Engine.RunUntil(() => Shown<CommonPopup>() != null, 3f));
+		Assert.Equal("Not enough gold", Shown<CommonPopup>().vMessageLabel.text);
 		Assert.Equal(500, a.Gold);
 		Assert.Equal(0, a.GetCharacter(1001).Spring);
 	}
@@ -289,6 +290,8 @@ public class LobbyJobsTests
 	public void Job19AchievementRewardPaysAndShowsTheNextStep()
 	{
 		Account a = Lobby(x => { x.Gold = 1000; Quest q = x.GetQuest(3001); q.Count = 10; q.Complete = 1; });
+		Assert.True(Engine.RunUntil(() => Shown<QuestNoticeAchievement>() != null, 2f));
+		Assert.Equal("Win 10 matches", Shown<QuestNoticeAchievement>().vTitle.text);
 		Assert.True(Engine.Click("PVPLobbyMgr.OnClickAchievement", null));
 		Engine.RunFor(0.3f);
 		Assert.NotNull(GameObject.Find("3001"));
