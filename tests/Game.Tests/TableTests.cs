@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -104,5 +106,30 @@ public class TableTests
 			for (int j = 0; j < lBlocks.RowNum; j++)
 				Assert.InRange(lBlocks.GetRow(j).GetIntValue("레이어"), 0, lLayerCount - 1);
 		}
+	}
+
+	// The literal keys the code hands to the localizing table: lookups, popup and button keys, LocalizingText keys and
+	// the key variables that reach them.
+	static readonly Regex sLiteralKey = new Regex("(?:GetLocalizingText\\(\\s*|ActionText\\(|(?:MessageBox|SetChangeLabelButton)\\((?:\"[^\"]*\"|[^;\"(])*?,\\s*"
+		+ "|(?:\\w*[Ll]ocalizingKey|aKey|lKey|vPrimaryKey|i_localize_string|lCheckText|lOkButtonText|lCancelButtonText|lErrTitle)\\s*=\\s*)\"(\\w+)\"\\s*[,;)]");
+
+	static string _Here([CallerFilePath] string pPath = "") => pPath;
+
+	[Fact]
+	public void EveryLiteralLocalizingKeyOfTheCodeHasItsRow()
+	{
+		HashSet<string> lKeys = new HashSet<string>();
+		foreach (string lPath in Directory.GetFiles(sTableDir, "Localizing*CSV.csv"))
+		{
+			CSVObject lCSV = _Load(Path.GetFileNameWithoutExtension(lPath));
+			for (int i = 0; i < lCSV.RowNum; i++)
+				lKeys.Add(lCSV.GetRow(i).GetStringValue("Key"));
+		}
+		List<string> lMissing = new List<string>();
+		foreach (string lPath in Directory.GetFiles(Path.Combine(_Here(), "..", "..", "..", "src"), "*.cs"))
+			foreach (Match lMatch in sLiteralKey.Matches(File.ReadAllText(lPath)))
+				if (!lKeys.Contains(lMatch.Groups[1].Value))
+					lMissing.Add(Path.GetFileName(lPath) + ": " + lMatch.Groups[1].Value);
+		Assert.Empty(lMissing);
 	}
 }
