@@ -70,6 +70,13 @@ public class ShopJobsTests
 	public void Job24SpecialOfferStartPackageRandomOffer()
 	{
 		Account a = Lobby("Shop", 5000, 100);
+		// The diamond offer opens with its random box (RandomBoxCSV 20001).
+		Engine.Click("PVPLobbyMgr.OnClickSpecialOffer", "Diamond");
+		Engine.RunFor(0.5f);
+		SpecialOfferItem lDiamondOffer = Object.FindObjectOfType<SpecialOfferItem>();
+		Assert.Equal("Diamonds", lDiamondOffer.vOfferReward.vTextRewardInfo.text);
+		Assert.Equal("20 ~ 50", lDiamondOffer.vOfferReward.vTextRewardAmount.text);
+		Run("SpecialOfferPopup.OnClickDestroy");
 		Engine.Click("PVPLobbyMgr.OnClickSpecialOffer", "Gold");
 		Run("SpecialOfferItem.OnClickPurchase");
 		Assert.Equal("The payment failed.", PopupMessage());
