@@ -87,6 +87,7 @@ public class RewardJobsTests
 
 		Engine.Click("BoxRewardPopup.OnClickBox", "0");
 		Assert.True(Until(() => Find<PopupOpenTreasureBox>() != null));
+		Assert.Equal("Wooden box", Find<PopupOpenTreasureBox>().vTitle.text);
 		Assert.True(Engine.Press("BoxOpenButton"));
 		Assert.True(Until(() => Find<BoxRewardPopup>().arrButtons[0].vButtonState == BoxRewardButton.BOX_BUTTON_STATE.OPENING));
 		Assert.Equal(BoxRewardButton.BOX_BUTTON_STATE.LOCK, Find<BoxRewardPopup>().arrButtons[1].vButtonState);
