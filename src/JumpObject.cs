@@ -869,11 +869,14 @@ public class JumpObject : PoolingObject, IJumpBackup
         mIsLandingJump = pSkillSpec.aMovementType == JumpSkillMovementType.AcceleratedLanding || pSkillSpec.aMovementType == JumpSkillMovementType.ConstantLanding;
         if (mIsLandingJump == true)
         {
-            // Landing-type skills replace the computed height with the height of the next static
-            // platform above the expected apex, so the rise ends on that platform.
+            // Landing-type skills replace the computed height with the height of the highest static
+            // platform under the object up to the expected apex, so the rise ends on that platform.
+            // One below the start (cast from a moving platform, a platform's edge or in the air) gives
+            // no rise: a rise downwards would land while the rise timer runs, and a later flight would
+            // then run the rise without its skill.
             int expectedJumpHeightY = mJumpStartY + jumpUpDistance;
             JumpMapPlatform nextHighestStaticPlatform = mMap.SearchNextHighestStaticPlatform(mCoord.x, expectedJumpHeightY, mLastBottomPlatform);
-            jumpUpDistance = nextHighestStaticPlatform.aHeightY - mJumpStartY;
+            jumpUpDistance = Mathf.Max(0, nextHighestStaticPlatform.aHeightY - mJumpStartY);
         }
 
         // Distance per ms is turned into units per second. The duration must not be zero here.

@@ -84,8 +84,9 @@ public class BattleJobsTests
 		Assert.True(TestGame.RunToScene("BattleLobby"));
 	}
 
-	/// Job 37: a new account's first stage runs offline against the tutorial bot; taps climb; at its end the match result
-	/// goes to the server (tutorialmatchresult), which counts a win, and the result screen follows.
+	/// Job 37: a new account's first stage runs offline against the tutorial bot; taps every 0.3-0.6 s climb, through the
+	/// tutorial revive and the combo skills, to the time-up; the match result goes to the server (tutorialmatchresult),
+	/// which counts a win, and the result screen follows.
 	[Fact]
 	public void Job37Tutorial()
 	{
@@ -100,9 +101,10 @@ public class BattleJobsTests
 		Assert.True(Engine.RunUntil(() => p.aGameState == StageProtocol.GameState.Play, 10f));
 		Engine.Click("TutorialBEPopup.OnClickCloseTutorialPopup", null);
 		Engine.RunFor(1f);
-		for (int i = 0; i < 20; i++) { Engine.Tap(); Engine.RunFor(0.3f); }
+		for (int i = 0; i < 250 && p.aGameState == StageProtocol.GameState.Play; i++) { Engine.Tap(); Engine.RunFor(0.3f + 0.1f * (i % 4)); }
+		Assert.NotNull(Object.FindObjectOfType<Stage>().aReviveMsg);
 		Assert.True(p.aControlJumpPlayer.aRecordHeight > 0);
-		Assert.True(TestGame.RunToScene("Matching", 90f));
+		Assert.True(TestGame.RunToScene("Matching", 30f));
 		Account a = TestGame.Server.Accounts.ById(GameManager.main.aAccountGuid);
 		Assert.Equal(PlayerPrefs.GetInt("Tutorial_MyInfo_Height") > PlayerPrefs.GetInt("Tutorial_BotInfo_Height") ? 1 : 0, a.TutorialWinCount);
 		Assert.Equal(a.TutorialWinCount, GameManager.main.vUserData.aTutorialWinCount);
