@@ -21,6 +21,10 @@ public static partial class Scenes
 		TopUserInfo lTop = Part<TopUserInfo>(lCanvas, "TopUserInfo");
 		lTop.vPortrait = Part<RawImage>(lTop.gameObject, "vPortrait");
 		lTop.vPortrait.gameObject.AddComponent<DownloadProfileImage>();
+		lTop.vGoldCount = Part<Text>(lTop.gameObject, "vGoldCount");
+		lTop.vCashCount = Part<Text>(lTop.gameObject, "vCashCount");
+		lTop.vGoldCount.gameObject.AddComponent<NumberAction>();
+		lTop.vCashCount.gameObject.AddComponent<NumberAction>();
 		Part<QuestNotice>(lCanvas, "QuestNotice");
 		Part<SystemNotice>(lCanvas, "SystemNotice").vNotice = Part<Text>(lCanvas, "SystemNoticeText").gameObject;
 		Part<BoxRewardOpenMgr>(lCanvas, "BoxRewardOpenMgr");
@@ -91,6 +95,7 @@ public static partial class Scenes
 		LobbyShop(lCanvas);
 		LobbyFriends();
 		LobbyRewards(lMgr);
+		LobbyPrefabs();
 	}
 
 	/// A lobby menu panel other than the main one: inactive until its under-button slides it in.

@@ -64,6 +64,7 @@ public class LobbyJobsTests
 		Assert.Equal(1, a.Daily[0].Received);
 		Assert.Equal(50 + a.Daily[0].Reward, a.Diamond);
 		Assert.Equal(a.Diamond, GameManager.main.vUserData.aTotalCash);
+		Assert.True(Engine.RunUntil(() => Shown<TopUserInfo>().vCashCount.text == a.Diamond.ToString(), 3f));
 	}
 
 	[Fact]
