@@ -1,5 +1,7 @@
-// What the lobby's prefab files cannot list (values): the reward effect's flight.
+// What the lobby's prefab files cannot list (values, two components of one game type): the reward effect's flight and
+// the accessory info's labels.
 using UnityEngine;
+using UnityEngine.UI;
 
 public static partial class Scenes
 {
@@ -18,5 +20,22 @@ public static partial class Scenes
 			};
 			r.vScaleVecList[0] = Vector3.one;
 		});
+
+		// The item name and the character name, each its own label.
+		Engine.RegisterPrefab("Prefabs0/Accessory/AccInfo", g =>
+		{
+			AccInfoPanel p = g.GetComponent<AccInfoPanel>();
+			p.vName = KeyLabel(g, "vName");
+			p.vCharacter = KeyLabel(g, "vCharacter");
+		});
+	}
+
+	/// A label showing a localised text.
+	static LocalizingText KeyLabel(GameObject pParent, string pName)
+	{
+		Text t = Part<Text>(pParent, pName);
+		LocalizingText k = t.gameObject.AddComponent<LocalizingText>();
+		k.vText = t;
+		return k;
 	}
 }

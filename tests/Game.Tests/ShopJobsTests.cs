@@ -108,6 +108,8 @@ public class ShopJobsTests
 		Assert.Single(a.Accessories);
 		Assert.Equal(20, GameManager.main.vUserData.aCraftPoint);
 		Assert.True(GameManager.main.vUserData.aAccDic.ContainsKey(a.Accessories[0].Sn));
+		AccInfoPanel lInfo = Object.FindObjectOfType<AccInfoPanel>();
+		Assert.Equal(LocalizingTable.get.GetLocalizingText(lInfo.aAccItem.aAccSpec.GetAccNameLocalizingKey()), lInfo.vName.vText.text);
 	}
 
 	[Fact]
