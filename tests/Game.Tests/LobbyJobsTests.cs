@@ -284,6 +284,10 @@ public class LobbyJobsTests
 		Assert.Equal(1100, a.Gold);
 		Assert.Equal(1100, GameManager.main.vUserData.aGold);
 		Assert.Equal(1, GameManager.main.vUserData.GetQuest(1000).aRewarded);
+		QuestMainDailyItem lItem = Shown<QuestMainDailyItem>();
+		Assert.True(lItem.vButtonGetReward.activeSelf);
+		Engine.RunFor(4f);
+		Assert.False(lItem.vButtonGetReward.activeSelf);
 	}
 
 	[Fact]
