@@ -71,6 +71,7 @@ public static partial class Scenes
 		if (lFreePhase.transform.parent == lFreeTutorial.phaseRoot.transform) return;
 		lFreeTutorial.vTutorialID = (int)TUTORIAL_ID.SELECT_FREE_CHARACTER;
 		lFreePhase.camDestination = null;
+		lFreePhase.canvasGroup = lFreePhase.gameObject.AddComponent<CanvasGroup>();
 		lFreePhase.transform.SetParent(lFreeTutorial.phaseRoot.transform);
 		SkillTexts(lFree.vCharacterCommonInfo.vInfoSkill);
 		KeyText(((PurchaseGoldDiaPopup)Resources.Load("Prefabs0/Shop/Popup_PurchaseGoldDia", typeof(PurchaseGoldDiaPopup))).vTextItemName);

@@ -191,6 +191,8 @@ public class ShopJobsTests
 	{
 		Account a = TestGame.RunToLobby(x => { x.TutorialWinCount = 2; x.Tutorials[90] = 0; });
 		Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<FreeCharacterPopup>() != null, 5f));
+		TutorialUIControl lTutorial = Object.FindObjectOfType<FreeCharacterPopup>().GetComponent<TutorialUIControl>();
+		Assert.True(Engine.RunUntil(() => lTutorial.phaseList.Count == 1 && lTutorial.phaseList[0].vTouch.activeInHierarchy, 3f));
 		Assert.True(Engine.Click("FreeCharacterPopup.OnClickSwitchCharacter", "1"));
 		Run("FreeCharacterPopup.OnClickRequestFreeCharacter");
 		Assert.NotNull(a.GetCharacter(2001));
