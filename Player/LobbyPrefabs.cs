@@ -1,5 +1,6 @@
-// What the lobby's prefab files cannot list (values, two components of one game type): the reward effect's flight and
-// the accessory info's labels.
+// What the lobby's prefab files cannot list (values, two components of one game type, a phase per table row): the
+// reward effect's flight, the accessory info's labels and the lobby tutorials' steps.
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -28,6 +29,33 @@ public static partial class Scenes
 			p.vName = KeyLabel(g, "vName");
 			p.vCharacter = KeyLabel(g, "vCharacter");
 		});
+
+		// TutorialManager's lobby steps, each with its step id and, under its phaseRoot, one phase a TutorialCSV row of
+		// that id. A phase, hidden until the control shows it, holds its own CanvasGroup, which the control turns on; its touch
+		// hint is the button that goes on (TutorialPhase.OnClickNextTutorial); no phase zooms the camera.
+		Dictionary<string, int> lTutorials = new Dictionary<string, int>
+		{
+			{ "RefillGold", 20 }, { "ForceEnterMatch", 21 }, { "TutorialEnd", 31 }, { "TreasureBox", 40 }, { "TreasureBox2", 50 },
+			{ "FirstMaxLevel", 10000 }, { "EquipAcc", 10001 }, { "Craft", 20000 }, { "Craft2", 20001 },
+		};
+		foreach (KeyValuePair<string, int> t in lTutorials)
+		{
+			string lPath = "Prefabs0/Tutorial/Tutorial_Prefab_" + t.Key;
+			Engine.RegisterPrefab(lPath, g =>
+			{
+				TutorialUIControl c = g.GetComponent<TutorialUIControl>();
+				c.vTutorialID = t.Value;
+				c.phaseRoot = Part(g, "phaseRoot");
+				for (int i = 0; i < JumpTutorialSpecTable.get.GetSpec(t.Value).Count; i++)
+				{
+					TutorialPhase p = Part<TutorialPhase>(c.phaseRoot, "TutorialPhase" + i);
+					p.canvasGroup = p.gameObject.AddComponent<CanvasGroup>();
+					p.vTouch = Button(p.gameObject, "vTouch", p.OnClickNextTutorial);
+					p.gameObject.SetActive(false);
+				}
+			});
+			foreach (TutorialPhase p in ((GameObject)Resources.Load(lPath, typeof(GameObject))).GetComponentsInChildren<TutorialPhase>(true)) p.camDestination = null;
+		}
 	}
 
 	/// A label showing a localised text.

@@ -113,11 +113,11 @@ public static class Program
 		return 0;
 	}
 
-	/// `server played [GOLD DIAMONDS] [gold=N] [diamonds=N] [craft=N] [level=N] [open=TUTORIALID] [id=ACCOUNT]`: this device's guest account (or
+	/// `server played [GOLD DIAMONDS] [gold=N] [diamonds=N] [craft=N] [level=N] [open=TUTORIALID] [wins=N] [id=ACCOUNT]`: this device's guest account (or
 	/// the account ACCOUNT, e.g. a second client's) on this
 	/// server, made now as a player who has played (tutorial matches won, tutorials cleared) unless it exists, as the
 	/// tests' fixture sets it up; then its money, craft points, each character's level of each upgrade factor, a
-	/// tutorial step left to do.
+	/// tutorial step left to do, its tutorial match wins.
 	static bool Played(string[] pArgs)
 	{
 		string lMember = null;
@@ -143,6 +143,7 @@ public static class Program
 				else if (kv[0] == "craft") a.CraftPoint = v;
 				else if (kv[0] == "level") foreach (StandIn.Character c in a.Characters) c.Jump = c.Spring = c.SkillA = c.SkillB = c.Delay = v;
 				else if (kv[0] == "open") a.Tutorials[v] = 0;
+				else if (kv[0] == "wins") a.TutorialWinCount = v;
 			}
 		Console.WriteLine("[server] account " + a.Id + ": played, gold " + a.Gold + ", diamonds " + a.Diamond + ", craft points " + a.CraftPoint);
 		return true;

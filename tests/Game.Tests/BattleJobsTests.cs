@@ -107,4 +107,25 @@ public class BattleJobsTests
 		Assert.Equal(PlayerPrefs.GetInt("Tutorial_MyInfo_Height") > PlayerPrefs.GetInt("Tutorial_BotInfo_Height") ? 1 : 0, a.TutorialWinCount);
 		Assert.Equal(a.TutorialWinCount, GameManager.main.vUserData.aTutorialWinCount);
 	}
+
+	/// Job 37 after the first tutorial win: the lobby's box step pays its box (tutorialclear 50), the next step picks the
+	/// character and starts the second tutorial match, offline against the tutorial bot's second character.
+	[Fact]
+	public void Job37SecondTutorialMatch()
+	{
+		Account a = TestGame.RunToLobby(x => { x.TutorialWinCount = 1; x.Tutorials[21] = 0; x.Tutorials[50] = 0; });
+		string[] lSteps = { "Touch", "Touch", "BoxScreen", "TreasureBoxAnimController.OnFirstAutoAction", "BoxRewardOpenItem.StopItemAnimation",
+			"BoxRewardOpenItem.ItemInfoAnimation", "BoxRewardOpenMgr.OnClickNextReward", "TreasureBoxAnimController.OnMoveDownEnd",
+			"BoxRewardOpenMgr.OnClickNextReward", "TreasureBoxAnimController.OnOutEnd", "Touch", "Touch", "Touch" };
+		foreach (string c in lSteps)
+			Assert.True(Engine.RunUntil(() => c == "BoxScreen" ? GameObject.Find(c) != null : c != "Touch" ? Engine.Click(c, null)
+				: Object.FindObjectOfType<TutorialPhase>()?.vTouch.activeSelf == true && Engine.Click("TutorialPhase.OnClickNextTutorial", null), 5f), c);
+		Assert.Equal(1, a.Tutorials[50]);
+		Assert.True(TestGame.RunToScene("BattleStage", 30f));
+		StageProtocol p = Object.FindObjectOfType<Stage>().aJumpProtocol;
+		Assert.IsType<StageLocalProtocol>(p);
+		Assert.True(Engine.RunUntil(() => p.aGameState == StageProtocol.GameState.Play, 10f));
+		JumpPlayer lBot = p.aJumpRooms.Select(r => r.aPlayers.FirstOrDefault(x => x != null && x != p.aControlJumpPlayer)).First(x => x != null);
+		Assert.Equal(4001, lBot.aCharacterSpec.aSpecNo);
+	}
 }
