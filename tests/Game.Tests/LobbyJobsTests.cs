@@ -64,6 +64,7 @@ public class LobbyJobsTests
 		Assert.Equal(1, a.Daily[0].Received);
 		Assert.Equal(50 + a.Daily[0].Reward, a.Diamond);
 		Assert.Equal(a.Diamond, GameManager.main.vUserData.aTotalCash);
+		Assert.True(Engine.RunUntil(() => Shown<TopUserInfo>().vCashCount.text == a.Diamond.ToString(), 3f));
 	}
 
 	[Fact]
@@ -284,6 +285,10 @@ public class LobbyJobsTests
 		Assert.Equal(1100, a.Gold);
 		Assert.Equal(1100, GameManager.main.vUserData.aGold);
 		Assert.Equal(1, GameManager.main.vUserData.GetQuest(1000).aRewarded);
+		QuestMainDailyItem lItem = Shown<QuestMainDailyItem>();
+		Assert.True(lItem.vButtonGetReward.activeSelf);
+		Engine.RunFor(4f);
+		Assert.False(lItem.vButtonGetReward.activeSelf);
 	}
 
 	[Fact]

@@ -115,6 +115,8 @@ public class ShopJobsTests
 		Assert.Single(a.Accessories);
 		Assert.Equal(20, GameManager.main.vUserData.aCraftPoint);
 		Assert.True(GameManager.main.vUserData.aAccDic.ContainsKey(a.Accessories[0].Sn));
+		AccInfoPanel lInfo = Object.FindObjectOfType<AccInfoPanel>();
+		Assert.Equal(LocalizingTable.get.GetLocalizingText(lInfo.aAccItem.aAccSpec.GetAccNameLocalizingKey()), lInfo.vName.vText.text);
 	}
 
 	[Fact]
@@ -196,6 +198,8 @@ public class ShopJobsTests
 	{
 		Account a = TestGame.RunToLobby(x => { x.TutorialWinCount = 2; x.Tutorials[90] = 0; });
 		Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<FreeCharacterPopup>() != null, 5f));
+		TutorialUIControl lTutorial = Object.FindObjectOfType<FreeCharacterPopup>().GetComponent<TutorialUIControl>();
+		Assert.True(Engine.RunUntil(() => lTutorial.phaseList.Count == 1 && lTutorial.phaseList[0].vTouch.activeInHierarchy, 3f));
 		Assert.True(Engine.Click("FreeCharacterPopup.OnClickSwitchCharacter", "1"));
 		Run("FreeCharacterPopup.OnClickRequestFreeCharacter");
 		Assert.NotNull(a.GetCharacter(2001));
