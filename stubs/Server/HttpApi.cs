@@ -393,7 +393,8 @@ public partial class StandInServer
 		if (c.RecvDate > DateTime.UtcNow || lLimit > 0 && c.TodayCount >= lLimit) return E(cFreeChargeDate);
 		c.TodayCount++;
 		c.Last = DateTime.UtcNow;
-		J r = new J { ["free_reward_type"] = lType, ["resultValue"] = 1 };
+		// The answer's free_reward_type is the reward's currency (0 gold, else diamonds), as the client reads it.
+		J r = new J { ["free_reward_type"] = s.I("reward_type"), ["resultValue"] = 1 };
 		if (lType == 0)
 		{
 			Row lBox = Tables.Find("BoxRewardCSV", "Box_Id", s.I("reward_value"));

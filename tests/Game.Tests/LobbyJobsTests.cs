@@ -300,7 +300,7 @@ public class LobbyJobsTests
 	}
 
 	/// The server account of this machine's Facebook user, signed out, made now as a player past the tutorial unless it exists.
-	static Account FacebookAccount()
+	internal static Account FacebookAccount()
 	{
 		Facebook.Unity.FB.LogInWithReadPermissions();
 		string lMember = null;

@@ -59,6 +59,34 @@ public class RewardJobsTests
 		Assert.Equal(lGold + 100, a.Gold);
 	}
 
+	/// Job 38's share: a Facebook player's share reward (type 4) is gold, on screen as on the server.
+	[Fact]
+	public void FacebookShareAddsItsGold()
+	{
+		TestGame.Start();
+		PlayerPrefs.SetInt("isPlayed", 1);
+		Account a = LobbyJobsTests.FacebookAccount();
+		a.FreeCharges.RemoveAll(c => c.Type == 4);
+		if (!a.FreeCharges.Any(c => c.Type == 3)) a.FreeCharges.Add(new FreeCharge { Type = 3, TodayCount = 1, Last = DateTime.UtcNow });
+		foreach (DailyDay d in a.Daily) { d.Received = 1; d.RecvDate = DateTime.UtcNow; }
+		Engine.LoadFirstScene("Launch");
+		Assert.True(Until(() => GameObject.Find("FaceBookButton") != null, 15f));
+		Engine.Press("FaceBookButton");
+		Assert.True(TestGame.RunToScene("BattleLobby"));
+		Engine.RunFor(2f);
+		if (Engine.Click("QuestPopup.OnClickDestroy", null)) Engine.RunFor(0.5f);
+		int lGold = a.Gold, lCash = GameManager.main.vUserData.aTotalCash;
+		Assert.True(Engine.Press("FreeChargeButton"));
+		Assert.True(Until(() => Find<OfferWallPopup>() != null));
+		Engine.RunFor(1f);
+		Assert.True(Engine.Press("Offer_SNS"));
+		Assert.True(Until(() => Find<RewardPopup>() != null));
+		Engine.Click("RewardPopup.OnClickCloseButton", null);
+		Assert.True(Until(() => GameManager.main.vUserData.aGold == lGold + 300));
+		Assert.Equal(lGold + 300, a.Gold);
+		Assert.Equal(lCash, GameManager.main.vUserData.aTotalCash);
+	}
+
 	[Fact]
 	public void StageOpenAndInsuranceRewardsComeWithTheLobbyFlow()
 	{
