@@ -184,17 +184,18 @@ public partial class StandInServer
 		return a;
 	}
 
-	// Channel c is map spec c + 1; the first is open, another opens when the wins in its condition
-	// channel reach the condition value. Called again after matches change wins.
+	// Channel c is map spec c + 1 (the first row, spec 1, is the tutorial stage); a map whose
+	// OpenConditionChannel is 0 or less is open, another opens when the wins in the channel of that
+	// condition map spec reach the condition value. Called again after matches change wins.
 	public void RefreshChannels(Account a)
 	{
 		foreach (Row m in Tables.Rows(sMapTables))
 		{
-			int lChannel = MapNo(m) - 1;
+			int lChannel = MapNo(m) - 1, lCondSpec = m.I("OpenConditionChannel");
 			Channel c = a.GetChannel(lChannel);
-			if (c == null) a.Channels.Add(c = new Channel { Number = lChannel, RecvReward = lChannel == 0 ? 1 : 0 });
-			Channel lCond = a.GetChannel(m.I("OpenConditionChannel"));
-			if (lChannel == 0 || lCond != null && lCond.Win >= m.I("OpenConditionValue")) c.Open = 1;
+			if (c == null) a.Channels.Add(c = new Channel { Number = lChannel, RecvReward = lCondSpec <= 0 ? 1 : 0 });
+			Channel lCond = a.GetChannel(lCondSpec - 1);
+			if (lCondSpec <= 0 || lCond != null && lCond.Win >= m.I("OpenConditionValue")) c.Open = 1;
 		}
 		if (a.Channels.Count == 0) a.Channels.Add(new Channel { Number = 0, Open = 1, RecvReward = 1 });
 	}
@@ -730,7 +731,7 @@ public partial class StandInServer
 		return r;
 	}
 
-	// Tops the gold up to the first map's minimum entrance.
+	// Tops the gold up to the tutorial stage's (the first map row's) minimum entrance.
 	J RefillGold(Account a)
 	{
 		int lAdd = Math.Max(0, (Map(1)?.I("MinBettingEntrance") ?? 0) - a.Gold);

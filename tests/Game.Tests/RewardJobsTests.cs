@@ -90,14 +90,14 @@ public class RewardJobsTests
 	[Fact]
 	public void StageOpenAndInsuranceRewardsComeWithTheLobbyFlow()
 	{
-		Account a = Lobby(x => { x.Channels.Add(new Channel { Number = 1, Open = 1 }); x.Gold = 50; });
+		Account a = Lobby(x => { x.Channels.Add(new Channel { Number = 1, Win = 3 }); x.Gold = 50; });
 		Assert.True(Until(() => Find<StageOpenPopup>() != null));
 		Engine.Click("StageOpenPopup.OnClickDestroy", null);
-		Assert.True(Until(() => a.GetChannel(1).RecvReward == 1 && Find<StageOpenPopup>() == null));
+		Assert.True(Until(() => a.GetChannel(2).RecvReward == 1 && Find<StageOpenPopup>() == null));
 		Assert.Equal(1050, GameManager.main.vUserData.aGold);
 		Assert.True(Until(() => PVPLobbyMgr.sMain.vContents.vUnderButtons[0].enabled));
 
-		GameManager.main.vUserData.SetSpecialOfferMapSpec(JumpMapSpecTable.get.FindSpec(1));
+		GameManager.main.vUserData.SetSpecialOfferMapSpec(JumpMapSpecTable.get.FindSpec(2));
 		GameManager.main.QuitToLobby(true);
 		Assert.True(Until(() => Find<InsurancePopup>() != null));
 		Engine.Click("InsurancePopup.OnClickDestroy", null);
