@@ -548,7 +548,8 @@ public partial class StandInServer
 
 	// ---- accessories ----
 	// One gacha roll per GachaCount: a grade by the Grade_n weights (at least Min_Grade, within
-	// Target_Grade), then an accessory of that grade, part and character by its Probability.
+	// Target_Grade), then an accessory of that grade and part, for every character or for a target
+	// character the account has, by its Probability.
 	List<Accessory> Gacha(Account a, Row g, int pCharNumber)
 	{
 		List<Accessory> l = new List<Accessory>();
@@ -557,8 +558,8 @@ public partial class StandInServer
 		List<Row> lCands = Tables.Rows("AccessoryCSV").Where(r =>
 		{
 			int lNum = r.I("ID") / 1000, lChar = lNum % 100 == 0 ? 0 : lNum % 100 * 1000 + 1;
-			return (g.I("Target_Parts") == 0 || g.I("Target_Parts") == lNum / 1000) && (lChars.Count == 0 || lChars.Contains(lNum % 100) || lChars.Contains(lChar))
-				&& (pCharNumber == 0 || lChar == 0 || lChar == pCharNumber);
+			return (g.I("Target_Parts") == 0 || g.I("Target_Parts") == lNum / 1000) && (lChar == 0 || (lChars.Count == 0 || lChars.Contains(lNum % 100) || lChars.Contains(lChar))
+				&& a.GetCharacter(lChar) != null && (pCharNumber == 0 || lChar == pCharNumber));
 		}).ToList();
 		for (int n = 0; n < Math.Max(1, g.I("GachaCount")); n++)
 		{
