@@ -227,12 +227,16 @@ public partial class StandInServer
 		return r;
 	}
 
-	// The account chosen of two (this login's and the conflicting one) keeps this login's platform id.
+	// The account chosen of two (this login's and the conflicting one) keeps this login's platform id; the
+	// other is left with none, so no later login finds it as a conflict.
 	J AccountMapping(Account a, Dictionary<string, string> f)
 	{
 		Account lChoice = Accounts.ById(F(f, "choice_id")), lOther = Accounts.ById(F(f, "conflict_id"));
 		if (lChoice == null || lOther == null) return E(cNoUser);
-		if (lChoice != a) { lChoice.PlatformId = a.PlatformId; lChoice.Platform = a.Platform; a.PlatformId = null; }
+		Account lLeft = lChoice == a ? lOther : a;
+		lChoice.PlatformId = a.PlatformId;
+		lChoice.Platform = a.Platform;
+		lLeft.PlatformId = null;
 		return Ok();
 	}
 
