@@ -105,7 +105,8 @@ public static class Program
 				lOk = sServer != null && (lRest == "stop" || lRest == "start");
 				if (lOk && lRest == "stop") sServer.Stop();
 				else if (lOk) sServer = StandInServer.Start(38400, 38401, sTables, sServer.Accounts);
-				else lOk = sServer != null && lRest != null && (lRest.StartsWith("played") && Played(lRest.Split(' ')) || lRest.StartsWith("gift ") && Gift(lRest.Split(' ', 4)));
+				else lOk = sServer != null && lRest != null && (lRest.StartsWith("played") && Played(lRest.Split(' ')) || lRest.StartsWith("gift ") && Gift(lRest.Split(' ', 4))
+					|| Notice(lRest.Split(' ', 2)));
 				break;
 			default: lOk = false; break;
 		}
@@ -161,4 +162,15 @@ public static class Program
 		return true;
 	}
 	static int sGiftSn;
+
+	/// `server notice TEXT`: the lobby notice that lobbynotice answers from then on (its first line the title; `\n` in TEXT
+	/// starts a new line). `server inline TEXT`: an inline notice (English) sent now on socket.io to the clients connected.
+	static bool Notice(string[] pArgs)
+	{
+		if (pArgs.Length < 2 || pArgs[0] != "notice" && pArgs[0] != "inline") return false;
+		if (pArgs[0] == "notice") sServer.NoticeText = pArgs[1].Replace("\\n", "\n");
+		else sServer.InlineNotice(new System.Collections.Generic.Dictionary<string, object> { { "2", pArgs[1] } });
+		Console.WriteLine("[server] " + (pArgs[0] == "notice" ? "lobby notice set" : "inline notice sent"));
+		return true;
+	}
 }
