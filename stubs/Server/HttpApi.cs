@@ -173,9 +173,10 @@ public partial class StandInServer
 		a.SelectedChar = Tables.ConfigInt("GivenCharacter", 1001);
 		a.Characters.Add(new Character { Number = a.SelectedChar });
 		foreach (int t in sTutorialIds) a.Tutorials[t] = 0;
+		// An AccumHeight quest's goal (complete_goal, which the client shows) is its height condition.
 		foreach (Row q in Tables.Rows(sQuestTables))
 			a.Quests.Add(new Quest { Id = q.I("ID"), Category = Named(q, "Category", sQuestCategories), Type = Named(q, "Type", sQuestTypes),
-				Group = q.I("Group"), Goal = q.I("ConditionCount", 1) });
+				Group = q.I("Group"), Goal = Named(q, "Type", sQuestTypes) == 2 ? int.Parse(q.S("ConditionMin").Split('|')[0]) : q.I("ConditionCount", 1) });
 		for (int l = 0; l < 3; l++) a.Boxes.Add(new BoxLine { LineId = l });
 		foreach (Row d in Tables.Rows(sDailyTables))
 			a.Daily.Add(new DailyDay { Day = d.I(a.Daily.Count + 1, "Day", "DayCount", "day_count"), RewardType = d.I(1, "RewardType", "reward_type"), Reward = d.I(0, "Reward", "RewardValue", "reward") });
@@ -325,6 +326,8 @@ public partial class StandInServer
 		}
 		a.Gold += lGold;
 		a.Diamond += lDiamond;
+		int lDone = lQuests.Count;
+		Advance(a, 0, lQuests, q => { if (q.Type != 6) return false; q.Count += lDone; return true; });   // Quest_Complete
 		return new J { ["rewardgold"] = lGold, ["rewarddiamond"] = lDiamond, ["list"] = lQuests.Select(QuestJ).ToList<object>() };
 	}
 
@@ -679,7 +682,9 @@ public partial class StandInServer
 		if (lPrice < 0) return E(cMaxUpgrade);
 		if (!Pay(a, lCash ? 1 : 0, lPrice)) return E(lCash ? cNotEnoughDiamond : cNotEnoughGold);
 		switch (lLevel % 5) { case 0: c.Jump++; break; case 1: c.Spring++; break; case 2: c.SkillA++; break; case 3: c.SkillB++; break; default: c.Delay++; break; }
-		return new J { ["character"] = CharJ(c), ["gold"] = a.Gold, ["diamond"] = a.Diamond, ["pay_diamond"] = a.PayDiamond };
+		List<Quest> lQuests = new List<Quest>();
+		Advance(a, 0, lQuests, q => { if (q.Type != 5) return false; q.OptionalData++; return true; });   // UpdateCharacter
+		return new J { ["character"] = CharJ(c), ["gold"] = a.Gold, ["diamond"] = a.Diamond, ["pay_diamond"] = a.PayDiamond, ["updateQuests"] = lQuests.Select(QuestJ).ToList<object>() };
 	}
 
 	J TutorialClear(Account a, int pId, int pSelect)

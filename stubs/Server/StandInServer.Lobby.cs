@@ -335,23 +335,32 @@ public partial class StandInServer
 			if (c != null) c.Win++;
 			RefreshChannels(a);
 		}
+		Advance(a, r.Channel + 1, pChanged, q =>
+		{
+			switch (q.Type)                                     // JumpQuestSpec.QuestType
+			{
+				case 0: if (pWin) q.Count++; else return false; break;             // Win
+				case 1: q.Count = pWin ? q.Count + 1 : 0; break;                   // WinningStreak
+				case 2: case 3: q.OptionalData += pHeight; break;                  // AccumHeight, AccumAchieveHeight
+				case 4: if (pGold > 0) q.OptionalData += pGold; else return false; break; // AccumReward
+				default: return false;
+			}
+			return true;
+		});
+	}
+
+	// Steps the open quests of map pMapNo (those of map 0 count on every map) by pStep (false: not a quest
+	// this event counts) and completes those that reach their goal: the optional-data types (AccumHeight to
+	// UpdateCharacter) their first ConditionMin, the others their count.
+	void Advance(Account a, int pMapNo, List<Quest> pChanged, Func<Quest, bool> pStep)
+	{
 		foreach (Quest q in a.Quests.Where(q => q.Complete < 1))
 		{
 			Row lSpec = Tables.Rows(sQuestTables).FirstOrDefault(x => x.I("ID") == q.Id);
 			int lMapNo = lSpec?.I("Map") ?? 0;
-			if (lSpec == null || lMapNo != 0 && lMapNo != r.Channel + 1) continue;
+			if (lSpec == null || lMapNo != 0 && lMapNo != pMapNo || !pStep(q)) continue;
 			int lMin = int.TryParse(lSpec.S("ConditionMin").Split('|')[0], out int m) ? m : 0;
-			switch (q.Type)                                     // JumpQuestSpec.QuestType
-			{
-				case 0: if (pWin) q.Count++; else continue; break;                 // Win
-				case 1: q.Count = pWin ? q.Count + 1 : 0; break;                   // WinningStreak
-				case 2: q.OptionalData += pHeight; lMin = q.Goal; break;                    // AccumHeight
-				case 3: q.OptionalData += pHeight; break;                                   // AccumAchieveHeight
-				case 4: if (pGold > 0) q.OptionalData += pGold; else continue; break;       // AccumReward
-				default: continue;
-			}
-			bool lOptional = q.Type >= 2;
-			if (lOptional ? q.OptionalData >= lMin : q.Count >= q.Goal)
+			if (q.Type >= 2 && q.Type <= 5 ? q.OptionalData >= lMin : q.Count >= q.Goal)
 			{
 				q.Complete = 1;
 				q.CompleteCount++;

@@ -75,6 +75,7 @@ public class BattleJobsTests
 		MatchingMgr lMgr = Object.FindObjectOfType<MatchingMgr>();
 		Assert.True(Engine.RunUntil(() => lMgr.matchingState == MatchingMgr.MatchingState.Rematch, 15f));
 		Assert.Equal(1, a.Win + a.Lose + a.Draw);
+		Assert.Equal(a.GetQuest(1001).OptionalData >= 300 ? 1 : 0, a.GetQuest(1001).Complete);
 		Assert.NotEqual(lGold, a.Gold);
 		Assert.Equal(a.Gold, GameManager.main.vUserData.aGold);
 		Assert.True(Engine.Click("MatchingMgr.FindPlayer", null));

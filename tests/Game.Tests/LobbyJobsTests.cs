@@ -255,6 +255,7 @@ public class LobbyJobsTests
 		Assert.True(Engine.RunUntil(() => Shown<UpgradeSuccess>() != null, 3f));
 		Assert.Equal(500, a.Gold);
 		Assert.Equal(1, a.GetCharacter(1001).Jump);
+		Assert.Equal(1, a.GetQuest(3201).Complete);
 		Assert.Equal(1, GameManager.main.vUserData.aPlayerCharacter.aJumpFactor);
 		Assert.Equal(500, GameManager.main.vUserData.aGold);
 		Engine.Click("LobbyMenuCharacter.OnClickUpgradeGold", null);
@@ -280,6 +281,7 @@ public class LobbyJobsTests
 		Assert.True(Engine.Click("QuestMainDailyItem.OnClickDailyQuestReward", null));
 		Assert.True(Engine.RunUntil(() => a.GetQuest(1000).Reward == 1, 3f));
 		Engine.RunFor(0.5f);
+		Assert.Equal(1, a.GetQuest(1003).Count);
 		Assert.Equal(1100, a.Gold);
 		Assert.Equal(1100, GameManager.main.vUserData.aGold);
 		Assert.Equal(1, GameManager.main.vUserData.GetQuest(1000).aRewarded);
