@@ -173,9 +173,10 @@ public partial class StandInServer
 		a.SelectedChar = Tables.ConfigInt("GivenCharacter", 1001);
 		a.Characters.Add(new Character { Number = a.SelectedChar });
 		foreach (int t in sTutorialIds) a.Tutorials[t] = 0;
+		// An AccumHeight quest's goal (complete_goal, which the client shows) is its height condition.
 		foreach (Row q in Tables.Rows(sQuestTables))
 			a.Quests.Add(new Quest { Id = q.I("ID"), Category = Named(q, "Category", sQuestCategories), Type = Named(q, "Type", sQuestTypes),
-				Group = q.I("Group"), Goal = q.I("ConditionCount", 1) });
+				Group = q.I("Group"), Goal = Named(q, "Type", sQuestTypes) == 2 ? int.Parse(q.S("ConditionMin").Split('|')[0]) : q.I("ConditionCount", 1) });
 		for (int l = 0; l < 3; l++) a.Boxes.Add(new BoxLine { LineId = l });
 		foreach (Row d in Tables.Rows(sDailyTables))
 			a.Daily.Add(new DailyDay { Day = d.I(a.Daily.Count + 1, "Day", "DayCount", "day_count"), RewardType = d.I(1, "RewardType", "reward_type"), Reward = d.I(0, "Reward", "RewardValue", "reward") });
@@ -184,17 +185,18 @@ public partial class StandInServer
 		return a;
 	}
 
-	// Channel c is map spec c + 1; the first is open, another opens when the wins in its condition
-	// channel reach the condition value. Called again after matches change wins.
+	// Channel c is map spec c + 1 (the first row, spec 1, is the tutorial stage); a map whose
+	// OpenConditionChannel is 0 or less is open, another opens when the wins in the channel of that
+	// condition map spec reach the condition value. Called again after matches change wins.
 	public void RefreshChannels(Account a)
 	{
 		foreach (Row m in Tables.Rows(sMapTables))
 		{
-			int lChannel = MapNo(m) - 1;
+			int lChannel = MapNo(m) - 1, lCondSpec = m.I("OpenConditionChannel");
 			Channel c = a.GetChannel(lChannel);
-			if (c == null) a.Channels.Add(c = new Channel { Number = lChannel, RecvReward = lChannel == 0 ? 1 : 0 });
-			Channel lCond = a.GetChannel(m.I("OpenConditionChannel"));
-			if (lChannel == 0 || lCond != null && lCond.Win >= m.I("OpenConditionValue")) c.Open = 1;
+			if (c == null) a.Channels.Add(c = new Channel { Number = lChannel, RecvReward = lCondSpec <= 0 ? 1 : 0 });
+			Channel lCond = a.GetChannel(lCondSpec - 1);
+			if (lCondSpec <= 0 || lCond != null && lCond.Win >= m.I("OpenConditionValue")) c.Open = 1;
 		}
 		if (a.Channels.Count == 0) a.Channels.Add(new Channel { Number = 0, Open = 1, RecvReward = 1 });
 	}
@@ -226,12 +228,16 @@ public partial class StandInServer
 		return r;
 	}
 
-	// The account chosen of two (this login's and the conflicting one) keeps this login's platform id.
+	// The account chosen of two (this login's and the conflicting one) keeps this login's platform id; the
+	// other is left with none, so no later login finds it as a conflict.
 	J AccountMapping(Account a, Dictionary<string, string> f)
 	{
 		Account lChoice = Accounts.ById(F(f, "choice_id")), lOther = Accounts.ById(F(f, "conflict_id"));
 		if (lChoice == null || lOther == null) return E(cNoUser);
-		if (lChoice != a) { lChoice.PlatformId = a.PlatformId; lChoice.Platform = a.Platform; a.PlatformId = null; }
+		Account lLeft = lChoice == a ? lOther : a;
+		lChoice.PlatformId = a.PlatformId;
+		lChoice.Platform = a.Platform;
+		lLeft.PlatformId = null;
 		return Ok();
 	}
 
@@ -320,6 +326,8 @@ public partial class StandInServer
 		}
 		a.Gold += lGold;
 		a.Diamond += lDiamond;
+		int lDone = lQuests.Count;
+		Advance(a, 0, lQuests, q => { if (q.Type != 6) return false; q.Count += lDone; return true; });   // Quest_Complete
 		return new J { ["rewardgold"] = lGold, ["rewarddiamond"] = lDiamond, ["list"] = lQuests.Select(QuestJ).ToList<object>() };
 	}
 
@@ -393,7 +401,8 @@ public partial class StandInServer
 		if (c.RecvDate > DateTime.UtcNow || lLimit > 0 && c.TodayCount >= lLimit) return E(cFreeChargeDate);
 		c.TodayCount++;
 		c.Last = DateTime.UtcNow;
-		J r = new J { ["free_reward_type"] = lType, ["resultValue"] = 1 };
+		// The answer's free_reward_type is the reward's currency (0 gold, else diamonds), as the client reads it.
+		J r = new J { ["free_reward_type"] = s.I("reward_type"), ["resultValue"] = 1 };
 		if (lType == 0)
 		{
 			Row lBox = Tables.Find("BoxRewardCSV", "Box_Id", s.I("reward_value"));
@@ -546,7 +555,8 @@ public partial class StandInServer
 
 	// ---- accessories ----
 	// One gacha roll per GachaCount: a grade by the Grade_n weights (at least Min_Grade, within
-	// Target_Grade), then an accessory of that grade, part and character by its Probability.
+	// Target_Grade), then an accessory of that grade and part, for every character or for a target
+	// character the account has, by its Probability.
 	List<Accessory> Gacha(Account a, Row g, int pCharNumber)
 	{
 		List<Accessory> l = new List<Accessory>();
@@ -555,8 +565,8 @@ public partial class StandInServer
 		List<Row> lCands = Tables.Rows("AccessoryCSV").Where(r =>
 		{
 			int lNum = r.I("ID") / 1000, lChar = lNum % 100 == 0 ? 0 : lNum % 100 * 1000 + 1;
-			return (g.I("Target_Parts") == 0 || g.I("Target_Parts") == lNum / 1000) && (lChars.Count == 0 || lChars.Contains(lNum % 100) || lChars.Contains(lChar))
-				&& (pCharNumber == 0 || lChar == 0 || lChar == pCharNumber);
+			return (g.I("Target_Parts") == 0 || g.I("Target_Parts") == lNum / 1000) && (lChar == 0 || (lChars.Count == 0 || lChars.Contains(lNum % 100) || lChars.Contains(lChar))
+				&& a.GetCharacter(lChar) != null && (pCharNumber == 0 || lChar == pCharNumber));
 		}).ToList();
 		for (int n = 0; n < Math.Max(1, g.I("GachaCount")); n++)
 		{
@@ -672,7 +682,9 @@ public partial class StandInServer
 		if (lPrice < 0) return E(cMaxUpgrade);
 		if (!Pay(a, lCash ? 1 : 0, lPrice)) return E(lCash ? cNotEnoughDiamond : cNotEnoughGold);
 		switch (lLevel % 5) { case 0: c.Jump++; break; case 1: c.Spring++; break; case 2: c.SkillA++; break; case 3: c.SkillB++; break; default: c.Delay++; break; }
-		return new J { ["character"] = CharJ(c), ["gold"] = a.Gold, ["diamond"] = a.Diamond, ["pay_diamond"] = a.PayDiamond };
+		List<Quest> lQuests = new List<Quest>();
+		Advance(a, 0, lQuests, q => { if (q.Type != 5) return false; q.OptionalData++; return true; });   // UpdateCharacter
+		return new J { ["character"] = CharJ(c), ["gold"] = a.Gold, ["diamond"] = a.Diamond, ["pay_diamond"] = a.PayDiamond, ["updateQuests"] = lQuests.Select(QuestJ).ToList<object>() };
 	}
 
 	J TutorialClear(Account a, int pId, int pSelect)
@@ -729,7 +741,7 @@ public partial class StandInServer
 		return r;
 	}
 
-	// Tops the gold up to the first map's minimum entrance.
+	// Tops the gold up to the tutorial stage's (the first map row's) minimum entrance.
 	J RefillGold(Account a)
 	{
 		int lAdd = Math.Max(0, (Map(1)?.I("MinBettingEntrance") ?? 0) - a.Gold);

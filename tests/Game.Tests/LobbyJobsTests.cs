@@ -256,6 +256,7 @@ public class LobbyJobsTests
 		Assert.True(Engine.RunUntil(() => Shown<UpgradeSuccess>() != null, 3f));
 		Assert.Equal(500, a.Gold);
 		Assert.Equal(1, a.GetCharacter(1001).Jump);
+		Assert.Equal(1, a.GetQuest(3201).Complete);
 		Assert.Equal(1, GameManager.main.vUserData.aPlayerCharacter.aJumpFactor);
 		Assert.Equal(500, GameManager.main.vUserData.aGold);
 		Engine.Click("LobbyMenuCharacter.OnClickUpgradeGold", null);
@@ -282,6 +283,7 @@ public class LobbyJobsTests
 		Assert.True(Engine.Click("QuestMainDailyItem.OnClickDailyQuestReward", null));
 		Assert.True(Engine.RunUntil(() => a.GetQuest(1000).Reward == 1, 3f));
 		Engine.RunFor(0.5f);
+		Assert.Equal(1, a.GetQuest(1003).Count);
 		Assert.Equal(1100, a.Gold);
 		Assert.Equal(1100, GameManager.main.vUserData.aGold);
 		Assert.Equal(1, GameManager.main.vUserData.GetQuest(1000).aRewarded);
@@ -308,7 +310,7 @@ public class LobbyJobsTests
 	}
 
 	/// The server account of this machine's Facebook user, signed out, made now as a player past the tutorial unless it exists.
-	static Account FacebookAccount()
+	internal static Account FacebookAccount()
 	{
 		Facebook.Unity.FB.LogInWithReadPermissions();
 		string lMember = null;

@@ -59,17 +59,45 @@ public class RewardJobsTests
 		Assert.Equal(lGold + 100, a.Gold);
 	}
 
+	/// Job 38's share: a Facebook player's share reward (type 4) is gold, on screen as on the server.
+	[Fact]
+	public void FacebookShareAddsItsGold()
+	{
+		TestGame.Start();
+		PlayerPrefs.SetInt("isPlayed", 1);
+		Account a = LobbyJobsTests.FacebookAccount();
+		a.FreeCharges.RemoveAll(c => c.Type == 4);
+		if (!a.FreeCharges.Any(c => c.Type == 3)) a.FreeCharges.Add(new FreeCharge { Type = 3, TodayCount = 1, Last = DateTime.UtcNow });
+		foreach (DailyDay d in a.Daily) { d.Received = 1; d.RecvDate = DateTime.UtcNow; }
+		Engine.LoadFirstScene("Launch");
+		Assert.True(Until(() => GameObject.Find("FaceBookButton") != null, 15f));
+		Engine.Press("FaceBookButton");
+		Assert.True(TestGame.RunToScene("BattleLobby"));
+		Engine.RunFor(2f);
+		if (Engine.Click("QuestPopup.OnClickDestroy", null)) Engine.RunFor(0.5f);
+		int lGold = a.Gold, lCash = GameManager.main.vUserData.aTotalCash;
+		Assert.True(Engine.Press("FreeChargeButton"));
+		Assert.True(Until(() => Find<OfferWallPopup>() != null));
+		Engine.RunFor(1f);
+		Assert.True(Engine.Press("Offer_SNS"));
+		Assert.True(Until(() => Find<RewardPopup>() != null));
+		Engine.Click("RewardPopup.OnClickCloseButton", null);
+		Assert.True(Until(() => GameManager.main.vUserData.aGold == lGold + 300));
+		Assert.Equal(lGold + 300, a.Gold);
+		Assert.Equal(lCash, GameManager.main.vUserData.aTotalCash);
+	}
+
 	[Fact]
 	public void StageOpenAndInsuranceRewardsComeWithTheLobbyFlow()
 	{
-		Account a = Lobby(x => { x.Channels.Add(new Channel { Number = 1, Open = 1 }); x.Gold = 50; });
+		Account a = Lobby(x => { x.Channels.Add(new Channel { Number = 1, Win = 3 }); x.Gold = 50; });
 		Assert.True(Until(() => Find<StageOpenPopup>() != null));
 		Engine.Click("StageOpenPopup.OnClickDestroy", null);
-		Assert.True(Until(() => a.GetChannel(1).RecvReward == 1 && Find<StageOpenPopup>() == null));
+		Assert.True(Until(() => a.GetChannel(2).RecvReward == 1 && Find<StageOpenPopup>() == null));
 		Assert.Equal(1050, GameManager.main.vUserData.aGold);
 		Assert.True(Until(() => PVPLobbyMgr.sMain.vContents.vUnderButtons[0].enabled));
 
-		GameManager.main.vUserData.SetSpecialOfferMapSpec(JumpMapSpecTable.get.FindSpec(1));
+		GameManager.main.vUserData.SetSpecialOfferMapSpec(JumpMapSpecTable.get.FindSpec(2));
 		GameManager.main.QuitToLobby(true);
 		Assert.True(Until(() => Find<InsurancePopup>() != null));
 		Engine.Click("InsurancePopup.OnClickDestroy", null);
