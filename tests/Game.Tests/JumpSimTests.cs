@@ -115,4 +115,19 @@ public class JumpSimTests
 		Assert.Null(lPlatform.aDropItem);
 		Assert.Equal(1, lPlayer.aItemUseCount);
 	}
+
+	/// Taps at random gaps of 0.3-0.6 s, as a player does: a landing combo skill cast with no fixed platform above (from a
+	/// moving one, an edge or in the air) rises no lower than its start, so no later flight runs a rise without its skill.
+	[Fact]
+	public void TapsAtRandomGapsThroughCombosAndLandingSkillsRunWithoutFault()
+	{
+		StartWithTables();
+		for (int s = 0; s < 150; s++)
+		{
+			JumpRoom lRoom = NewRoom(s);
+			System.Random lGaps = new System.Random(s);
+			int lNext = 0;
+			Run(lRoom, 6000, i => i == lNext && (lNext = i + lGaps.Next(18, 37)) > 0);
+		}
+	}
 }
