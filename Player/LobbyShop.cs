@@ -1,6 +1,7 @@
 // The BattleLobby's shop and accessory parts (shared/notes/FLOW.md §1.4): the shop categories' slots, the random offer
 // pages, the accessory tabs (gacha pages, craft panel), the character accessory buttons and the box opening's lines.
 // Prefab templates sit under an inactive holder, as prefab assets whose Awake never runs.
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
@@ -31,9 +32,7 @@ public static partial class Scenes
 		LobbyMenuAccGachaCraft lAcc = pCanvas.GetComponentsInChildren<LobbyMenuAccGachaCraft>(true)[0];
 		AccGachaContentPanel lGacha = Part<AccGachaContentPanel>(lAcc.gameObject, "AccGachaContent");
 		lGacha.vLobbyMenuAcc = lAcc;
-		// The menu opens on its craft (or closed) tab, the animator's state on enable, which runs no controller here: the gacha
-		// panel is not the tab shown, so it is off the popup stack and takes no back key; its pages stay pressable.
-		lGacha.enabled = false;
+		lGacha.vSetTransformActive = false;
 		AccGachaPageList lPages = Part<AccGachaPageList>(lGacha.gameObject, "AccGachaPageList");
 		AccGachaListItem lItem = Part<AccGachaListItem>(lTemplates, "AccGachaListItem");
 		lItem.vGachaButtons = new AccGachaButton[2];
@@ -51,6 +50,11 @@ public static partial class Scenes
 		AccCraftContentPanel lCraft = Part<AccCraftContentPanel>(lAcc.gameObject, "AccCraftContent");
 		lCraft.vCharSection = new AccCraftContentPanel.AccCharacterSection { vCharAccPanel = CharAccPanel(lCraft.gameObject, lTemplates) };
 		lAcc.vTabContents = new[] { lGacha.gameObject, lCraft.gameObject };
+		// The tab animator's states show one content (the gacha one, while shown, is on the popup stack: its back key goes
+		// to Craft); it starts in Craft whenever the menu opens. Closed (no character with aAllFactor 10) shows the craft one.
+		lAcc.vAnimator = lAcc.gameObject.AddComponent<Animator>();
+		Engine.SetAnimatorStates(lAcc.vAnimator, "Craft", new Dictionary<string, GameObject[]>
+			{ { "Gacha", new[] { lGacha.gameObject } }, { "Craft", new[] { lCraft.gameObject } }, { "Closed", new[] { lCraft.gameObject } } });
 
 		LobbyMenuSelectCharacter lSelect = pCanvas.GetComponentsInChildren<LobbyMenuSelectCharacter>(true)[0];
 		lSelect.vAccessory = CharAccPanel(lSelect.gameObject, lTemplates);

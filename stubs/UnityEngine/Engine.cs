@@ -137,6 +137,14 @@ namespace UnityEngine
 		/// Fills the placeholders of pRoot's tree now (see DESIGN.md), so a scene build can set values on them.
 		public static void Fill(GameObject pRoot) { FillTree(new List<GameObject> { pRoot }, pRoot.mIsAsset ? new List<GameObject> { pRoot } : SceneRoots()); }
 
+		/// pAnimator's controller as the scene's would run it: entering a state of pShows shows its objects and hides the
+		/// other states' ones; it enters pEntry whenever its object becomes active.
+		public static void SetAnimatorStates(Animator pAnimator, string pEntry, Dictionary<string, GameObject[]> pShows)
+		{
+			pAnimator.mEntry = pEntry;
+			pAnimator.mShows = pShows;
+		}
+
 		// ---- objects ----
 		internal static void InitGameObject(GameObject g, string pName, bool pAsset)
 		{
@@ -234,6 +242,7 @@ namespace UnityEngine
 		internal static void Activate(GameObject g)
 		{
 			if (sLoadDepth > 0 || !g.activeInHierarchy) return;
+			foreach (Component c in g.mComponents.ToArray()) if (c is Animator a && a.mEntry != null && a.mEnabled) a.Enter(a.mEntry);
 			foreach (Component c in g.mComponents.ToArray()) if (c is MonoBehaviour b) { Wake(b); if (!g.activeInHierarchy) return; }
 			foreach (Transform t in g.mTransform.mChildren.ToArray()) Activate(t.mGameObject);
 		}

@@ -1,5 +1,5 @@
 // Stand-in for Unity's attributes and leaf types: animation, audio, rendering, particles, physics bodies, legacy text.
-// They keep their values and do nothing else: no picture, no sound.
+// They keep their values and do nothing else: no picture, no sound (an Animator the scene gives states shows their objects).
 using System;
 using System.Collections.Generic;
 
@@ -127,24 +127,34 @@ namespace UnityEngine
 		public bool IsName(string name) { return mName == name; }
 	}
 
-	/// No controller runs: the current state is the last one played or triggered.
+	/// No controller runs: the current state is the last one played or triggered. A scene may give it the objects its
+	/// states show and the state it starts in (Engine.SetAnimatorStates).
 	public class Animator : Behaviour
 	{
 		internal RuntimeAnimatorController mController;
 		internal float mSpeed = 1f;
 		[NonSerialized] string mState = "";
 		[NonSerialized] Dictionary<string, object> mValues = new Dictionary<string, object>();
+		[NonSerialized] internal Dictionary<string, GameObject[]> mShows;
+		[NonSerialized] internal string mEntry;
 		public bool isInitialized { get { return gameObject.activeInHierarchy; } }
 		public AnimatorControllerParameter[] parameters { get { return new AnimatorControllerParameter[0]; } }
 		public RuntimeAnimatorController runtimeAnimatorController { get { return mController; } set { mController = value; } }
 		public float speed { get { return mSpeed; } set { mSpeed = value; } }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { mName = mState }; }
-		public void Play(string stateName) { mState = stateName; }
-		public void SetTrigger(string name) { mState = name; }
+		public void Play(string stateName) { Enter(stateName); }
+		public void SetTrigger(string name) { Enter(name); }
 		public void ResetTrigger(string name) { }
 		public void SetBool(string name, bool value) { mValues[name] = value; }
 		public void SetInteger(string name, int value) { mValues[name] = value; }
 		public void Update(float deltaTime) { }
+		internal void Enter(string pState)
+		{
+			mState = pState;
+			GameObject[] lShown;
+			if (mShows == null || !mShows.TryGetValue(pState, out lShown)) return;
+			foreach (GameObject[] l in mShows.Values) foreach (GameObject g in l) g.SetActive(Array.IndexOf(lShown, g) >= 0);
+		}
 	}
 
 	public class Animation : Behaviour

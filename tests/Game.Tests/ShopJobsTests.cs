@@ -94,6 +94,9 @@ public class ShopJobsTests
 	public void Job25AccessoryGachaWithBoxOpening()
 	{
 		Account a = Lobby("Accessory", 5000, 100);
+		// The gacha tab (the menu opens on craft).
+		Assert.True(Engine.Click("LobbyMenuAccGachaCraft.OnSelectTab", "0"));
+		Engine.RunFor(0.5f);
 		Assert.True(Engine.Press("AccGachaButton0"));
 		Run("CostPopup.OnClickOK");
 		Assert.Equal(4000, a.Gold);
