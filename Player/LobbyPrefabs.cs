@@ -62,8 +62,7 @@ public static partial class Scenes
 	static LocalizingText KeyLabel(GameObject pParent, string pName)
 	{
 		Text t = Part<Text>(pParent, pName);
-		LocalizingText k = t.gameObject.AddComponent<LocalizingText>();
-		k.vText = t;
-		return k;
+		KeyText(t);
+		return t.GetComponent<LocalizingText>();
 	}
 }
