@@ -116,16 +116,21 @@ public class TableTests
 	static string _Here([CallerFilePath] string pPath = "") => pPath;
 
 	[Fact]
-	public void EveryLiteralLocalizingKeyOfTheCodeHasItsRow()
+	public void EveryLiteralLocalizingKeyOfTheCodeHasItsRowInEveryLanguage()
 	{
 		HashSet<string> lKeys = new HashSet<string>();
+		List<string> lMissing = new List<string>();
 		foreach (string lPath in Directory.GetFiles(sTableDir, "Localizing*CSV.csv"))
 		{
 			CSVObject lCSV = _Load(Path.GetFileNameWithoutExtension(lPath));
 			for (int i = 0; i < lCSV.RowNum; i++)
+			{
 				lKeys.Add(lCSV.GetRow(i).GetStringValue("Key"));
+				foreach (KeyValuePair<string, string> lCell in lCSV.GetRow(i).aValueDictionary)
+					if (lCell.Value.Length == 0)
+						lMissing.Add(lCSV.GetRow(i).GetStringValue("Key") + ": " + lCell.Key);
+			}
 		}
-		List<string> lMissing = new List<string>();
 		foreach (string lPath in Directory.GetFiles(Path.Combine(_Here(), "..", "..", "..", "src"), "*.cs"))
 			foreach (Match lMatch in sLiteralKey.Matches(File.ReadAllText(lPath)))
 				if (!lKeys.Contains(lMatch.Groups[1].Value))
