@@ -555,8 +555,8 @@ public partial class StandInServer
 
 	// ---- accessories ----
 	// One gacha roll per GachaCount: a grade by the Grade_n weights (at least Min_Grade, within
-	// Target_Grade), then an accessory of that grade and part, for every character or for a target
-	// character the account has, by its Probability.
+	// Target_Grade, among the grades that have a candidate), then an accessory of that grade and part,
+	// for every character or for a target character the account has, by its Probability.
 	List<Accessory> Gacha(Account a, Row g, int pCharNumber)
 	{
 		List<Accessory> l = new List<Accessory>();
@@ -568,13 +568,13 @@ public partial class StandInServer
 			return (g.I("Target_Parts") == 0 || g.I("Target_Parts") == lNum / 1000) && (lChar == 0 || (lChars.Count == 0 || lChars.Contains(lNum % 100) || lChars.Contains(lChar))
 				&& a.GetCharacter(lChar) != null && (pCharNumber == 0 || lChar == pCharNumber));
 		}).ToList();
-		for (int n = 0; n < Math.Max(1, g.I("GachaCount")); n++)
+		Func<Row, int> lGradeOf = r => r.I("ID") / 1000 / 100 % 10;
+		List<int> lWeights = Enumerable.Range(0, 5).Select(x => x >= g.I("Min_Grade") && (lGrades.Count == 0 || lGrades.Contains(x))
+			&& lCands.Any(r => lGradeOf(r) == x) ? g.I("Grade_" + x) : 0).ToList();
+		for (int n = 0; n < Math.Max(1, g.I("GachaCount")) && lWeights.Sum() > 0; n++)
 		{
-			List<int> lWeights = Enumerable.Range(0, 5).Select(x => x >= g.I("Min_Grade") && (lGrades.Count == 0 || lGrades.Contains(x)) ? g.I("Grade_" + x) : 0).ToList();
 			int lGrade = Pick(lWeights, w => w);
-			List<Row> lOfGrade = lCands.Where(r => r.I("ID") / 1000 / 100 % 10 == lGrade).ToList();
-			if (lOfGrade.Count == 0) lOfGrade = lCands;
-			if (lOfGrade.Count == 0) break;
+			List<Row> lOfGrade = lCands.Where(r => lGradeOf(r) == lGrade).ToList();
 			l.Add(NewAcc(a, lOfGrade[Pick(lOfGrade, r => Math.Max(1, r.I("Probability")))].I("ID")));
 		}
 		return l;

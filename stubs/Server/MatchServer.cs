@@ -30,7 +30,7 @@ namespace StandIn
 	{
 		public string Id;
 		public int SessionId, Channel;
-		public bool Friend, Started, Ended;
+		public bool Started, Ended;
 		public DateTime EndBy = DateTime.MaxValue;
 		public List<MatchPlayer> Players = new List<MatchPlayer>();
 	}

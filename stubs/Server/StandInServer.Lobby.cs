@@ -167,7 +167,7 @@ public partial class StandInServer
 				if (lOther != null)
 				{
 					mWaiting.Remove(lOther);
-					StartMatch(lOther, c, c.Channel, false);
+					StartMatch(lOther, c, c.Channel);
 					break;
 				}
 				mWaiting.Add(c);
@@ -177,7 +177,7 @@ public partial class StandInServer
 				{
 					lock (mLobbyLock)
 						if (c.WaitSeq == lSeq && mWaiting.Remove(c))
-							StartMatch(c, null, c.Channel, false);
+							StartMatch(c, null, c.Channel);
 				});
 				break;
 			case "cancelmatch":
@@ -194,7 +194,7 @@ public partial class StandInServer
 				if (t != null && c.Target != null && t.Target == me)
 				{
 					c.Target = t.Target = null;
-					StartMatch(t, c, c.Channel, S(d, "friendmatch") == "true");
+					StartMatch(t, c, c.Channel);
 				}
 				break;
 			case "addfriend":
@@ -269,9 +269,9 @@ public partial class StandInServer
 		return NewPlayer(lId, lInfo, true);
 	}
 
-	void StartMatch(SioClient a, SioClient b, int pChannel, bool pFriend)
+	void StartMatch(SioClient a, SioClient b, int pChannel)
 	{
-		MatchRoom r = new MatchRoom { Id = "room" + ++mNextRoom, SessionId = mRandom.Next(), Channel = pChannel, Friend = pFriend };
+		MatchRoom r = new MatchRoom { Id = "room" + ++mNextRoom, SessionId = mRandom.Next(), Channel = pChannel };
 		r.Players.Add(Player(a));
 		r.Players.Add(b != null ? Player(b) : Bot(a));
 		mMatch.Rooms[r.Id] = r;
@@ -281,13 +281,14 @@ public partial class StandInServer
 	}
 
 	// Called by the match server. A win pays the prize less tax beyond the bet, a loss costs the bet;
-	// a draw or a friend match moves no gold. Quests and channel wins change with the result.
+	// a draw moves no gold. A friend match is settled on its map like any other. Quests and channel
+	// wins change with the result.
 	public void MatchEnded(MatchRoom r, MatchPlayer pWin, MatchPlayer pLose, bool pDraw)
 	{
 		Row lMap = Map(r.Channel + 1);
-		int lBet = pDraw || r.Friend || lMap == null ? 0 : lMap.I("BettingPrice");
+		int lBet = pDraw || lMap == null ? 0 : lMap.I("BettingPrice");
 		int lPrize = lMap == null ? 0 : lMap.I("MatchPrize");
-		int lReward = pDraw || r.Friend ? 0 : lPrize - (int)(lPrize * (lMap.I("MatchTex") / 100f));
+		int lReward = pDraw ? 0 : lPrize - (int)(lPrize * (lMap.I("MatchTex") / 100f));
 		J lResult = new J
 		{
 			["endtype"] = pDraw ? 1 : 0,
@@ -327,7 +328,6 @@ public partial class StandInServer
 		string lOther = r.Players.First(x => x.Id != a.Id).Id;
 		Friend f = a.GetFriend(lOther);
 		if (f != null) { if (pDraw) f.Draw++; else if (pWin) f.Win++; else f.Lose++; }
-		if (r.Friend) return;
 		a.Gold = Math.Max(0, a.Gold + pGold);
 		if (pWin)
 		{
