@@ -14,6 +14,7 @@ public static partial class Scenes
 		GameObject lCanvas = Root<Canvas>("MainCanvas_Depth0").gameObject;
 		Part<PopUpManager>(lCanvas, "PopUpManager");
 		Part<NetworkStatus>(lCanvas, "NetworkStatus");
+		TutorialPrefabs();
 
 		MatchingMgr lMgr = Part<MatchingMgr>(lCanvas, "MatchingMgr");
 		lMgr.vUserInfo = new MatchingUserInfo[2];
@@ -55,6 +56,7 @@ public static partial class Scenes
 	{
 		Root<GameSocketNetwork>("GameSocketNetwork").gameObject.AddComponent<SocketIOComponent>();
 		int lLayers = GameConfig.get.aBlockLayerCount, lPlayers = GameConfig.get.aMaxPlayerCount;
+		TutorialPrefabs();
 		Stage lStage = Root<Stage>("Stage");
 		lStage.vPlayerRoot = Part(lStage.gameObject, "PlayerRoot").transform;
 

@@ -1,5 +1,5 @@
 // What the lobby's prefab files cannot list (values, two components of one game type, a phase per table row): the
-// reward effect's flight, the accessory info's labels and the lobby tutorials' steps.
+// reward effect's flight, the accessory info's labels and the tutorials' steps.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -29,15 +29,24 @@ public static partial class Scenes
 			p.vName = KeyLabel(g, "vName");
 			p.vCharacter = KeyLabel(g, "vCharacter");
 		});
+		TutorialPrefabs();
+	}
 
-		// TutorialManager's lobby steps, each with its step id and, under its phaseRoot, one phase a TutorialCSV row of
-		// that id. A phase, hidden until the control shows it, holds its own CanvasGroup, which the control turns on; its touch
-		// hint is the button that goes on (TutorialPhase.OnClickNextTutorial); no phase zooms the camera.
+	/// The tutorials' steps, set up by each scene that shows them (the lobby, the result, the stage) before one is loaded:
+	/// TutorialManager's steps in the lobby, the result's (Tutorial_Prefab_1, a lost tutorial match) and the stage's, each
+	/// with its step id and, under its phaseRoot, one phase a TutorialCSV row of that id. A phase, hidden until the control
+	/// shows it, holds its own CanvasGroup, which the control turns on; its touch hint is the button that goes on
+	/// (TutorialPhase.OnClickNextTutorial; on the steps that pause the stage OnClickFirstTutorial, which lifts the pause and
+	/// leaves the next phase to the row's function); no phase zooms the camera.
+	static void TutorialPrefabs()
+	{
 		Dictionary<string, int> lTutorials = new Dictionary<string, int>
 		{
 			{ "RefillGold", 20 }, { "ForceEnterMatch", 21 }, { "TutorialEnd", 31 }, { "TreasureBox", 40 }, { "TreasureBox2", 50 },
-			{ "FirstMaxLevel", 10000 }, { "EquipAcc", 10001 }, { "Craft", 20000 }, { "Craft2", 20001 },
+			{ "FirstMaxLevel", 10000 }, { "EquipAcc", 10001 }, { "Craft", 20000 }, { "Craft2", 20001 }, { "1", 1 },
+			{ "v2_SkillInfo", 12 }, { "v2_Combo10Fail", 13 }, { "v2_Revive", 14 }, { "v3_ComboMiss_NoPause", 9998 }, { "v2_Revive_NoPause", 9999 },
 		};
+		HashSet<int> lPausing = new HashSet<int> { 12, 13, 14 };
 		foreach (KeyValuePair<string, int> t in lTutorials)
 		{
 			string lPath = "Prefabs0/Tutorial/Tutorial_Prefab_" + t.Key;
@@ -50,7 +59,7 @@ public static partial class Scenes
 				{
 					TutorialPhase p = Part<TutorialPhase>(c.phaseRoot, "TutorialPhase" + i);
 					p.canvasGroup = p.gameObject.AddComponent<CanvasGroup>();
-					p.vTouch = Button(p.gameObject, "vTouch", p.OnClickNextTutorial);
+					p.vTouch = Button(p.gameObject, "vTouch", lPausing.Contains(t.Value) ? p.OnClickFirstTutorial : p.OnClickNextTutorial);
 					p.gameObject.SetActive(false);
 				}
 			});

@@ -104,6 +104,7 @@ public class BattleJobsTests
 		Engine.RunFor(1f);
 		for (int i = 0; i < 250 && p.aGameState == StageProtocol.GameState.Play; i++) { Engine.Tap(); Engine.RunFor(0.3f + 0.1f * (i % 4)); }
 		Assert.NotNull(Object.FindObjectOfType<Stage>().aReviveMsg);
+		Assert.NotEmpty(Object.FindObjectOfType<Stage>().aReviveMsg.GetComponent<TutorialUIControl>().phaseList);
 		Assert.True(p.aControlJumpPlayer.aRecordHeight > 0);
 		Assert.True(TestGame.RunToScene("Matching", 30f));
 		Account a = TestGame.Server.Accounts.ById(GameManager.main.aAccountGuid);

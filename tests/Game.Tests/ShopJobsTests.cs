@@ -145,16 +145,21 @@ public class ShopJobsTests
 		Assert.Equal(45, GameManager.main.vUserData.aCraftPoint);
 	}
 
-	/// The craft tab filtered to one character (job 29's filter).
-	static void FilterBunny()
+	/// The craft tab filtered (job 29's filter): pairs of a dropdown of the filter popup and the option picked on it.
+	static void Filter(params string[] pDropdownOptions)
 	{
 		Assert.True(Engine.Click("AccCraftContentPanel.OnClickFilter", null));
 		Engine.RunFor(0.5f);
-		Assert.True(Engine.Type("AccFilter(Clone)/vDropDownCharacter", "Bunny"));
+		for (int i = 0; i < pDropdownOptions.Length; i += 2)
+			Assert.True(Engine.Type("AccFilter(Clone)/" + pDropdownOptions[i], pDropdownOptions[i + 1]), pDropdownOptions[i + 1]);
 		Run("AccItemFilterPanel.OnClickOK");
 	}
 
-	static int CraftListCount() { return GameObject.Find("AccCraftContent").GetComponentInChildren<AccScrollViewPanel>().GetComponentsInChildren<AccItem>().Length; }
+	static void FilterBunny() { Filter("vDropDownCharacter", "Bunny"); }
+
+	static AccItem[] CraftList() { return GameObject.Find("AccCraftContent").GetComponentInChildren<AccScrollViewPanel>().GetComponentsInChildren<AccItem>(); }
+
+	static int CraftListCount() { return CraftList().Length; }
 
 	[Fact]
 	public void Job28EquipAndTakeOffAnAccessory()
@@ -194,6 +199,13 @@ public class ShopJobsTests
 		Assert.True(CraftListCount() < lAll);
 		foreach (AccItem i in GameObject.Find("AccCraftContent").GetComponentInChildren<AccScrollViewPanel>().GetComponentsInChildren<AccItem>())
 			Assert.NotEqual(2, i.aAccSpec.aId / 1000 % 100);
+		// A ring effect keeps the slot on Ring and lists the rings with it; jump distance lists the necklaces.
+		foreach ((string lParts, string lEffect, int lFilter) in new[] { ("Ring", "Trap hole fix", 7), ("Necklace", "Jump distance", 1) })
+		{
+			Filter("vDropDownCharacter", "All characters", "vDropDownParts", lParts, "vDropDownEffects", lEffect);
+			Assert.NotEmpty(CraftList());
+			Assert.All(CraftList(), i => Assert.Equal((lParts, lFilter), (i.aAccSpec.aPart.ToString(), i.aAccSpec.aEffectFilter)));
+		}
 	}
 
 	[Fact]
@@ -205,9 +217,9 @@ public class ShopJobsTests
 		Assert.True(Engine.RunUntil(() => lTutorial.phaseList.Count == 1 && lTutorial.phaseList[0].vTouch.activeInHierarchy, 3f));
 		Assert.True(Engine.Click("FreeCharacterPopup.OnClickSwitchCharacter", "1"));
 		Run("FreeCharacterPopup.OnClickRequestFreeCharacter");
-		Assert.NotNull(a.GetCharacter(2001));
+		Assert.NotNull(a.GetCharacter(3001));
 		Assert.Equal(1, a.Tutorials[90]);
-		Assert.NotNull(GameManager.main.vUserData.GetUnlockedCharacter(2001));
-		Assert.Equal("You got Cat!", PopupMessage());
+		Assert.NotNull(GameManager.main.vUserData.GetUnlockedCharacter(3001));
+		Assert.Equal("You got Fox!", PopupMessage());
 	}
 }
