@@ -88,9 +88,7 @@ public static partial class Scenes
 		lSelect.vIconRootList = new List<GameObject>();
 		for (int i = 0; i < 5; i++) lSelect.vIconRootList.Add(Part(lSelect.gameObject, "IconRoot" + i));
 		lSelect.vUpgradeGaugeInfo = new MenuCharacterInfoUpgradeGauge { vFactor = Part<Text>(lSelect.gameObject, "vFactor").gameObject };
-		Text lCharacterName = Part<Text>(lSelect.gameObject, "vCharacterName");
-		KeyText(lCharacterName);
-		lSelect.vCharacterName = lCharacterName.gameObject;
+		lSelect.vCharacterName = KeyLabel(lSelect.gameObject, "vCharacterName").gameObject;
 		lSelect.vNameTagList = new List<Sprite>();
 		for (int i = 0; i < 4; i++) lSelect.vNameTagList.Add(new Sprite());
 		GameObject lSelect3D = Part(lSelectRoot, "Select3D");

@@ -159,8 +159,6 @@ public class ShopJobsTests
 
 	static AccItem[] CraftList() { return GameObject.Find("AccCraftContent").GetComponentInChildren<AccScrollViewPanel>().GetComponentsInChildren<AccItem>(); }
 
-	static int CraftListCount() { return CraftList().Length; }
-
 	[Fact]
 	public void Job28EquipAndTakeOffAnAccessory()
 	{
@@ -193,10 +191,10 @@ public class ShopJobsTests
 	public void Job29FilterTheInventory()
 	{
 		Lobby("Accessory", 5000, 100);
-		int lAll = CraftListCount();
+		int lAll = CraftList().Length;
 		FilterBunny();
 		Assert.Equal("Bunny", GameObject.Find("AccCraftContent/vDropDownCharacter").GetComponent<UnityEngine.UI.Dropdown>().captionText.text);
-		Assert.True(CraftListCount() < lAll);
+		Assert.True(CraftList().Length < lAll);
 		foreach (AccItem i in GameObject.Find("AccCraftContent").GetComponentInChildren<AccScrollViewPanel>().GetComponentsInChildren<AccItem>())
 			Assert.NotEqual(2, i.aAccSpec.aId / 1000 % 100);
 		// A ring effect keeps the slot on Ring and lists the rings with it; jump distance lists the necklaces.
