@@ -1,5 +1,6 @@
 // The Loading scene (FLOW.md §1.3, §1.7): the GameManager object with its child managers pointed at this machine,
-// LoadingControl with its login popup and the Korean terms popup (its toggles and all-agree button), StoryLoadingActor,
+// LoadingControl with its login popup and the Korean terms popup (its toggles and all-agree button; the terms from
+// src/Resources/Clause), StoryLoadingActor,
 // and the DDOL roots the loading and login use.
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -42,6 +43,8 @@ public static partial class Scenes
 		Button(lLoading.vLoginPopUpObject, "QuitButton", lLoading.QuitGame);
 		Button(lLoading.vLoginPopUpObject, "SingleVersionButton", lLoading.OnClickOffLine_SingleVersion);
 		lLoading.vLoginPopUpObject.SetActive(false);
+		lLoading.vEulaTextAsset = (TextAsset)Resources.Load("Clause/Eula", typeof(TextAsset));
+		lLoading.vPrivacyPolicyTextAsset = (TextAsset)Resources.Load("Clause/PrivacyPolicy", typeof(TextAsset));
 		Engine.Fill(lLoading.gameObject);
 		Button(lLoading.vClauseAgreePopup.gameObject, "AllAgreeButton", lLoading.vClauseAgreePopup.OnClickAllAgree);
 		lLoading.vClauseAgreePopup.gameObject.SetActive(false);

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
@@ -238,9 +239,8 @@ public class CSVRow
             else
             {
                 float lOutFloat;
-                // float.TryParse without a culture uses the current thread culture. On a machine
-                // with comma decimals, "1.5" may fail to parse or be read differently.
-                if (!float.TryParse(lValueString, out lOutFloat))
+                // The tables write decimals with a point, so they are read the same on every device.
+                if (!float.TryParse(lValueString, NumberStyles.Float | NumberStyles.AllowThousands, NumberFormatInfo.InvariantInfo, out lOutFloat))
                 {
                     Logger.LogError(string.Format("{0} invalid {1}:'{2}'", _GetParsingLogPrefix(), pValueColumnName, lValueString), false);
                     return pDefault;
@@ -268,7 +268,7 @@ public class CSVRow
         {
             string lValueString = mValueDictionary[pValueColumnName];
             float lOutFloat;
-            if (!float.TryParse(lValueString, out lOutFloat))
+            if (!float.TryParse(lValueString, NumberStyles.Float | NumberStyles.AllowThousands, NumberFormatInfo.InvariantInfo, out lOutFloat))
             {
                 Logger.LogError(string.Format("{0} invalid {1}:'{2}'", _GetParsingLogPrefix(), pValueColumnName, lValueString), false);
                 return 0.0f;
@@ -299,7 +299,7 @@ public class CSVRow
             {
                 // TryParse writes 0 into oValue on failure, so the next line must reset it to
                 // pDefault.
-                if (!float.TryParse(lValueString, out oValue))
+                if (!float.TryParse(lValueString, NumberStyles.Float | NumberStyles.AllowThousands, NumberFormatInfo.InvariantInfo, out oValue))
                 {
                     Logger.LogError(string.Format("{0} invalid {1}:'{2}'", _GetParsingLogPrefix(), pValueColumnName, lValueString), false);
                     oValue = pDefault;
@@ -430,7 +430,7 @@ public class CSVRow
             else
             {
                 float lOutFloat;
-                if (!float.TryParse(lValueString, out lOutFloat))
+                if (!float.TryParse(lValueString, NumberStyles.Float | NumberStyles.AllowThousands, NumberFormatInfo.InvariantInfo, out lOutFloat))
                 {
                     Logger.LogError(string.Format("{0} invalid {1}:'{2}'", _GetParsingLogPrefix(), pValueColumnName, lValueString), false);
                     return pDefault;
@@ -456,7 +456,7 @@ public class CSVRow
         {
             string lValueString = mValueDictionary[pValueColumnName];
             float lOutFloat;
-            if (!float.TryParse(lValueString, out lOutFloat))
+            if (!float.TryParse(lValueString, NumberStyles.Float | NumberStyles.AllowThousands, NumberFormatInfo.InvariantInfo, out lOutFloat))
             {
                 Logger.LogError(string.Format("{0} invalid {1}:'{2}'", _GetParsingLogPrefix(), pValueColumnName, lValueString), false);
                 return 0;
@@ -486,7 +486,7 @@ public class CSVRow
             else
             {
                 float lOutFloat;
-                if (!float.TryParse(lValueString, out lOutFloat))
+                if (!float.TryParse(lValueString, NumberStyles.Float | NumberStyles.AllowThousands, NumberFormatInfo.InvariantInfo, out lOutFloat))
                 {
                     Logger.LogError(string.Format("{0} invalid {1}:'{2}'", _GetParsingLogPrefix(), pValueColumnName, lValueString), false);
                     oValue = pDefault;
@@ -523,7 +523,7 @@ public class CSVRow
             else
             {
                 float lOutFloat;
-                if (!float.TryParse(lValueString, out lOutFloat))
+                if (!float.TryParse(lValueString, NumberStyles.Float | NumberStyles.AllowThousands, NumberFormatInfo.InvariantInfo, out lOutFloat))
                 {
                     Logger.LogError(string.Format("{0} invalid {1}:'{2}'", _GetParsingLogPrefix(), pValueColumnName, lValueString), false);
                     return pDefault;
@@ -547,7 +547,7 @@ public class CSVRow
         {
             string lValueString = mValueDictionary[pValueColumnName];
             float lOutFloat;
-            if (!float.TryParse(lValueString, out lOutFloat))
+            if (!float.TryParse(lValueString, NumberStyles.Float | NumberStyles.AllowThousands, NumberFormatInfo.InvariantInfo, out lOutFloat))
             {
                 Logger.LogError(string.Format("{0} invalid {1}:'{2}'", _GetParsingLogPrefix(), pValueColumnName, lValueString), false);
                 return 0;
@@ -577,7 +577,7 @@ public class CSVRow
             else
             {
                 float lOutFloat;
-                if (!float.TryParse(lValueString, out lOutFloat))
+                if (!float.TryParse(lValueString, NumberStyles.Float | NumberStyles.AllowThousands, NumberFormatInfo.InvariantInfo, out lOutFloat))
                 {
                     Logger.LogError(string.Format("{0} invalid {1}:'{2}'", _GetParsingLogPrefix(), pValueColumnName, lValueString), false);
                     oValue = pDefault;
@@ -614,7 +614,7 @@ public class CSVRow
             else
             {
                 float lOutFloat;
-                if (!float.TryParse(lValueString, out lOutFloat))
+                if (!float.TryParse(lValueString, NumberStyles.Float | NumberStyles.AllowThousands, NumberFormatInfo.InvariantInfo, out lOutFloat))
                 {
                     Logger.LogError(string.Format("{0} invalid {1}:'{2}'", _GetParsingLogPrefix(), pValueColumnName, lValueString), false);
                     return pDefault;
@@ -638,7 +638,7 @@ public class CSVRow
         {
             string lValueString = mValueDictionary[pValueColumnName];
             float lOutFloat;
-            if (!float.TryParse(lValueString, out lOutFloat))
+            if (!float.TryParse(lValueString, NumberStyles.Float | NumberStyles.AllowThousands, NumberFormatInfo.InvariantInfo, out lOutFloat))
             {
                 Logger.LogError(string.Format("{0} invalid {1}:'{2}'", _GetParsingLogPrefix(), pValueColumnName, lValueString), false);
                 return 0;
@@ -668,7 +668,7 @@ public class CSVRow
             else
             {
                 float lOutFloat;
-                if (!float.TryParse(lValueString, out lOutFloat))
+                if (!float.TryParse(lValueString, NumberStyles.Float | NumberStyles.AllowThousands, NumberFormatInfo.InvariantInfo, out lOutFloat))
                 {
                     Logger.LogError(string.Format("{0} invalid {1}:'{2}'", _GetParsingLogPrefix(), pValueColumnName, lValueString), false);
                     oValue = pDefault;
@@ -743,8 +743,8 @@ public class CSVRow
             }
 
             float lOutValD, lOutValE;
-            if (!float.TryParse(lViewDimStrings[0], out lOutValD)
-                || !float.TryParse(lViewDimStrings[1], out lOutValE))
+            if (!float.TryParse(lViewDimStrings[0], NumberStyles.Float | NumberStyles.AllowThousands, NumberFormatInfo.InvariantInfo, out lOutValD)
+                || !float.TryParse(lViewDimStrings[1], NumberStyles.Float | NumberStyles.AllowThousands, NumberFormatInfo.InvariantInfo, out lOutValE))
             {
                 Logger.LogError(string.Format("{0} invalid {1}:'{2}'", _GetParsingLogPrefix(), pValueColumnName, lValueString), false);
                 return CoordXZ.zero;
@@ -830,8 +830,8 @@ public class CSVRow
                 }
 
                 float lOutIntD, lOutIntE;
-                if (!float.TryParse(lViewDimStrings[0], out lOutIntD)
-                    || !float.TryParse(lViewDimStrings[1], out lOutIntE))
+                if (!float.TryParse(lViewDimStrings[0], NumberStyles.Float | NumberStyles.AllowThousands, NumberFormatInfo.InvariantInfo, out lOutIntD)
+                    || !float.TryParse(lViewDimStrings[1], NumberStyles.Float | NumberStyles.AllowThousands, NumberFormatInfo.InvariantInfo, out lOutIntE))
                 {
                     Logger.LogError(string.Format("{0} invalid {1}:'{2}'", _GetParsingLogPrefix(), pValueColumnName, lValueString), false);
                     oValue = CoordXZ.zero;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 public class JumpUpgradeCharValueSpecTable : CSVTableSingleton<JumpUpgradeCharValueSpecTable>
 {
@@ -62,7 +63,7 @@ public class JumpUpgradeCharValueSpecTable : CSVTableSingleton<JumpUpgradeCharVa
 		string[] lValues = pCSVRow.GetStringSplitValue(pColumnName);
 		float[] lFloats = new float[lValues.Length];
 		for (int i = 0; i < lValues.Length; i++)
-			lFloats[i] = float.Parse(lValues[i]);
+			lFloats[i] = float.Parse(lValues[i], NumberFormatInfo.InvariantInfo);
 		return lFloats;
 	}
 }

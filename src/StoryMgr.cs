@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 using UnityEngine.SceneManagement;
 using System.Collections.Generic;
 
@@ -78,7 +79,7 @@ public class StoryMgr : MonoBehaviour
                 float value = 0;
                 key = line.Split(","[0]);
                 string strValue = key[1].Replace("\"", string.Empty);
-                float.TryParse(strValue, out value);
+                float.TryParse(strValue, NumberStyles.Float | NumberStyles.AllowThousands, NumberFormatInfo.InvariantInfo, out value);
                 return value;
             }
         }

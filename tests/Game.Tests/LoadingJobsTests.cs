@@ -32,7 +32,7 @@ public class LoadingJobsTests
 		Assert.Equal(1, PlayerPrefs.GetInt("isEndStory"));
 	}
 
-	/// A device in Korean (issue 24) first sees the terms popup; agreeing to both shows the push notice, then the login popup.
+	/// A device in Korean (issue 24) first sees the terms popup with the terms of service and the privacy policy; agreeing to both shows the push notice, then the login popup.
 	[Theory]
 	[InlineData(false)]
 	[InlineData(true)]
@@ -48,6 +48,9 @@ public class LoadingJobsTests
 			if (pKorean)
 			{
 				Assert.True(Engine.RunUntil(() => GameObject.Find("AllAgreeButton") != null, 15f));
+				ClauseAgreePopup lTerms = Object.FindObjectOfType<ClauseAgreePopup>();
+				Assert.Contains("이용약관", lTerms.vEulaText.text);
+				Assert.Contains("개인정보", lTerms.vPrivacyPolicyText.text);
 				Engine.Press("AllAgreeButton");
 				Assert.True(Engine.RunUntil(() => GameObject.Find("vPushStateInfo") != null, 1f));
 				Assert.True(GameManager.main.GetKoreaPrivacy());

@@ -41,7 +41,11 @@ public class TableTests
 		CSVTable lTable = new CSVTable();
 		lTable.Load("Name,Value0,Value1\nSpeed,1.25,-\nTint,255^0^51,10|20\n", "Name");
 
-		Assert.Equal(1250, lTable.GetMilliIntValue("Speed", "Value0"));
+		// a device whose decimal separator is a comma reads the tables' points the same
+		System.Globalization.CultureInfo lCulture = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+		try { Assert.Equal(1250, lTable.GetMilliIntValue("Speed", "Value0")); }
+		finally { System.Globalization.CultureInfo.CurrentCulture = lCulture; }
 		Assert.Equal(7, lTable.TryGetCentiIntValue("Speed", "Value1", 7));
 		Color lTint = lTable.GetColorValue("Tint", "Value0");
 		Assert.Equal(new[] { 1f, 0f, 0.2f, 1f }, new[] { lTint.r, lTint.g, lTint.b, lTint.a }, (a, b) => Math.Abs(a - b) < 0.001f);
