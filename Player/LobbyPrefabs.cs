@@ -1,5 +1,5 @@
 // What the lobby's prefab files cannot list (values, two components of one game type, a phase per table row): the
-// reward effect's flight, the accessory info's labels and the tutorials' steps.
+// reward effect's flight, the accessory info's labels, the options' language row and the tutorials' steps.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -29,6 +29,8 @@ public static partial class Scenes
 			p.vName = KeyLabel(g, "vName");
 			p.vCharacter = KeyLabel(g, "vCharacter");
 		});
+		// A language row of the options: its touch picks its language.
+		Engine.RegisterPrefab("Prefabs0/Popup/OptionLanguageItem", g => g.GetComponent<Button>().onClick.AddListener(g.GetComponent<OptionLanguageItem>().OnClickSelectLanguage));
 		TutorialPrefabs();
 	}
 

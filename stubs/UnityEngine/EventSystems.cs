@@ -83,10 +83,13 @@ namespace UnityEngine
 			}
 		}
 
-		/// The active object pName is clicked: pointer down, up, click handlers, then its Button.onClick or Toggle flip.
+		/// The active object pName is clicked (`NAME#N`: the Nth from 0 of the active objects so named, as the rows a list
+		/// makes from one prefab): pointer down, up, click handlers, then its Button.onClick or Toggle flip.
 		public static bool Press(string pName)
 		{
-			GameObject g = GameObject.Find(pName);
+			int k = pName.LastIndexOf('#'), n;
+			GameObject g = k > 0 && int.TryParse(pName.Substring(k + 1), out n)
+				? AllObjects(false).Where(x => x.mName == pName.Substring(0, k)).ElementAtOrDefault(n) : GameObject.Find(pName);
 			if (g == null) return false;
 			PointerEventData e = Pointer();
 			Send<IPointerDownHandler>(g, h => h.OnPointerDown(e));

@@ -141,7 +141,7 @@ public class LobbyJobsTests
 		Engine.Click("OptionManager.OnClickCheckBoxEffect", "0");
 		Assert.Equal(0f, SoundManager.main.aMasterVolume);
 		Assert.False(GameManager.main.aIsEffectOn);
-		Assert.True(Engine.Click("OptionManager.OnClickLaungageItem", ((int)LocalizingLanguage.Korean).ToString()));
+		Assert.True(Engine.Press("OptionLanguageItem(Clone)#" + (int)LocalizingLanguage.Korean));
 		Assert.True(TestGame.RunToScene("Loading", 3f));
 		Assert.True(TestGame.RunToScene("BattleLobby"));
 		Assert.Equal(LocalizingLanguage.Korean, LocalizingTable.get.aLanguage);
