@@ -17,7 +17,7 @@ public static partial class Scenes
 		Part(Part(pCanvas, "GoldField"), "IconGold");
 		Part(Part(pCanvas, "CashField"), "Icon_Cash");
 		LobbyMenuShop lShop = pCanvas.GetComponentsInChildren<LobbyMenuShop>(true)[0];
-		lShop.vCategoryRecommend = new LobbyMenuShop.CategoryRecommend { vShopItem = new ShopItem[0] };
+		lShop.vCategoryRecommend = new LobbyMenuShop.CategoryRecommend { vShopItem = ShopSlots(lShop.gameObject, "ShopRecommend", 1) };
 		lShop.vCategoryCharacter = new LobbyMenuShop.CategoryCharacter { vShopItem = ShopSlots(lShop.gameObject, "ShopCharacter", 1) };
 		lShop.vCategoryPackage = new LobbyMenuShop.CategoryPackage { vShopItem = ShopSlots(lShop.gameObject, "ShopPackage", 1) };
 		lShop.vCategoryGold = new LobbyMenuShop.CategoryGold { vShopItem = ShopSlots(lShop.gameObject, "ShopGold", 2) };
@@ -106,7 +106,8 @@ public static partial class Scenes
 		foreach (MenuCharacterInfoSkill k in pSkills) k.vSkillName.AddComponent<LocalizingText>().vText = k.vSkillName.AddComponent<Text>();
 	}
 
-	/// Shop slots named pName0.. (press them to buy), each with its four content panels.
+	/// Shop slots named pName0.. (press them to buy), each with its four content panels and its special panel's
+	/// remaining time, discount and purchase limit, each text inside its own panel.
 	static ShopItem[] ShopSlots(GameObject pParent, string pName, int pCount)
 	{
 		ShopItem[] l = new ShopItem[pCount];
@@ -121,6 +122,10 @@ public static partial class Scenes
 			s.vPanelGold = Part<ShopItemContent>(s.gameObject, "PanelGold").gameObject;
 			s.vPanelDiamond = Part<ShopItemContent>(s.gameObject, "PanelDiamond").gameObject;
 			s.vPanelPackage = Part<ShopItemContent>(s.gameObject, "PanelPackage").gameObject;
+			ShopItem.ItemSpecial k = s.vItemSpecial = new ShopItem.ItemSpecial { vPanelSpecial = Part(s.gameObject, "vPanelSpecial") };
+			k.vTextRemainTime = Part<Text>(k.vPanelRemainTime = Part(k.vPanelSpecial, "vPanelRemainTime"), "vTextRemainTime");
+			k.vTextDisCount = Part<Text>(k.vPanelDisCount = Part(k.vPanelSpecial, "vPanelDisCount"), "vTextDisCount");
+			k.vTextLimitCount = Part<Text>(k.vPanelLimitCount = Part(k.vPanelSpecial, "vPanelLimitCount"), "vTextLimitCount");
 		}
 		return l;
 	}

@@ -27,6 +27,7 @@ public class ShopJobsTests
 	public void Job22BuyWithGoldAndDiamonds()
 	{
 		Account a = Lobby("Shop", 5000, 150);
+		Assert.Equal("Big treasure box pack", GameObject.Find("ShopRecommend0/ItemName").GetComponent<UnityEngine.UI.Text>().text);
 		Assert.True(Engine.Press("ShopGold0"));
 		Run("PurchaseGoldDiaPopup.OnClickPurchase");
 		Assert.Equal(6000, a.Gold);
