@@ -220,5 +220,11 @@ public class ShopJobsTests
 		Assert.Equal(1, a.Tutorials[90]);
 		Assert.NotNull(GameManager.main.vUserData.GetUnlockedCharacter(3001));
 		Assert.Equal("You got Fox!", PopupMessage());
+
+		// Fox may play the stage: the character select opens on it with the enter button on.
+		Run("CommonPopup.OnClickedOk", "LobbyMenuMatch.ShowSelectCharacter");
+		LobbyMenuSelectCharacter lSelect = Object.FindObjectOfType<LobbyMenuSelectCharacter>();
+		Assert.Equal("Fox", lSelect.vCharacterName.GetComponent<LocalizingText>().vText.text);
+		Assert.True(lSelect.vEnterButton.enabled);
 	}
 }
