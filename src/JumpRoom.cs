@@ -24,6 +24,7 @@ public class JumpRoom : PoolingObject, IJumpBackup
     public int          aBackSyncTime       { get { return mBackupSyncTime; } }
     public int          aFixedSyncDelta     { get; private set; }
     public bool         aIsRewinding        { get; set; }
+    public bool         aIsPaused           { get; set; }   // a tutorial step holds the room: no further step runs
     public RewindState  aRewindState        { get; set; }
 
     public JumpMap      aMap                { get; private set; }
@@ -222,7 +223,7 @@ public class JumpRoom : PoolingObject, IJumpBackup
             aUpdateDelta = aFixedSyncDelta;
         }
 
-        while (aSyncTime + aUpdateDelta <= mSyncUpdateTime)
+        while (!aIsPaused && aSyncTime + aUpdateDelta <= mSyncUpdateTime)
         {
             // Once the control player is game over, the simulation no longer advances, but sync
             // time and the per-tick callback keep running, so event timing stays aligned.

@@ -27,13 +27,26 @@ public class Stage : MonoBehaviour
 
 	public bool aControlTutorialEnd { get; set; }
 	public bool aTutorialFirstDie { get; set; }
-	public bool aTutorialPause { get; set; }
+	/// <summary>
+	/// A tutorial step that pauses the stage holds its rooms at once, between two of their steps, until its touch lifts it.
+	/// </summary>
+	public bool aTutorialPause
+	{
+		get { return mTutorialPause; }
+		set
+		{
+			mTutorialPause = value;
+			if (aJumpProtocol.aJumpRooms != null)
+				foreach (JumpRoom r in aJumpProtocol.aJumpRooms) r.aIsPaused = value;
+		}
+	}
 	public bool aTutorialPopup { get; set; }
 	public bool aTutorialTouch { get; set; }
 	public TutorialMission aTutorialMission { get; set; }
 	public GameObject aReviveMsg { get; set; }
 	public GameObject aComboMissMsg { get; set; }
 
+	private bool mTutorialPause;
 	private bool mIsStarted;
 	private DateTime mStartAt;
 	private float mLastViewY;

@@ -75,9 +75,13 @@ public class StageLocalProtocol : StageProtocol
 
 		while (aGameState == GameState.Play && mControlJumpPlayer.aGameOverState == JumpPlayer.GameOverState.None)
 		{
-			for (int i = 0; i < aJumpRoomCount; ++i)
-				aJumpRooms[i].UpdatePlay(_GetControlJumpPlayer(i));
-			aStage.UpdatePlayTimeScale();
+			// A tutorial step that pauses the stage holds the rooms until its touch lifts the pause.
+			if (!aStage.aTutorialPause)
+			{
+				for (int i = 0; i < aJumpRoomCount; ++i)
+					aJumpRooms[i].UpdatePlay(_GetControlJumpPlayer(i));
+				aStage.UpdatePlayTimeScale();
+			}
 			yield return null;
 		}
 

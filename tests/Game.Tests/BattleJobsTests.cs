@@ -86,7 +86,7 @@ public class BattleJobsTests
 	}
 
 	/// Job 37: a new account's first stage runs offline against the tutorial bot; taps every 0.3-0.6 s climb, through the
-	/// tutorial revive and the combo skills, to the time-up; the match result goes to the server (tutorialmatchresult),
+	/// tutorial revive and the combo skills (a pausing step holds the rooms), to the time-up; the match result goes to the server (tutorialmatchresult),
 	/// which counts a win, and the result screen follows.
 	[Fact]
 	public void Job37Tutorial()
@@ -102,6 +102,13 @@ public class BattleJobsTests
 		Assert.True(Engine.RunUntil(() => p.aGameState == StageProtocol.GameState.Play, 10f));
 		Engine.Click("TutorialBEPopup.OnClickCloseTutorialPopup", null);
 		Engine.RunFor(1f);
+		// A tutorial step that pauses the stage holds both rooms until its touch lifts the pause.
+		Stage lStage = Object.FindObjectOfType<Stage>();
+		lStage.aTutorialPause = true;
+		int[] lSyncTimes = { p.aJumpRooms[0].aSyncTime, p.aJumpRooms[1].aSyncTime };
+		Engine.RunFor(0.5f);
+		Assert.Equal(lSyncTimes, new[] { p.aJumpRooms[0].aSyncTime, p.aJumpRooms[1].aSyncTime });
+		lStage.aTutorialPause = false;
 		for (int i = 0; i < 250 && p.aGameState == StageProtocol.GameState.Play; i++) { Engine.Tap(); Engine.RunFor(0.3f + 0.1f * (i % 4)); }
 		Assert.NotNull(Object.FindObjectOfType<Stage>().aReviveMsg);
 		Assert.NotEmpty(Object.FindObjectOfType<Stage>().aReviveMsg.GetComponent<TutorialUIControl>().phaseList);
