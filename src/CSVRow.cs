@@ -239,8 +239,7 @@ public class CSVRow
             else
             {
                 float lOutFloat;
-                // The tables write decimals with a point, so they are read the same on every device.
-                if (!float.TryParse(lValueString, NumberStyles.Float | NumberStyles.AllowThousands, NumberFormatInfo.InvariantInfo, out lOutFloat))
+                if (!_TryParseFloat(lValueString, out lOutFloat))
                 {
                     Logger.LogError(string.Format("{0} invalid {1}:'{2}'", _GetParsingLogPrefix(), pValueColumnName, lValueString), false);
                     return pDefault;
@@ -268,7 +267,7 @@ public class CSVRow
         {
             string lValueString = mValueDictionary[pValueColumnName];
             float lOutFloat;
-            if (!float.TryParse(lValueString, NumberStyles.Float | NumberStyles.AllowThousands, NumberFormatInfo.InvariantInfo, out lOutFloat))
+            if (!_TryParseFloat(lValueString, out lOutFloat))
             {
                 Logger.LogError(string.Format("{0} invalid {1}:'{2}'", _GetParsingLogPrefix(), pValueColumnName, lValueString), false);
                 return 0.0f;
@@ -299,7 +298,7 @@ public class CSVRow
             {
                 // TryParse writes 0 into oValue on failure, so the next line must reset it to
                 // pDefault.
-                if (!float.TryParse(lValueString, NumberStyles.Float | NumberStyles.AllowThousands, NumberFormatInfo.InvariantInfo, out oValue))
+                if (!_TryParseFloat(lValueString, out oValue))
                 {
                     Logger.LogError(string.Format("{0} invalid {1}:'{2}'", _GetParsingLogPrefix(), pValueColumnName, lValueString), false);
                     oValue = pDefault;
@@ -430,7 +429,7 @@ public class CSVRow
             else
             {
                 float lOutFloat;
-                if (!float.TryParse(lValueString, NumberStyles.Float | NumberStyles.AllowThousands, NumberFormatInfo.InvariantInfo, out lOutFloat))
+                if (!_TryParseFloat(lValueString, out lOutFloat))
                 {
                     Logger.LogError(string.Format("{0} invalid {1}:'{2}'", _GetParsingLogPrefix(), pValueColumnName, lValueString), false);
                     return pDefault;
@@ -456,7 +455,7 @@ public class CSVRow
         {
             string lValueString = mValueDictionary[pValueColumnName];
             float lOutFloat;
-            if (!float.TryParse(lValueString, NumberStyles.Float | NumberStyles.AllowThousands, NumberFormatInfo.InvariantInfo, out lOutFloat))
+            if (!_TryParseFloat(lValueString, out lOutFloat))
             {
                 Logger.LogError(string.Format("{0} invalid {1}:'{2}'", _GetParsingLogPrefix(), pValueColumnName, lValueString), false);
                 return 0;
@@ -486,7 +485,7 @@ public class CSVRow
             else
             {
                 float lOutFloat;
-                if (!float.TryParse(lValueString, NumberStyles.Float | NumberStyles.AllowThousands, NumberFormatInfo.InvariantInfo, out lOutFloat))
+                if (!_TryParseFloat(lValueString, out lOutFloat))
                 {
                     Logger.LogError(string.Format("{0} invalid {1}:'{2}'", _GetParsingLogPrefix(), pValueColumnName, lValueString), false);
                     oValue = pDefault;
@@ -523,7 +522,7 @@ public class CSVRow
             else
             {
                 float lOutFloat;
-                if (!float.TryParse(lValueString, NumberStyles.Float | NumberStyles.AllowThousands, NumberFormatInfo.InvariantInfo, out lOutFloat))
+                if (!_TryParseFloat(lValueString, out lOutFloat))
                 {
                     Logger.LogError(string.Format("{0} invalid {1}:'{2}'", _GetParsingLogPrefix(), pValueColumnName, lValueString), false);
                     return pDefault;
@@ -547,7 +546,7 @@ public class CSVRow
         {
             string lValueString = mValueDictionary[pValueColumnName];
             float lOutFloat;
-            if (!float.TryParse(lValueString, NumberStyles.Float | NumberStyles.AllowThousands, NumberFormatInfo.InvariantInfo, out lOutFloat))
+            if (!_TryParseFloat(lValueString, out lOutFloat))
             {
                 Logger.LogError(string.Format("{0} invalid {1}:'{2}'", _GetParsingLogPrefix(), pValueColumnName, lValueString), false);
                 return 0;
@@ -577,7 +576,7 @@ public class CSVRow
             else
             {
                 float lOutFloat;
-                if (!float.TryParse(lValueString, NumberStyles.Float | NumberStyles.AllowThousands, NumberFormatInfo.InvariantInfo, out lOutFloat))
+                if (!_TryParseFloat(lValueString, out lOutFloat))
                 {
                     Logger.LogError(string.Format("{0} invalid {1}:'{2}'", _GetParsingLogPrefix(), pValueColumnName, lValueString), false);
                     oValue = pDefault;
@@ -614,7 +613,7 @@ public class CSVRow
             else
             {
                 float lOutFloat;
-                if (!float.TryParse(lValueString, NumberStyles.Float | NumberStyles.AllowThousands, NumberFormatInfo.InvariantInfo, out lOutFloat))
+                if (!_TryParseFloat(lValueString, out lOutFloat))
                 {
                     Logger.LogError(string.Format("{0} invalid {1}:'{2}'", _GetParsingLogPrefix(), pValueColumnName, lValueString), false);
                     return pDefault;
@@ -638,7 +637,7 @@ public class CSVRow
         {
             string lValueString = mValueDictionary[pValueColumnName];
             float lOutFloat;
-            if (!float.TryParse(lValueString, NumberStyles.Float | NumberStyles.AllowThousands, NumberFormatInfo.InvariantInfo, out lOutFloat))
+            if (!_TryParseFloat(lValueString, out lOutFloat))
             {
                 Logger.LogError(string.Format("{0} invalid {1}:'{2}'", _GetParsingLogPrefix(), pValueColumnName, lValueString), false);
                 return 0;
@@ -668,7 +667,7 @@ public class CSVRow
             else
             {
                 float lOutFloat;
-                if (!float.TryParse(lValueString, NumberStyles.Float | NumberStyles.AllowThousands, NumberFormatInfo.InvariantInfo, out lOutFloat))
+                if (!_TryParseFloat(lValueString, out lOutFloat))
                 {
                     Logger.LogError(string.Format("{0} invalid {1}:'{2}'", _GetParsingLogPrefix(), pValueColumnName, lValueString), false);
                     oValue = pDefault;
@@ -743,8 +742,8 @@ public class CSVRow
             }
 
             float lOutValD, lOutValE;
-            if (!float.TryParse(lViewDimStrings[0], NumberStyles.Float | NumberStyles.AllowThousands, NumberFormatInfo.InvariantInfo, out lOutValD)
-                || !float.TryParse(lViewDimStrings[1], NumberStyles.Float | NumberStyles.AllowThousands, NumberFormatInfo.InvariantInfo, out lOutValE))
+            if (!_TryParseFloat(lViewDimStrings[0], out lOutValD)
+                || !_TryParseFloat(lViewDimStrings[1], out lOutValE))
             {
                 Logger.LogError(string.Format("{0} invalid {1}:'{2}'", _GetParsingLogPrefix(), pValueColumnName, lValueString), false);
                 return CoordXZ.zero;
@@ -830,8 +829,8 @@ public class CSVRow
                 }
 
                 float lOutIntD, lOutIntE;
-                if (!float.TryParse(lViewDimStrings[0], NumberStyles.Float | NumberStyles.AllowThousands, NumberFormatInfo.InvariantInfo, out lOutIntD)
-                    || !float.TryParse(lViewDimStrings[1], NumberStyles.Float | NumberStyles.AllowThousands, NumberFormatInfo.InvariantInfo, out lOutIntE))
+                if (!_TryParseFloat(lViewDimStrings[0], out lOutIntD)
+                    || !_TryParseFloat(lViewDimStrings[1], out lOutIntE))
                 {
                     Logger.LogError(string.Format("{0} invalid {1}:'{2}'", _GetParsingLogPrefix(), pValueColumnName, lValueString), false);
                     oValue = CoordXZ.zero;
@@ -929,6 +928,14 @@ public class CSVRow
     /// The priority order is: the caller's delegate first, then the row info, then a generic
     /// fallback. The delegate receives mRowInfo even when it is null.
     /// </summary>
+    /// <summary>
+    /// The tables write decimals with a point, so a float cell is read the same on every device.
+    /// </summary>
+    private static bool _TryParseFloat(string pValue, out float oValue)
+    {
+        return float.TryParse(pValue, NumberStyles.Float | NumberStyles.AllowThousands, NumberFormatInfo.InvariantInfo, out oValue);
+    }
+
     private string _GetParsingLogPrefix()
     {
         // If delegate not available, just use the format elsewhere

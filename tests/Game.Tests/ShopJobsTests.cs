@@ -196,7 +196,7 @@ public class ShopJobsTests
 		FilterBunny();
 		Assert.Equal("Bunny", GameObject.Find("AccCraftContent/vDropDownCharacter").GetComponent<UnityEngine.UI.Dropdown>().captionText.text);
 		Assert.True(CraftList().Length < lAll);
-		foreach (AccItem i in GameObject.Find("AccCraftContent").GetComponentInChildren<AccScrollViewPanel>().GetComponentsInChildren<AccItem>())
+		foreach (AccItem i in CraftList())
 			Assert.NotEqual(2, i.aAccSpec.aId / 1000 % 100);
 		// A ring effect keeps the slot on Ring and lists the rings with it; jump distance lists the necklaces.
 		foreach ((string lParts, string lEffect, int lFilter) in new[] { ("Ring", "Trap hole fix", 7), ("Necklace", "Jump distance", 1) })
