@@ -424,6 +424,8 @@ public class AccScrollViewPanel : ScrollViewRecycleList, IBeginDragHandler
 			if (pCharNumber != 0)
 			{
 				JumpAccSpec.Parts lParts = GameManager.main.vUserData.aPlayerCharacterDict[pCharNumber].vJumpCharacter.GetEquippedParts(mSelectedAccItem.aAccSN);
+				AccItem lAccItem = mSelectedAccItem;
+				long lAccSN = mSelectedAccItem.aAccSN;
 				// A serial of "0" asks the server to empty that slot; local state changes only
 				// after a response with no error.
 				GameManager.main.vHttpNetwork.Request_CharAccessory(pCharNumber, "0", (int)lParts, delegate(int pError, object pInfo)
@@ -432,8 +434,11 @@ public class AccScrollViewPanel : ScrollViewRecycleList, IBeginDragHandler
 					{
 						GameManager.main.vUserData.OnRecvCharacterAcc((Dictionary<string, object>)pInfo);
 						SoundManager.main.PlayUi(new AssetInfo("ACCESSORY_REMOVE", "Sounds0"));
-						GameManager.main.vUserData.RemoveAccEquipped(mSelectedAccItem.aAccSN);
-						mSelectedAccItem.SetUserAcc(GameManager.main.vUserData.GetAcc(mSelectedAccItem.aAccSN));
+						GameManager.main.vUserData.RemoveAccEquipped(lAccSN);
+						if (lAccItem != null && lAccItem.aAccSN == lAccSN)
+						{
+							lAccItem.SetUserAcc(GameManager.main.vUserData.GetAcc(lAccSN));
+						}
 						if (aTakeOffResponseDelegate != null)
 						{
 							aTakeOffResponseDelegate(pCharNumber, lParts);
