@@ -187,6 +187,8 @@ public class AssetBundleLoader : MonoBehaviour
             yield return www;
             if (www.error != null)
             {
+                mCurrentWWW = null;
+                mIsDownloading = false;
                 throw new Exception("WWW download had an error:" + www.error);
             }
             mAssetBundles[pBundleId] = www.assetBundle;
