@@ -186,6 +186,11 @@ public class AssetManager : MonoBehaviour
 
     public string LoadText(AssetKey pAssetKey)
     {
+        if (pAssetKey.mBundleId < 0)
+        {
+            TextAsset lTextAsset = vAssetBundleLoader.Load<TextAsset>(pAssetKey.mBundleId, pAssetKey.mAssetPath);
+            return lTextAsset != null ? lTextAsset.text : null;
+        }
         return Asset.LoadText(vAssetBundleLoader.vAssetBundleInfos[pAssetKey.mBundleId].vName, pAssetKey.mAssetPath);
     }
 
