@@ -32,11 +32,11 @@ public class AtlasConverter : MonoBehaviour {
             if(sprite != null)
             {
                 // The first sprite found with a name goes into spriteDic and the second into
-                // spriteDicBack. A third with the same name throws on Add, because that key is
-                // already in spriteDicBack.
+                // spriteDicBack. Any further sprite with the same name is ignored, because that
+                // key is already in spriteDicBack.
                 if( spriteDic.ContainsKey(sprite.name) )
                 {
-                    spriteDicBack.Add(sprite.name, sprite);
+                    if (!spriteDicBack.ContainsKey(sprite.name)) spriteDicBack.Add(sprite.name, sprite);
                 }
                 else
                 {
