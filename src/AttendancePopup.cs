@@ -141,7 +141,17 @@ public class AttendancePopup : PopUpManagerObject
                 }
                 else
                 {
-                    Logger.Log("eee");
+                    Logger.Log("Request_ReceiveDailyReward failed, error: " + pError);
+                    if (mAutoClose)
+                    {
+                        // Closing was requested, so close without trying the claim again.
+                        vButtonReceive.gameObject.SetActive(false);
+                        OnClickDestroy();
+                    }
+                    else
+                    {
+                        Init();
+                    }
                 }
             }
         );
