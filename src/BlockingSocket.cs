@@ -135,13 +135,23 @@ public class BlockingSocket
 		{			
 			IPHostEntry hostEntry = Dns.GetHostEntry(ip);
 			IPAddress[] addresses = hostEntry.AddressList;
-			IPEndPoint endPoint = new IPEndPoint(addresses[addresses.Length - 1], port);
+			IPEndPoint endPoint = new IPEndPoint(Array.Find(addresses, a => a.AddressFamily == AddressFamily.InterNetwork), port);
 
 			SocketAsyncEventArgs e = new SocketAsyncEventArgs();
 			e.UserToken = mSocket;
 			e.RemoteEndPoint = endPoint;
 			e.Completed += new EventHandler<SocketAsyncEventArgs>(_OnConnected);
-			mSocket.ConnectAsync(e);
+			if (!mSocket.ConnectAsync(e))
+			{
+				lock (mStateLock)
+				{
+					if (mSocketThreadState == SocketThreadState.TryConnect)
+					{
+						mSocketThreadState = SocketThreadState.WaitConnect;
+					}
+				}
+				_OnConnected(mSocket, e);
+			}
 		}
 		catch (SocketException socketException)
 		{
@@ -355,7 +365,7 @@ public class BlockingSocket
 			if (mPacketHandlers.ContainsKey(id))
 			{
 				var val = mPacketHandlers[id].Target;
-				if (val.ToString() != "null")
+				if (val == null || val.ToString() != "null")
 				{
 					mPacketHandlers[id](inPacket);
 				}
@@ -389,9 +399,6 @@ public class BlockingSocket
 				mSeqRecv = System.BitConverter.ToUInt32(buff, 0);
 
 				mIsRecvedSeqInfo = true;
-			}
-			else
-			{
 				ProcessPacket();
 			}
 		}
