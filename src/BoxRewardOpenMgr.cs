@@ -158,6 +158,8 @@ public class BoxRewardOpenMgr : MonoBehaviour
             contentsList.Add(pContents);
         }
 
+        aHasAccessary = vAccIDList.Count > 0;
+
         StartBoxEffect(pBoxPrefab);
     }
 
