@@ -29,9 +29,9 @@ public class CSVTable
 		{
 			CSVRow tCSVRow = mCSVObject.GetRow(i);
 			string tRowKey = tCSVRow.aValueDictionary[pKeyColumnName];
-			// Only keys of two or more characters are indexed, so rows whose key is empty or a
-			// single character are never reachable through the row-key lookups.
-			if(tRowKey.Length > 1)
+			// Only non-empty keys are indexed, so rows whose key is empty are never reachable
+			// through the row-key lookups.
+			if(tRowKey.Length > 0)
 			{
 				//중복 Key
 				if(mCSVRowDictionary.ContainsKey(tRowKey))
