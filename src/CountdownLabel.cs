@@ -86,9 +86,10 @@ public class CountdownLabel : MonoBehaviour
 
     private void _UpdateLabel()
     {
-        int lMinute = (int)(mTimer / 60.0f);
+        int lTotalSecond = Mathf.CeilToInt(mTimer);
+        int lMinute = lTotalSecond / 60;
         // Seconds are rounded up: 61.2 s shows "1:02", and 0.3 s shows "1" until it reaches zero.
-        int lSecond = Mathf.CeilToInt(mTimer - (lMinute * 60));
+        int lSecond = lTotalSecond % 60;
 
         if (lMinute > 0)
             vUILabel.text = string.Format("{0}:{1:00}", lMinute, lSecond);
