@@ -16,6 +16,7 @@ public class CountdownTimer : MonoBehaviour
 	float mTimer;
 	bool mIsPaused;
 	bool mIsUpdating;
+	int mRunId;
     
 	OnCountdownEndDelegate mOnCountdownEndDelegate = null;
 
@@ -102,8 +103,9 @@ public class CountdownTimer : MonoBehaviour
 
 	IEnumerator _UpdateTimer()
 	{
+		int runId = ++mRunId;
 		mIsUpdating = true;
-		while(mIsUpdating)
+		while(mIsUpdating && runId == mRunId)
 		{
 			if( vUILabel != null )
 			{
@@ -133,7 +135,8 @@ public class CountdownTimer : MonoBehaviour
 		if(mOnCountdownEndDelegate != null)
 			mOnCountdownEndDelegate();
         
-		mIsUpdating = false;
+		if( runId == mRunId )
+			mIsUpdating = false;
 	}
 
 	void _UpdateLabel()
