@@ -53,6 +53,7 @@ public class DownloadProfileImage : MonoBehaviour
         aPlatformType = pPlatformType;
         aProfileUrl = pProfileUrl;
 
+        StopProfileData();
         mCoroutine = StartCoroutine(Download());
     }
 
