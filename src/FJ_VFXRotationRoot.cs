@@ -36,7 +36,7 @@ public class FJ_VFXRotationRoot : MonoBehaviour
 			previous = transform.position;
 			// Speed over 10 clamped to 0..2, so lifetime is at least 0.2; speed 10 gives 0.4.
 			float temp = Mathf.Clamp ((velocity / 10), 0.0f, 2.0f);			
-			ptcMain.startLifetime = 0.4f / temp;
+			if (temp > 0.0f) ptcMain.startLifetime = 0.4f / temp;
 			// The target is 3..60, e.g. speed 20 gives 60; lerping by deltaTime keeps the rate
 			// near 3.
 			ptcEM.rateOverDistance = Mathf.Lerp (3.0f, Mathf.Clamp ((velocity - 15) * 12, 3, 60), Time.deltaTime);
