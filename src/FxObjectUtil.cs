@@ -10,8 +10,8 @@ public class FxObjectUtil
         // The delegates are set before SetActive, so a prefab stored inactive starts with its
         // callbacks in place.
         var fxObject = AssetManager.@get.InstantiateComponentObject<FxObject>(pFxAssetKey);
-        fxObject.aTransform.position = pPosition;
-        fxObject.aTransform.rotation = pRotation;
+        fxObject.transform.position = pPosition;
+        fxObject.transform.rotation = pRotation;
         fxObject.vMessageObject = pMessageObject;
         fxObject.aOnFxEvent = pOnFxEventDelegate;
         fxObject.aOnFxUpdate = pOnFxUpdateDelegate;
