@@ -266,10 +266,12 @@ public class GameCenter : MonoBehaviour
     private void _OnAuthenticate(bool pIsSuccess)
     {
         Logger.LogWarning("_OnAuthenticate() pIsSuccess=" + pIsSuccess);
-        // The persisted flag becomes true even when pIsSuccess is false. Only the achievement
-        // reload depends on success.
-        aIsAuthenticated = true;
-        PlayerPrefs.SetInt(cAuthenticatedPrefKey, 1);
+        // Only a successful sign-in sets the persisted flag; a failure leaves it as it was.
+        if (pIsSuccess)
+        {
+            aIsAuthenticated = true;
+            PlayerPrefs.SetInt(cAuthenticatedPrefKey, 1);
+        }
 
         // 업적 로드 후 달성한 업적 다시 보고
         if (pIsSuccess)
