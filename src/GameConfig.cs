@@ -1336,8 +1336,8 @@ public class GameConfig
 		_GetRow("BannerIconPathPrefix");
 		mBannerIconPathPrefix	= _GetStringValue(0);
 
-		// This runs on every load but Add throws on a duplicate key, so a second Load on the same
-		// instance throws ArgumentException here.
+		// This runs on every load, so the entries are cleared before they are added again.
+		mCharacterRankIconPostfix.Clear();
 		mCharacterRankIconPostfix.Add("SPlus",		"01_1");
 		mCharacterRankIconPostfix.Add("S",		"01");
 		mCharacterRankIconPostfix.Add("APlus",		"02_1");
