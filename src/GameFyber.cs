@@ -238,6 +238,9 @@ public class GameFyber : MonoBehaviour
         FyberCallback.BannerAdError -= OnBannerAdError;
         FyberCallback.BannerAdLeftApplication -= OnBannerAdLeftApplication;
         FyberCallback.BannerAdLoaded -= OnBannerAdLoaded;
+        this.aIsOfferWallRequesting = false;
+        this.aIsRewardedVideoRequesting = false;
+        this.aIsBannerRequesting = false;
         Logger.LogWarning("Fyber OnDisable!!");
     }
 
