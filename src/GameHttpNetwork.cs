@@ -1032,6 +1032,7 @@ public class GameHttpNetwork : MonoBehaviour, IGameNetworkProtocol
             if(lHttpPacket != null)
             {
                 _EnableLoadingCircle();
+                lHttpPacket.vIsSendComplete = false;
                 lHttpPacket.vRequestDelegate(lHttpPacket, _BindHttpConnectorDelegate(lHttpPacket));
 
                 yield return new WaitUntil(()=>
