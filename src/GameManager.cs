@@ -431,7 +431,7 @@ public class GameManager : MonoBehaviour
 		Logger.LogWarning(string.Format(("<color=red>RestartLoading !!!!!!!!!!!!!!!!!!!!!!!!!!</color>")));
 		vLocalNotificationMgr.CancelNotification();
 		vLocalNotificationMgr.aIsRecvPacket = false;
-		Destroy(this);
+		Destroy(gameObject);
 		aIsAuthenticated = false;
 		DestroyGameSocketNetwork();
 		SceneManager.LoadScene(vLoadingSceneName);		
@@ -698,6 +698,14 @@ public class GameManager : MonoBehaviour
 						DestroyGameSocketNetwork();
 					}
 					_CompareAccount(lUserInfo, lSwitchingToSceneName);
+				}
+				else if (!pIsRelogin && vBribevelPlus.aLoginFailuerAction != null)
+				{
+					vBribevelPlus.aLoginFailuerAction();
+				}
+				else
+				{
+					RestartLoading();
 				}
 			}
 		);
