@@ -240,7 +240,7 @@ public class GamePatchManager : MonoBehaviour
 					chain.ChainPolicy.RevocationMode = X509RevocationMode.Online;
 					// The online revocation lookup may take up to one minute per rebuild.
 					chain.ChainPolicy.UrlRetrievalTimeout = new TimeSpan(0, 1, 0);	
-					chain.ChainPolicy.VerificationFlags = X509VerificationFlags.AllFlags;
+					chain.ChainPolicy.VerificationFlags = X509VerificationFlags.NoFlag;
 
 					bool lValidation = chain.Build((X509Certificate2)certificate);
 
