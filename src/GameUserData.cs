@@ -257,7 +257,7 @@ public class GameUserData : MonoBehaviour
             }
             // open_condition_channel  이 0 인 채널. First_Start,  0 보다 큰 채널. UnLock 이벤트 맵
             // MEMO : Spec 변경으로 인해 예외처리가 추가적으로 필요함.
-            if (vJumpMapSpec.aOpenConditionChannel <= 0 )
+            if (vJumpMapSpec != null && vJumpMapSpec.aOpenConditionChannel <= 0 )
             {
                 // A map with no opening condition is treated as open with its reward already
                 // taken, whatever the server sent. That keeps it out of GetCanRecvRewardChannel.
@@ -280,7 +280,7 @@ public class GameUserData : MonoBehaviour
         public void Log()
         {
             Logger.Log("channel - " + vChannel + " - win - " + vWin + " - open - "
-               + vOpen + " - open value - " + vJumpMapSpec.aOpenConditionValue);
+               + vOpen + " - open value - " + (vJumpMapSpec != null ? vJumpMapSpec.aOpenConditionValue.ToString() : "null"));
         }
 
         public static GameUserChannel GetInstance(Dictionary<string, object> pInfo)
@@ -1588,8 +1588,7 @@ public class GameUserData : MonoBehaviour
     public GameUserChannel UpdateChannelData(Dictionary<string, object> pChannelInfo)
     {
         GameUserChannel lNewChannel = GameUserChannel.GetInstance(pChannelInfo);
-        // A new GameUserChannel is built first, so a missing spec throws in Init before this check
-        // runs.
+        // A new GameUserChannel is built first, so Init runs before this check.
         if (aChannelDict.ContainsKey(lNewChannel.vChannel) == false)
         {
             Logger.LogWarning("UpdateChannelData - not found - channel - " + lNewChannel.vChannel);
