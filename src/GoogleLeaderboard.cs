@@ -49,6 +49,7 @@ public class GoogleLeaderboard : MonoBehaviour, IGameCenter
 
 	public void Logout() {
         PlayGamesPlatform.Instance.SignOut();
+		mIsLogined = false;
 	}
 
 	public void LoadAchievement(System.Action pAfterAction) {
@@ -72,9 +73,9 @@ public class GoogleLeaderboard : MonoBehaviour, IGameCenter
 			return;
 		}
 
-		// vAchievements stays null until LoadAchievement has completed, so reporting before that
-		// point throws here.
-		for (int iAchivement = 0; iAchivement < vAchievements.Length; iAchivement++) {
+		// vAchievements stays null until LoadAchievement has completed, so the completed check is
+		// skipped before that point.
+		for (int iAchivement = 0; vAchievements != null && iAchivement < vAchievements.Length; iAchivement++) {
 			if (vAchievementIds[(int)pAchievement] == vAchievements[iAchivement].id && vAchievements[iAchivement].completed) {
 				return;
 			}
