@@ -137,19 +137,20 @@ public class JumpCharacterSpecTable
 				continue;
 			}
 
-			// Stores the CSV row index, not the aSpecs slot; lookups index aSpecs with it, so the
-			// two agree only when every row is loaded in order.
-			this.mNoToRowDictionary.Add(lSpecNo, row_idx);
+			// Stores the aSpecs slot this row is loaded into; lookups index aSpecs with it.
+			this.mNoToRowDictionary.Add(lSpecNo, lLoadAtIdx);
 
-			// A duplicate name is skipped after its number is already mapped, so number lookups
-			// still reach that row index.
+			// A duplicate name is skipped after its number is already mapped; its spec is still
+			// loaded so number lookups reach that slot.
 			if (this.mNameToRowDictionary.ContainsKey(lSpecName) == true)
 			{
 				Logger.LogError(string.Format("JumpCharacterSpecTable[{0}] duplicate Name '{1}'", lSpecNo, lSpecName));
+				this.aSpecs[lLoadAtIdx] = this._LoadSpec(lCSVRow, lLoadAtIdx);
+				lLoadAtIdx++;
 				continue;
 			}
 
-			this.mNameToRowDictionary.Add(lSpecName, row_idx);
+			this.mNameToRowDictionary.Add(lSpecName, lLoadAtIdx);
 
       // Specs are packed into aSpecs in load order with lLoadAtIdx, which also becomes the spec's
       // aIdx.
@@ -178,13 +179,20 @@ public class JumpCharacterSpecTable
     int lRowCount = this.mCSVObject.RowNum;
 		for (int row_idx = 0; row_idx < lRowCount; ++row_idx) // 캐릭터와 1:1 매핑의 SpecTable
 		{
-      // Indexes aSpecs by CSV row, so aSpecs must hold at least RowNum entries for this loop to
-      // stay in range.
-      if (this.aSpecs[row_idx] != null)
+      // Fills the aSpecs slot mapped to each row of the loaded balance; rows of other balances
+      // and unmapped rows are skipped.
+			CSVRow csv_row = this.mCSVObject.GetRow(row_idx);
+      int lBalanceNo;
+      int lSpecNo;
+      int lSlotIdx;
+      if (csv_row.TryIntValue(cBalanceNoColumnName, out lBalanceNo, 0) == false || lBalanceNo != this.aBalanceNo)
+        continue;
+      if (csv_row.TryIntValue(cSpecNoColumnName, out lSpecNo, 0) == false || this.mNoToRowDictionary.TryGetValue(lSpecNo, out lSlotIdx) == false)
+        continue;
+      if (this.aSpecs[lSlotIdx] != null)
         continue;
 
-			CSVRow csv_row = this.mCSVObject.GetRow(row_idx);
-      this.aSpecs[row_idx] = this._LoadSpec(csv_row, row_idx);
+      this.aSpecs[lSlotIdx] = this._LoadSpec(csv_row, lSlotIdx);
 		}
 
     this.mCSVObject.UnloadCSV();
@@ -345,12 +353,13 @@ public class JumpCharacterSpecTable
       if (pCSVRow.TryStringValue(cComboSkillColumnNames[combo_idx], out lSkillName, string.Empty) == false)
         continue;
       
-      lSpec.aComboSkillSpecs[combo_idx] = JumpSkillSpecTable.get.FindSpec(lSkillName);
-      if (lSpec.aComboSkillSpecs[combo_idx] == null)
+      lSpec.aComboSkillSpecs[lComboSkillLenth] = JumpSkillSpecTable.get.FindSpec(lSkillName);
+      if (lSpec.aComboSkillSpecs[lComboSkillLenth] == null)
         Logger.LogError("can't find character skill of " + lSpec.aSpecName);
-      // Counts a filled slot even when the skill lookup failed, so the sort below can hit a null
+      // Only found skills are counted and packed to the front, so the sort below sees no null
       // entry.
-      lComboSkillLenth++;
+      else
+        lComboSkillLenth++;
     }
     // 콤보 25, 50 100 순으로 정렬
     for (int i = 0; i < lComboSkillLenth; ++i)
