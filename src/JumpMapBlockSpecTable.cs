@@ -151,9 +151,12 @@ public class JumpMapBlockSpecTable
       if (lCSVRow.TryIntValue(cLayerColumnName, out lLayer, default(int)) == false)
         continue;
 
-      // An out-of-range layer is logged but still used as an index on the next line, so it throws.
+      // An out-of-range layer is logged and its row is skipped.
       if (lLayer < 0 || lLayer >= GameConfig.get.aBlockLayerCount)
+      {
         Logger.LogError("invalid layer:" + lLayer + " - JumpMapBlockSpecTable[" + this.aName + "]");
+        continue;
+      }
 
       // First pass counts rows per layer so each layer array is sized exactly before filling.
       this.aLayerSpecs[lLayer].mSpecCount++;
@@ -171,6 +174,9 @@ public class JumpMapBlockSpecTable
 
       int lLayer;
       if (lCSVRow.TryIntValue(cLayerColumnName, out lLayer, default(int)) == false)
+        continue;
+
+      if (lLayer < 0 || lLayer >= GameConfig.get.aBlockLayerCount)
         continue;
 
       // The per-layer counter is reset and reused as the fill index, keeping CSV order within each
