@@ -119,10 +119,9 @@ public class JumpMapEnvironmentSpecTable
     for (int event_idx = 0; event_idx < JumpMapEnvironmentSpec.cEventCount; ++event_idx)
     {
       lSpec.aEventRatios[event_idx] = pCSVRow.GetIntValue(aEventRatioColumnNames[event_idx]);
-      // The sums array starts at zero, so each entry ends up equal to its own ratio rather than a
-      // running total.
-      lSpec.mEventRatioSums[event_idx] += lSpec.aEventRatios[event_idx];
-      lEventRatioSum += lSpec.mEventRatioSums[event_idx];
+      // Each entry of the sums array holds the running total of ratios up to this event.
+      lEventRatioSum += lSpec.aEventRatios[event_idx];
+      lSpec.mEventRatioSums[event_idx] = lEventRatioSum;
     }
 
     lSpec.aScreenFXColors = new int[JumpMapEnvironmentSpec.cColorCount];
