@@ -242,7 +242,7 @@ public class JumpMapPlatform : PoolingObject, IJumpBackup
 	{
 		mChangeCount--;
 
-		if (aType == mRevertType)
+		if (aType == mRevertType && mChangeCount > 0)
 			return;
 
 		aType = mRevertType;
@@ -417,6 +417,11 @@ public class JumpMapPlatform : PoolingObject, IJumpBackup
 		}
 
 		_SetGenerationCenterX(pCoordX);
+
+		if (aTrapType != JumpMapPlatformTrapType.None)
+		{
+			_SetTrapInfo();
+		}
 
 		if (aOnUpdatePosition != null)
 		{
