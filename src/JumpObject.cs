@@ -332,6 +332,10 @@ public class JumpObject : PoolingObject, IJumpBackup
         aOnSkillActivationDelegate = null;
         aOnBottomPlatformLandingDelegate = null;
         aOnFallDownDelegate = null;
+        aOnGetAccOptionEffectAccumDelegate = null;
+        aOnUpdateNormalJumpCountDelegate = null;
+        aOnUpdateLastBottomPlatformTileDelegate = null;
+        aOnAccOptionActivationDelegate = null;
     }
 
     /// <summary>
@@ -503,6 +507,7 @@ public class JumpObject : PoolingObject, IJumpBackup
         // the pre-activation hold.
         mPreLandingJumpTimer = 0;
         mSkillJumpCount = 0;
+        mIsJumpHoldMoveTimer = false;
 
         _SetHoldMoveTimer(pSkillSpec.aPreActivationDelay, false);
 
