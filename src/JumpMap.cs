@@ -107,6 +107,18 @@ public class JumpMap : IJumpBackup
 
     public void Reset()
     {
+        // Backed-up items that are no longer on the map are owned only by the backup, so they are
+        // returned to the pool here and the backup is emptied, as the next Backup would do.
+        for (int _itemIter = 0; _itemIter < mBackupItemList.Count; ++_itemIter)
+        {
+            JumpMapItem lItem = mBackupItemList[_itemIter];
+            if (lItem != null && aItemList.Find(t => { return t == lItem; }) == null)
+                lItem.Dispose();
+        }
+        mBackupItemList.Clear();
+        mBackupPlatformList.Clear();
+        mBackupHeightSearchPlatformList.Clear();
+
         for (int _platformIter = 0; _platformIter < aPlatformList.Count; ++_platformIter)
             aPlatformList[_platformIter].Dispose();
         aPlatformList.Clear();

@@ -117,9 +117,9 @@ public class JumpRoom : PoolingObject, IJumpBackup
 
     public void Init(GameMode pGameMode, JumpMapSpec pMapSpec, int[] pRandomStates, int pRandomSeed)
     {
-        // Only state arrays whose length is not 16 are used for synced seeding; a null array or
-        // one of length 16 falls back to static seeding from the seed alone.
-        if (pRandomStates != null && pRandomStates.Length != 16)
+        // Only state arrays of length 16 are used for synced seeding; a null array or one of any
+        // other length falls back to static seeding from the seed alone.
+        if (pRandomStates != null && pRandomStates.Length == 16)
         {
             // Both generators get the same seed and states, so they start in identical sequences.
             aSyncRandom.RandomizeSync(pRandomStates, pRandomSeed);
@@ -170,6 +170,19 @@ public class JumpRoom : PoolingObject, IJumpBackup
                 aPlayers[i].Dispose();
             }
         }
+
+        LinkedListNode<JumpBuff> aBackupBuffNode = mBackupBuffList.First;
+        while (aBackupBuffNode != null)
+        {
+            JumpBuff aBackupBuff = aBackupBuffNode.Value;
+            aBackupBuffNode = aBackupBuffNode.Next;
+
+            if (aBuffList.Find(aBackupBuff) == null)
+            {
+                aBackupBuff.Dispose();
+            }
+        }
+        mBackupBuffList.Clear();
 
         // Dispose is expected to unlink the buff from aBuffList; if it does not, this loop never
         // ends.
