@@ -254,12 +254,8 @@ public class JumpSkillSpecTable
                 continue;
             }
 
-            // The stored value is the CSV row index, not the aSpecs index; they differ whenever
-            // rows were skipped before it.
-            mSpecNoToRowDictionary.Add(lSpecNo, lRowIdx);
-
-            // The number is already registered when a duplicate name is found, so that number maps
-            // to a row that never gets loaded.
+            // The number is registered only after the name check, so a row with a duplicate name
+            // is not reachable by number either.
             if (mNameToRowDictionary.ContainsKey(lSpecName))
             {
                 Logger.LogError(string.Format(
@@ -269,7 +265,9 @@ public class JumpSkillSpecTable
                 continue;
             }
 
-            mNameToRowDictionary.Add(lSpecName, lRowIdx);
+            // The stored value is the aSpecs index of the spec, not its CSV row index.
+            mSpecNoToRowDictionary.Add(lSpecNo, lNextSpecIdx);
+            mNameToRowDictionary.Add(lSpecName, lNextSpecIdx);
 
             // Specs load eagerly here; the lazy loads in the lookups only fire for slots left
             // null.
@@ -300,11 +298,10 @@ public class JumpSkillSpecTable
             return;
         }
 
-        int lRowCount = mCSVObject.RowNum;
+        int lRowCount = aSpecs.Length;
         for (int lRowIdx = 0; lRowIdx < lRowCount; lRowIdx++)
         {
-            // Indexes aSpecs by CSV row, so a CSV with more rows than aSpecCount runs past the
-            // array.
+            // Bounded by the aSpecs length, so the loop stays inside the array.
             if (aSpecs[lRowIdx] == null)
             {
                 aSpecs[lRowIdx] = _LoadSpec(mCSVObject.GetRow(lRowIdx), lRowIdx);
@@ -338,7 +335,7 @@ public class JumpSkillSpecTable
             return null;
         }
 
-        // lRowIdx is a CSV row index used directly as an aSpecs index.
+        // lRowIdx is the aSpecs index stored at load.
         if (aSpecs[lRowIdx] == null)
         {
             aSpecs[lRowIdx] = _LoadSpec(mCSVObject.GetRow(lRowIdx), lRowIdx);
