@@ -197,8 +197,9 @@ public class LobbyMenuSelectCharacter : MonoBehaviour
             bool isLock = startTutorial ? jumpCharacterInfoList[i].vLock : false;
 
             // A character missing from the stage's limit table keeps available as false. charLimit
-            // is not null-checked here, while _CheckAvailableCharacter checks it.
-            charLimit.aDictCharacterLimit.TryGetValue(charSpecNo, out available);
+            // is null-checked here, as in _CheckAvailableCharacter.
+            if (charLimit != null)
+                charLimit.aDictCharacterLimit.TryGetValue(charSpecNo, out available);
 
             // Slot value for the icon: index 0 gives 2 and index 3 gives 4, so slots are capped at
             // the last entry.
