@@ -528,12 +528,14 @@ public class LobbyMenuShop : MonoBehaviour, PVPLobbyMgr.ILobbyMenuPanel
 			Logger.LogError("_InitCategory not matched item count" + this);
 		}
 
-		// The loop runs over the fixed slots, not the data. Extra data items beyond the slot count
-		// are not shown.
+		// The loop runs over the fixed slots; a slot with no data item is hidden. Extra data items
+		// beyond the slot count are not shown.
 		for (int i = 0; i < pShopItem.Length; i++)
 		{
 			ShopItem lShopItem = pShopItem[i];
-			lShopItem.Init(pShopItemList[i], this);
+			lShopItem.gameObject.SetActive(i < pShopItemList.Count);
+			if (i < pShopItemList.Count)
+				lShopItem.Init(pShopItemList[i], this);
 		}
 	}
 
