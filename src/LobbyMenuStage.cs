@@ -402,6 +402,13 @@ public class LobbyMenuStage : MonoBehaviour, IGameAlarmExecutor
 
         vContents.stagePortraits.Clear();
 
+        for (int i = 0; i < modelRootList.Count; i++)
+        {
+            DestroyObject(modelRootList[i].gameObject);
+        }
+
+        modelRootList.Clear();
+
         //튜토리얼을 끝냈을 경우에만 스테이지 만드는 형식으로
         if (GameManager.main.vUserData.IsClearTutorial() && GameManager.main.vUserData.GetTutorialClearInfo(90))
         {
