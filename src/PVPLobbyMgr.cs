@@ -351,7 +351,8 @@ public class PVPLobbyMgr : MonoBehaviour, IGameAlarmExecutor
 			{
 				LobbyNoticePopup.sMustShow = false;
 				Dictionary<string, object> dictionary = result as Dictionary<string, object>;
-				LobbyNoticePopup.sNoticeText = dictionary["message"].ToString();
+				object message;
+				LobbyNoticePopup.sNoticeText = (err == 0 && dictionary != null && dictionary.TryGetValue("message", out message) && message != null) ? message.ToString() : string.Empty;
 				if (string.IsNullOrEmpty(LobbyNoticePopup.sNoticeText))
 				{
 					GameManager.main.vGameAlarm.RecvAlarm(LobbyPopupFlowAlarm.NewInstance(LobbyPopupFlowAlarm.E_FLOW_TYPE.E_WAIT_PVP_RESULT));
