@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Threading;
 
 /// <summary>
 /// Get instances through ObjectPool&lt;T&gt;.Allocate, which sets mObjectPool. Dispose needs that
@@ -20,8 +21,10 @@ public abstract class PoolingObject : IDisposable
 	public void Dispose()
 	{
 		// State is reset before the object is queued, where another thread may take it.
+		var pool = Interlocked.Exchange(ref mObjectPool, null);
+		if (pool == null) return;
 		OnPoolingDispose();
-		mObjectPool.Deallocate(this);
+		pool.Deallocate(this);
 	}
 	
 }
@@ -105,13 +108,13 @@ public class ObjectPool<T_PoolingObject> : _ObjectPool where T_PoolingObject : P
 	/// gets new instance as much as you requires even pool has no particles.
 	public T_PoolingObject Allocate()
 	{
-		// Recycled objects keep the pool reference set when they were first created.
+		// Every allocation sets the pool reference, which Dispose clears.
 		var result = (T_PoolingObject)base.Dequeue();
 		if ( result == null)
 		{
 			result = new T_PoolingObject();
-			result.mObjectPool = this;
 		}
+		result.mObjectPool = this;
 		return result;
 	}
 }
