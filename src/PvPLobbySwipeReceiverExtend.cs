@@ -59,9 +59,9 @@ public class PvPLobbySwipeReceiverExtend : PvpLobbySwipeRiciver, IPointerClickHa
 
     public override void OnDrag(PointerEventData eventData)
     {
-        // Only this frame's delta is checked, so the last drag event decides whether the swipe is
-        // passed to the base class at the end.
-        if (Mathf.Abs(eventData.delta.x) >= vDragDistanceValue)
+        // The distance from the press position is checked, so the last drag event decides whether
+        // the swipe is passed to the base class at the end.
+        if (Mathf.Abs(eventData.position.x - eventData.pressPosition.x) >= vDragDistanceValue)
         {
 
             mIsDrag = true;

@@ -83,9 +83,9 @@ public class PvpLobbySwipeRiciver : MonoBehaviour, IBeginDragHandler, IDragHandl
                 dragPos = eventData.position.x;
             }
         }
-        // Only the last frame's delta is kept, so the character direction depends on the final
-        // movement, not the total drag.
-        mEndPos = (Vector3)eventData.delta;
+        // The whole drag from the press position is kept, so the character direction follows the
+        // total movement.
+        mEndPos = (Vector3)(eventData.position - eventData.pressPosition);
     }
     #endregion
 

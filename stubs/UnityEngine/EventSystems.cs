@@ -19,6 +19,7 @@ namespace UnityEngine.EventSystems
 	{
 		public Vector2 position { get; set; }
 		public Vector2 delta { get; set; }
+		public Vector2 pressPosition { get; set; }
 	}
 
 	public interface IPointerDownHandler { void OnPointerDown(PointerEventData eventData); }
@@ -70,7 +71,11 @@ namespace UnityEngine
 			return System.Convert.ChangeType(pArg, t, System.Globalization.CultureInfo.InvariantCulture);
 		}
 
-		static PointerEventData Pointer() { return new PointerEventData { position = new Vector2(Screen.width / 2f, Screen.height / 2f) }; }
+		static PointerEventData Pointer()
+		{
+			Vector2 p = new Vector2(Screen.width / 2f, Screen.height / 2f);
+			return new PointerEventData { position = p, pressPosition = p };
+		}
 
 		static void Send<T>(GameObject g, Action<T> pCall)
 		{
