@@ -4,9 +4,9 @@ using UnityEngine.EventSystems;
 
 /// <summary>
 /// Lobby button for versus mode: plays a sound and the press animation on pointer down, and runs
-/// ButtonAction on pointer up.
+/// ButtonAction on a click.
 /// </summary>
-public class PvpButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
+public class PvpButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler
 {
     public enum PvpButtonType
     {
@@ -61,8 +61,11 @@ public class PvpButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
     public void OnPointerUp(PointerEventData eventData)
     {
         PointerUp();
-        // Runs on every pointer release, even if the pointer has left the button, because only the
-        // up event is handled.
+    }
+
+    // A click comes only when the pointer is released over the button it was pressed on.
+    public void OnPointerClick(PointerEventData eventData)
+    {
         ButtonAction();
     }
     #endregion
