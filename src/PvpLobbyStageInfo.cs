@@ -34,7 +34,7 @@ public class PvpLobbyStageInfo : MonoBehaviour
 
         /// <summary>
         /// Hidden when the map has no main quest or while a daily quest is active. When the user
-        /// has no entry for the quest, vGO and aUserQuest keep their earlier state.
+        /// has no entry for the quest, vGO is hidden as well.
         /// </summary>
         public void SetQuestInfo(int pMapId)
         {
@@ -56,6 +56,10 @@ public class PvpLobbyStageInfo : MonoBehaviour
                     vSteps[i].SetActive(i < aUserQuest.aCurrentCount);
                 }
                 vRewardAmount.text = StringBuilderUtil.get.GetNumberComma(aQuestSpec.aRewardValue);
+            }
+            else
+            {
+                vGO.SetActive(false);
             }
         }
     }
