@@ -54,6 +54,9 @@ public class RewardEffect : MonoBehaviour {
     public AudioClip vAudioCrystalFX;
 
     private Vector3 vDefaultGravity;
+    private static int sActiveGravityCount;
+    private static Vector3 sSavedGravity;
+    private bool mHoldsGravity;
 
     public static RewardEffect instance
     {
@@ -140,7 +143,16 @@ public class RewardEffect : MonoBehaviour {
 
         // Physics.gravity is global; the old value is saved so the last EffectDestroy can restore
         // it.
-        vDefaultGravity = Physics.gravity;
+        if (mHoldsGravity == false)
+        {
+            if (sActiveGravityCount == 0)
+            {
+                sSavedGravity = Physics.gravity;
+            }
+            sActiveGravityCount++;
+            mHoldsGravity = true;
+        }
+        vDefaultGravity = sSavedGravity;
         Physics.gravity = new Vector3(0f, vSetupInfo.fGravity);
         Vector3 lPos = transform.localPosition;
 
@@ -233,7 +245,15 @@ public class RewardEffect : MonoBehaviour {
         // When the last item is gone, gravity is restored and the effect root is removed.
         if(mDictPool.Count == 0)
         {
-            Physics.gravity = vDefaultGravity;
+            if (mHoldsGravity)
+            {
+                mHoldsGravity = false;
+                sActiveGravityCount--;
+                if (sActiveGravityCount == 0)
+                {
+                    Physics.gravity = vDefaultGravity;
+                }
+            }
             DestroyObject(gameObject);
         }
     }
