@@ -362,11 +362,11 @@ public class ShopItem : MonoBehaviour
 	{
 		if ( aShopItem.aShopCategory == 0 )
 		{
-			// This uses Equals on the chosen panel, so pActiveContent must not be null here.
-			vPanelCharacter.SetActive( pActiveContent.Equals(vPanelCharacter) );
-			vPanelGold.SetActive( pActiveContent.Equals(vPanelGold) );
-			vPanelDiamond.SetActive( pActiveContent.Equals(vPanelDiamond) );
-			vPanelPackage.SetActive( pActiveContent.Equals(vPanelPackage) );
+			// Each panel is shown only if it is the chosen one; a null choice hides all four.
+			vPanelCharacter.SetActive( pActiveContent == vPanelCharacter );
+			vPanelGold.SetActive( pActiveContent == vPanelGold );
+			vPanelDiamond.SetActive( pActiveContent == vPanelDiamond );
+			vPanelPackage.SetActive( pActiveContent == vPanelPackage );
 		}
 	}
 
