@@ -166,16 +166,15 @@ public class SoundManager : MonoBehaviour
 
 	public void PlayBgm( AudioClip pAudioClip, bool pReset )
 	{
-		// Returns when no clip is assigned on vBgmAudio yet, so the music source needs a starting
-		// clip for this overload to play.
-		if( vBgmAudio == null || vBgmAudio.clip == null || pAudioClip == null )
+		// Returns when there is no music source or no clip to play.
+		if( vBgmAudio == null || pAudioClip == null )
 		{
 			return;
 		}
 		
 		// Without pReset, a clip whose ToString matches the current one keeps playing instead of
 		// restarting.
-		if( !pReset && vBgmAudio.clip.ToString() == pAudioClip.ToString() )
+		if( !pReset && vBgmAudio.clip != null && vBgmAudio.clip.ToString() == pAudioClip.ToString() )
 		{
 			return;
 		}
