@@ -205,8 +205,8 @@ public class StageFxManager : MonoBehaviour
             // Advances before DestroyFx can unlink the current node.
             iter = iter.Next;
 
-            // Hidden effects do not age, so their lifetime pauses while inactive.
-            if (fx.vDurationTime > 0.0f && fx.gameObject.activeSelf == true)
+            // Preloaded effects do not age; they are released by the preloading cleanup below.
+            if (fx.vDurationTime > 0.0f && (fx.gameObject.activeSelf == true || mPreLoadingFxList.Contains(fx) == false))
             {
                 fx.aLifeTime += pDelta;
                 if (fx.aLifeTime > fx.vDurationTime)
