@@ -377,8 +377,11 @@ public class StageMap : MonoBehaviour
         // attached through the replacement.
         foreach (Transform lLinkTransform in aPlatformList[pPlatformIdx].aLinkObjectRoot)
         {
-            lLinkTransform.parent = null;
             lDetachTransformList.Add(lLinkTransform);
+        }
+        for (int i = 0; i < lDetachTransformList.Count; ++i)
+        {
+            lDetachTransformList[i].parent = null;
         }
 
         vPlatformPool.DestroyPlatform(aPlatformList[pPlatformIdx]);
