@@ -33,10 +33,9 @@ public class StageMapPlatformPool : MonoBehaviour
 						int num = 15;
 						while (num-- > 0)
 						{
-							// Prewarmed instances skip the scale correction that CreatePlatform
-							// applies to new instances, so pooled and new ones can differ in
-							// scale.
-							DestroyPlatform(AssetManager.get.InstantiateComponentObject<StageMapPlatform>(assetKey), assetKey.aAssetPath);
+							// Prewarmed instances get the same setup and scale correction that
+							// CreatePlatform applies to new instances.
+							DestroyPlatform(InstantiatePlatform(assetKey), assetKey.aAssetPath);
 						}
 					}
 				}
@@ -55,7 +54,7 @@ public class StageMapPlatformPool : MonoBehaviour
 				int num2 = 15;
 				while (num2-- > 0)
 				{
-					DestroyPlatform(AssetManager.get.InstantiateComponentObject<StageMapPlatform>(assetKey2), assetKey2.aAssetPath);
+					DestroyPlatform(InstantiatePlatform(assetKey2), assetKey2.aAssetPath);
 				}
 			}
 		}
@@ -71,8 +70,8 @@ public class StageMapPlatformPool : MonoBehaviour
 		else
 		{
 			stageMapPlatform = AssetManager.get.InstantiateComponentObject<StageMapPlatform>(pJumpMapPlatform.aAssetKey);
-			// Scale is corrected only here, once per instance, so reused platforms are not scaled
-			// again.
+			// Scale is corrected only when an instance is made, once per instance, so reused
+			// platforms are not scaled again.
 			stageMapPlatform.OnNewPlatform();
 			Transform obj = stageMapPlatform.aTransform;
 			Vector3 localScale = obj.localScale;
@@ -82,6 +81,16 @@ public class StageMapPlatformPool : MonoBehaviour
 		stageMapPlatform.aTransform.parent = pParent;
 		// The parent is set before OnCreatePlatform, which writes world position.
 		stageMapPlatform.OnCreatePlatform(pMap, pJumpMapPlatform);
+		return stageMapPlatform;
+	}
+
+	private StageMapPlatform InstantiatePlatform(AssetKey pAssetKey)
+	{
+		StageMapPlatform stageMapPlatform = AssetManager.get.InstantiateComponentObject<StageMapPlatform>(pAssetKey);
+		stageMapPlatform.OnNewPlatform();
+		Transform obj = stageMapPlatform.aTransform;
+		Vector3 localScale = obj.localScale;
+		obj.localScale = new Vector3(localScale.x * GameConfig.get.aPlatformScaleCorrection.x, localScale.y * GameConfig.get.aPlatformScaleCorrection.y, localScale.z * GameConfig.get.aPlatformScaleCorrection.z);
 		return stageMapPlatform;
 	}
 
