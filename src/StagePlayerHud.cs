@@ -44,6 +44,7 @@ public class StagePlayerHud : MonoBehaviour
     public bool aIsShowDirectionArrow { get; private set; }
     private int mReadyToSkillIdx;
     private bool mIsLeftDirectionArrow;
+    private Coroutine mHideDirectionArrowCoroutine;
 
     #region MonoBehaviour functions
 
@@ -160,10 +161,9 @@ public class StagePlayerHud : MonoBehaviour
         vComboCountLabel.text = pComboCount.ToString();
         vComboPercentLabel.text = pReadyToSkillPercent.ToString() + "%";
 
-        // Integer division. With 4 gradation sprites, 60% gives 15, and every i below 4 is lit.
-        // This means the sprites fill once the percent reaches about the sprite count, not in
-        // proportion to it.
-        int comboPerSprite = pReadyToSkillPercent / vSkillGaugeGradationSprites.Length;
+        // Integer division. With 4 gradation sprites, 60% gives 2, and every i below 2 is lit.
+        // This means the sprites fill in proportion to the percent.
+        int comboPerSprite = pReadyToSkillPercent * vSkillGaugeGradationSprites.Length / 100;
         for (int i = 0; i < vSkillGaugeGradationSprites.Length; ++i)
         {
             bool isActive = i < comboPerSprite;
@@ -197,6 +197,12 @@ public class StagePlayerHud : MonoBehaviour
             return;
         }
 
+        if (mHideDirectionArrowCoroutine != null)
+        {
+            StopCoroutine(mHideDirectionArrowCoroutine);
+            mHideDirectionArrowCoroutine = null;
+        }
+
         aIsShowDirectionArrow = true;
         mIsLeftDirectionArrow = pIsLeft;
         vLeftArrowObject.SetActive(pIsLeft);
@@ -205,7 +211,7 @@ public class StagePlayerHud : MonoBehaviour
 
     /// <summary>
     /// The flag clears at once, but the objects stay visible for 0.5 seconds. A ShowDirectionArrow
-    /// call made during that delay is hidden again when the coroutine ends.
+    /// call made during that delay cancels the pending hide.
     /// </summary>
     public void HideDirectionArrow()
     {
@@ -215,7 +221,7 @@ public class StagePlayerHud : MonoBehaviour
         }
 
         aIsShowDirectionArrow = false;
-        StartCoroutine(_HideDirectionArrow());
+        mHideDirectionArrowCoroutine = StartCoroutine(_HideDirectionArrow());
     }
 
     public void ShowNewRecord()
