@@ -460,8 +460,8 @@ public class StagePlayerHudEx : MonoBehaviour
 
         aIsShowDirectionArrow = false;
 
-        // The delayed hide does not check aIsShowDirectionArrow, so a ShowDirectionArrow within
-        // the delay is still switched off when it ends.
+        // The delayed hide checks aIsShowDirectionArrow, so a ShowDirectionArrow within the delay
+        // keeps the arrow shown.
         StartCoroutine(_HideDirectionArrow());
     }
 
@@ -592,6 +592,10 @@ public class StagePlayerHudEx : MonoBehaviour
 		}
 
 		yield return new WaitForSeconds(cDirectionArrowHideDelay);
+		if (aIsShowDirectionArrow)
+		{
+			yield break;
+		}
 		vLeftArrowObject.SetActive(false);
 		vRightArrowObject.SetActive(false);
 	}
@@ -623,7 +627,7 @@ public class StagePlayerHudEx : MonoBehaviour
 
         // Checked after the wait because the HUD can be handed a remote or bot player in the
         // meantime.
-        if (aJumpPlayer.aIsNetworkUpdating || aJumpPlayer.aIsBot)
+        if (aIsShowGauge != pIsShow || aJumpPlayer.aIsNetworkUpdating || aJumpPlayer.aIsBot)
             yield break;
 
         vGaugeRoot.gameObject.SetActive(pIsShow);
