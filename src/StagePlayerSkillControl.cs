@@ -81,7 +81,7 @@ public class StagePlayerSkillControl : MonoBehaviour{
     public void ActiveOpponentSkill(GameObject target)
     {
         // 상대방 플레이어 정보(ex. 이름의 )를 표출하기 전, 먼저 플레이어 스킬이 불린 경우 그 구도를 처리하는 구문
-        if (targetPlayer == null)
+        if (targetPlayer == null || oppCamTarget != target)
         {
             targetPlayer = target.GetComponent<StagePlayer>();
             oppCamTarget = target;
