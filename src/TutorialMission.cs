@@ -128,6 +128,7 @@ public class TutorialMission : MonoBehaviour
         else if (aMaxCombo >= 10 && aGaugeIdx == 0)
         {
             GameManager.main.vUserData.SetTempClearTutorialID(TUTORIAL_ID.TUTORIAL_BE_COMBOMISS_NO_PAUSE, true);
+            aGaugeState = TUTORIAL_MISSION_GAUGE_STATE.MISSION_INACTIVE;
             StartCoroutine(_ChangeGaugeMission(false, _FirstGaugeAction));
 
             
@@ -145,6 +146,7 @@ public class TutorialMission : MonoBehaviour
         aGaugeMsgList[aGaugeIdx].SetActive(false);
         aGaugeIdx++;
         aGaugeMsgList[aGaugeIdx].SetActive(true);
+        aGaugeState = TUTORIAL_MISSION_GAUGE_STATE.MISSION_ACTIVE;
 
         StartCoroutine(_ChangeGaugeMission(true, null));
     }
@@ -250,6 +252,7 @@ public class TutorialMission : MonoBehaviour
 
         // When the index reaches the child count the centre root is hidden and marked complete, so
         // any later call would index past the list.
+        aCenterMsgList[aCenterIdx].SetActive(false);
         aCenterIdx++;
         if (aCenterIdx == aCenterMsgList.Count)
         {
