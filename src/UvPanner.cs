@@ -30,6 +30,7 @@ public class UvPanner : MonoBehaviour {
 	/// Coroutines stop when the object is disabled, so re-enabling restarts panning.
 	/// </summary>
 	void OnEnable(){
+		StopCoroutine("UVPanning");
 		StartCoroutine("UVPanning");
 	}
 }
