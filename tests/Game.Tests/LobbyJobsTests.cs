@@ -68,6 +68,17 @@ public class LobbyJobsTests
 	}
 
 	[Fact]
+	public void Job12AttendanceClaimedElsewhereStillCloses()
+	{
+		Account a = TestGame.RunToLobby(x => x.TutorialWinCount = 3);
+		Assert.True(Engine.RunUntil(() => Shown<AttendancePopupExtend>() != null, 8f));
+		a.Daily[0].Received = 1;
+		a.Daily[0].RecvDate = DateTime.UtcNow;
+		Assert.True(Engine.Click("AttendancePopupExtend.OnClickDestroy", null));
+		Assert.True(Engine.RunUntil(() => Shown<AttendancePopupExtend>() == null, 3f));
+	}
+
+	[Fact]
 	public void Job13UnderButtonsSwitchThePanels()
 	{
 		Lobby();
@@ -180,6 +191,8 @@ public class LobbyJobsTests
 		Assert.True(TestGame.RunToScene("Loading", 3f));
 		Assert.True(Engine.RunUntil(() => GameObject.Find("GuestButton") != null, 10f));
 		Assert.Equal("null_0", GameManager.main.aAccountGuid);
+		// The lobby's GameManager goes with its managers: the Loading scene's one is the only one left.
+		Assert.Single(Object.FindObjectsOfType<GameHttpNetwork>());
 	}
 
 	[Fact]
