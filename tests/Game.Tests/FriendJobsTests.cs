@@ -8,7 +8,7 @@ using UnityEngine;
 using Object = UnityEngine.Object;
 using Xunit;
 
-/// Issue 15: jobs 31, 32 and 35 between two players: this test's game and a second start (Player.dll) in its own
+/// Jobs 31, 32 and 35 between two players: this test's game and a second start (Player.dll) in its own
 /// process on its own data folder, pointed at the test's server and driven through its console.
 public class FriendJobsTests
 {

@@ -8,7 +8,7 @@ using UnityEngine;
 using Object = UnityEngine.Object;
 using Xunit;
 
-/// Issue 12: jobs 2, 3, 4, 6 and 10 from the start (job 1 is LaunchTests).
+/// Jobs 2, 3, 4, 6 and 10 from the start (job 1 is LaunchTests).
 public class LoadingJobsTests
 {
 	static bool LoginPopupShown() { return GameObject.Find("GuestButton") != null; }
@@ -32,7 +32,7 @@ public class LoadingJobsTests
 		Assert.Equal(1, PlayerPrefs.GetInt("isEndStory"));
 	}
 
-	/// A device in Korean (issue 24) first sees the terms popup with the terms of service and the privacy policy; agreeing to both shows the push notice, then the login popup.
+	/// A device in Korean first sees the terms popup with the terms of service and the privacy policy; agreeing to both shows the push notice, then the login popup.
 	[Theory]
 	[InlineData(false)]
 	[InlineData(true)]

@@ -4,7 +4,7 @@ using UnityEngine;
 using Object = UnityEngine.Object;
 using Xunit;
 
-/// Issue 13: jobs 5, 7-9, 11-21 in the lobby, from the start.
+/// Jobs 5, 7-9, 11-21 in the lobby, from the start.
 public class LobbyJobsTests
 {
 	static T Shown<T>() where T : Object { return Object.FindObjectOfType<T>(); }

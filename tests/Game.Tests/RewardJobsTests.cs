@@ -5,7 +5,7 @@ using StandIn;
 using UnityEngine;
 using Xunit;
 
-/// Jobs 38-43 (issue 16): free charge, treasure boxes, mailbox, more games and rating, local notifications, achievements.
+/// Jobs 38-43: free charge, treasure boxes, mailbox, more games and rating, local notifications, achievements.
 public class RewardJobsTests
 {
 	static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
