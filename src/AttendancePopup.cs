@@ -126,7 +126,7 @@ public class AttendancePopup : PopUpManagerObject
                     // The server returns the new diamond total; the difference from the local cash
                     // is applied as the change and shown as the gain.
                     int lPrevDiamond = GameManager.main.vUserData.aCash;
-                    int lValue = (int)int.Parse(lReceiveUser["diamond"].ToString());
+                    int lValue = int.Parse(lReceiveUser["diamond"].ToString());
                     GameManager.main.vUserData.ChangeCash(lValue - lPrevDiamond);
 				
                     Dictionary<string, object> lReceiveRewardResult = (Dictionary<string, object>)lReceiveResult["dailyReward"];

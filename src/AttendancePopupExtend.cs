@@ -98,7 +98,7 @@ public class AttendancePopupExtend : AttendancePopup
                     Dictionary<string, object> lReceiveUser = (Dictionary<string, object>)lReceiveResult["user"];
 				
                     int lPrevDiamond = GameManager.main.vUserData.aCash;
-                    int lValue = (int)int.Parse(lReceiveUser["diamond"].ToString());
+                    int lValue = int.Parse(lReceiveUser["diamond"].ToString());
                     GameManager.main.vUserData.ChangeCash(lValue - lPrevDiamond);
 				
                     Dictionary<string, object> lReceiveRewardResult = (Dictionary<string, object>)lReceiveResult["dailyReward"];

@@ -46,7 +46,7 @@ public class _ObjectPool
 	/// </summary>
 	public PoolingObject Dequeue()
 	{
-		var result = (PoolingObject)null;
+		PoolingObject result = null;
 		lock (mLock)
 		{
 			if (mObjectPoolingQueue.Count > 0)
