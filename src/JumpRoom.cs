@@ -117,9 +117,9 @@ public class JumpRoom : PoolingObject, IJumpBackup
 
     public void Init(GameMode pGameMode, JumpMapSpec pMapSpec, int[] pRandomStates, int pRandomSeed)
     {
-        // Only state arrays of length 16 are used for synced seeding; a null array or one of any
-        // other length falls back to static seeding from the seed alone.
-        if (pRandomStates != null && pRandomStates.Length == 16)
+        // Only full state arrays (SyncRandom.cStateCount long) are used for synced seeding; a null
+        // array or one of any other length falls back to static seeding from the seed alone.
+        if (pRandomStates != null && pRandomStates.Length == SyncRandom.cStateCount)
         {
             // Both generators get the same seed and states, so they start in identical sequences.
             aSyncRandom.RandomizeSync(pRandomStates, pRandomSeed);

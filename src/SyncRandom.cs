@@ -4,7 +4,7 @@
 /// </summary>
 public class SyncRandom : IJumpBackup
 {
-	private const int cStateCount = 16;
+	public const int cStateCount = 16;
 
 	private uint[] mStates = new uint[cStateCount];
 	private uint[] mBackupStates = new uint[cStateCount];
