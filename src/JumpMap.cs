@@ -107,14 +107,8 @@ public class JumpMap : IJumpBackup
 
     public void Reset()
     {
-        // Backed-up items that are no longer on the map are owned only by the backup, so they are
-        // returned to the pool here and the backup is emptied, as the next Backup would do.
-        for (int _itemIter = 0; _itemIter < mBackupItemList.Count; ++_itemIter)
-        {
-            JumpMapItem lItem = mBackupItemList[_itemIter];
-            if (lItem != null && aItemList.Find(t => { return t == lItem; }) == null)
-                lItem.Dispose();
-        }
+        // The backup is emptied, as the next Backup would do.
+        _DisposeBackupOnlyItems();
         mBackupItemList.Clear();
         mBackupPlatformList.Clear();
         mBackupHeightSearchPlatformList.Clear();
@@ -513,18 +507,7 @@ public class JumpMap : IJumpBackup
         mBackupHeightSearchPlatformList.Clear();
         mBackupHeightSearchPlatformList.AddRange(mHeightSearchPlatformList);
 
-        // Items from the previous backup that are no longer on the map can't be restored after
-        // this point, so they are returned to the pool before the backup is replaced.
-        for (int _itemIter = 0; _itemIter < mBackupItemList.Count; ++_itemIter)
-        {
-            JumpMapItem lItem = mBackupItemList[_itemIter];
-            if (lItem == null)
-                continue;
-            // Find is an O(n) search for every backed-up item, so this step costs quadratic time
-            // in the item count.
-            if (aItemList.Find(t => { return t == lItem; }) == null)
-                lItem.Dispose();
-        }
+        _DisposeBackupOnlyItems();
         for (int _itemIter = 0; _itemIter < aItemList.Count; ++_itemIter)
             if (aItemList[_itemIter] != null)
                 aItemList[_itemIter].Backup();
@@ -559,6 +542,24 @@ public class JumpMap : IJumpBackup
         mBackupNextMovingPlatformSpec = aNextMovingPlatformSpec;
         mBackupNextItemSpec = aNextItemSpec;
         mBackupNextEnvironmentSpec = aNextEnvironmentSpec;
+    }
+
+    /// <summary>
+    /// Items from the previous backup that are no longer on the map can't be restored after this
+    /// point, so they are returned to the pool before the backup is replaced or emptied.
+    /// </summary>
+    private void _DisposeBackupOnlyItems()
+    {
+        for (int _itemIter = 0; _itemIter < mBackupItemList.Count; ++_itemIter)
+        {
+            JumpMapItem lItem = mBackupItemList[_itemIter];
+            if (lItem == null)
+                continue;
+            // Find is an O(n) search for every backed-up item, so this step costs quadratic time
+            // in the item count.
+            if (aItemList.Find(t => { return t == lItem; }) == null)
+                lItem.Dispose();
+        }
     }
 
     public void LoadBackup()

@@ -171,18 +171,7 @@ public class JumpRoom : PoolingObject, IJumpBackup
             }
         }
 
-        LinkedListNode<JumpBuff> aBackupBuffNode = mBackupBuffList.First;
-        while (aBackupBuffNode != null)
-        {
-            JumpBuff aBackupBuff = aBackupBuffNode.Value;
-            aBackupBuffNode = aBackupBuffNode.Next;
-
-            if (aBuffList.Find(aBackupBuff) == null)
-            {
-                aBackupBuff.Dispose();
-            }
-        }
-        mBackupBuffList.Clear();
+        _ClearBackupBuffs();
 
         // Dispose is expected to unlink the buff from aBuffList; if it does not, this loop never
         // ends.
@@ -488,22 +477,9 @@ public class JumpRoom : PoolingObject, IJumpBackup
             mBackupPlayerBuffUpdateFlags[i] = mPlayerBuffUpdateFlags[i];
         }
 
-        LinkedListNode<JumpBuff> aBackupBuffNode = mBackupBuffList.First;
-        while (aBackupBuffNode != null)
-        {
-            JumpBuff aBackupBuff = aBackupBuffNode.Value;
-            aBackupBuffNode = aBackupBuffNode.Next;
+        _ClearBackupBuffs();
 
-            // Buffs from the previous snapshot that are no longer live are owned only by the
-            // backup list, so they are disposed here.
-            if (aBuffList.Find(aBackupBuff) == null)
-            {
-                aBackupBuff.Dispose();
-            }
-        }
-        mBackupBuffList.Clear();
-
-        aBackupBuffNode = aBuffList.First;
+        LinkedListNode<JumpBuff> aBackupBuffNode = aBuffList.First;
         while (aBackupBuffNode != null)
         {
             JumpBuff aBuff = aBackupBuffNode.Value;
@@ -511,6 +487,26 @@ public class JumpRoom : PoolingObject, IJumpBackup
             mBackupBuffList.AddLast(aBuff);
             aBackupBuffNode = aBackupBuffNode.Next;
         }
+    }
+
+    /// <summary>
+    /// Buffs from the previous snapshot that are no longer live are owned only by the backup list,
+    /// so they are disposed here, and the list is emptied.
+    /// </summary>
+    private void _ClearBackupBuffs()
+    {
+        LinkedListNode<JumpBuff> aBackupBuffNode = mBackupBuffList.First;
+        while (aBackupBuffNode != null)
+        {
+            JumpBuff aBackupBuff = aBackupBuffNode.Value;
+            aBackupBuffNode = aBackupBuffNode.Next;
+
+            if (aBuffList.Find(aBackupBuff) == null)
+            {
+                aBackupBuff.Dispose();
+            }
+        }
+        mBackupBuffList.Clear();
     }
 
     /// <summary>
