@@ -69,13 +69,7 @@ public class StageMapPlatformPool : MonoBehaviour
 		}
 		else
 		{
-			stageMapPlatform = AssetManager.get.InstantiateComponentObject<StageMapPlatform>(pJumpMapPlatform.aAssetKey);
-			// Scale is corrected only when an instance is made, once per instance, so reused
-			// platforms are not scaled again.
-			stageMapPlatform.OnNewPlatform();
-			Transform obj = stageMapPlatform.aTransform;
-			Vector3 localScale = obj.localScale;
-			obj.localScale = new Vector3(localScale.x * GameConfig.get.aPlatformScaleCorrection.x, localScale.y * GameConfig.get.aPlatformScaleCorrection.y, localScale.z * GameConfig.get.aPlatformScaleCorrection.z);
+			stageMapPlatform = InstantiatePlatform(pJumpMapPlatform.aAssetKey);
 		}
 		((Component)stageMapPlatform).gameObject.SetActive(true);
 		stageMapPlatform.aTransform.parent = pParent;
@@ -87,6 +81,8 @@ public class StageMapPlatformPool : MonoBehaviour
 	private StageMapPlatform InstantiatePlatform(AssetKey pAssetKey)
 	{
 		StageMapPlatform stageMapPlatform = AssetManager.get.InstantiateComponentObject<StageMapPlatform>(pAssetKey);
+		// Scale is corrected only when an instance is made, once per instance, so reused
+		// platforms are not scaled again.
 		stageMapPlatform.OnNewPlatform();
 		Transform obj = stageMapPlatform.aTransform;
 		Vector3 localScale = obj.localScale;
