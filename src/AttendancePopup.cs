@@ -142,19 +142,27 @@ public class AttendancePopup : PopUpManagerObject
                 else
                 {
                     Logger.Log("Request_ReceiveDailyReward failed, error: " + pError);
-                    if (mAutoClose)
-                    {
-                        // Closing was requested, so close without trying the claim again.
-                        vButtonReceive.gameObject.SetActive(false);
-                        OnClickDestroy();
-                    }
-                    else
-                    {
-                        Init();
-                    }
+                    _OnReceiveFail();
                 }
             }
         );
+    }
+
+    /// <summary>
+    /// A refused claim closes the popup when closing was asked for, without trying the claim
+    /// again; otherwise the popup is refreshed.
+    /// </summary>
+    protected void _OnReceiveFail()
+    {
+        if (mAutoClose)
+        {
+            vButtonReceive.gameObject.SetActive(false);
+            OnClickDestroy();
+        }
+        else
+        {
+            Init();
+        }
     }
 
     /// <summary>

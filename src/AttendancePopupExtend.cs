@@ -112,16 +112,7 @@ public class AttendancePopupExtend : AttendancePopup
                 else
                 {
                     Logger.LogError(string.Concat("AttendancePopupExtend receive daily reward FAIL! error:", pError));
-                    if (mAutoClose)
-                    {
-                        // Closing was requested, so close without trying the claim again.
-                        vButtonReceive.gameObject.SetActive(false);
-                        OnClickDestroy();
-                    }
-                    else
-                    {
-                        Init();
-                    }
+                    _OnReceiveFail();
                 }
             }
         );
