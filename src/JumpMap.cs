@@ -73,9 +73,7 @@ public class JumpMap : IJumpBackup
         aNextPlatformSpeedScaleExtra1000 = 0;
         aNextPlatformHeight = cGroundHeight;
         aLastPlatformCoordX = GameConfig.get.aCenterX;
-        // Range(0, 2) - 1 gives -1 or 0. The comment on aNextPlatformGenerationDirection expects
-        // only 1 or -1, so the direction value is handled by platform code.
-        aNextPlatformGenerationDirection = pRoom.aSyncRandom.Range(0, 2) - 1;
+        aNextPlatformGenerationDirection = pRoom.aSyncRandom.Range(0, 2) * 2 - 1;
         aNextPlatformSpec = aMapSpec.aPlatformSpecTable.aSpecs[0];
         aNextMovingPlatformSpec = aMapSpec.aMovingPlatformSpecTable.aSpecs[0];
         aNextItemSpec = aMapSpec.aItemSpecTable.aSpecs[0];
