@@ -189,11 +189,8 @@ public class JumpPlayer : PoolingObject, IJumpBackup
         aComboCount = 0;
         aPrevComboCount = 0;
         aMissComboCount = 0;
-        // Called with 0 to set the first skill target and progress before any combo.
-        _UpdateNextComboCount(0);
 
-        // Passive skills apply at creation, after the combo state is set and before aIsComboSkill
-        // is computed.
+        // Passive skills apply at creation, before aIsComboSkill is computed.
         for (int i = 0; i < aCharacterSpec.aPassiveSkillSpecs.Length; i++)
         {
             if (aCharacterSpec.aPassiveSkillSpecs[i] != null)
@@ -211,6 +208,9 @@ public class JumpPlayer : PoolingObject, IJumpBackup
                 break;
             }
         }
+        // Called with 0, once aIsComboSkill is known, to set the first skill target and progress
+        // before any combo.
+        _UpdateNextComboCount(0);
 
         aIsPlaying = false;
         aPlayTime = 0;

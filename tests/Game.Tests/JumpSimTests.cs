@@ -57,6 +57,26 @@ public class JumpSimTests
 		Assert.True(pa.aJumpObject.aBottomPlatform.aIdx > 0);
 	}
 
+	/// A new room sends its first platform after the ground to either side as its seed draws, and its player, of a
+	/// character with combo skills, knows the combo of the first skill before any combo.
+	[Fact]
+	public void NewRoomsHeadEitherWayAndKnowTheFirstComboSkill()
+	{
+		StartWithTables();
+		bool lLeft = false, lRight = false;
+		for (int s = 0; s < 20; s++)
+		{
+			JumpRoom lRoom = NewRoom(s);
+			lRoom.aMap.Construct(2000);
+			int lX = lRoom.aMap.aPlatformList[1].aGenerationCenterX - lRoom.aMap.aPlatformList[0].aGenerationCenterX;
+			lLeft |= lX < 0;
+			lRight |= lX > 0;
+			Assert.True(lRoom.aPlayers[0].aIsComboSkill);
+			Assert.True(lRoom.aPlayers[0].aNextComboCount > 0);
+		}
+		Assert.True(lLeft && lRight);
+	}
+
 	[Fact]
 	public void TheBottomFlameRisesAndEndsAPlayerWhoStaysBelowIt()
 	{
