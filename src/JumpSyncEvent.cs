@@ -12,8 +12,8 @@ public class JumpSyncEventReceive
 public static class JumpSyncEventHelper
 {
     /// <summary>
-    /// One handler per event type. BotComplete shares the BotRecord handler and Finish shares the
-    /// Record handler. Types without an entry are sent or read with only the header.
+    /// One handler per event type. BotComplete shares the BotRecord handler. Types without an entry
+    /// are sent or read with only the header.
     /// </summary>
     static Dictionary<SyncEventType, JumpSyncEvent> mSyncEventClasses = new Dictionary<SyncEventType, JumpSyncEvent>()
     {
@@ -25,7 +25,7 @@ public static class JumpSyncEventHelper
         { SyncEventType.BotRecord,  new JumpSyncEvent_BotRecord() },
         { SyncEventType.BotComplete,  new JumpSyncEvent_BotRecord() },
         { SyncEventType.BotDead,    new JumpSyncEvent_BotDead() },
-        { SyncEventType.Finish,    new JumpSyncEvent_Record() },
+        { SyncEventType.Finish,    new JumpSyncEvent_Finish() },
         { SyncEventType.HackCombo, new JumpSyncEvent_HackCombo() },
     };
 

@@ -230,7 +230,7 @@ namespace StandIn
 			switch (pType)
 			{
 				case 2: case cDead: return 16;
-				case 5: return 4;
+				case 5: case cFinish: return 4;
 				case 6: return 8;
 				default: return 0;
 			}

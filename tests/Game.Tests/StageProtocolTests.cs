@@ -99,4 +99,27 @@ public class StageProtocolTests
 			lOtherRoom.RewindPlay(lOther, lOtherRoom.aFixedSyncDelta);
 		Assert.True(lOther.aJumpObject.aCoordY > lGroundY);
 	}
+
+	/// A player's Finish, as the server forwards it (the header and its height), ends that player by time, unless an
+	/// earlier end stands.
+	[Fact]
+	public void AFinishEventEndsAPlayerStillInPlayByTime()
+	{
+		JumpSimTests.StartWithTables();
+		JumpRoom lRoom = JumpSimTests.NewRoom(3);
+		JumpPlayer lPlayer = lRoom.aPlayers[0];
+		dynamic lOut = _NewOutPacket("CI_SyncEvent");
+		lOut.Encode2((ushort)SyncEventType.Finish);
+		lOut.Encode4(90000);
+		lOut.Encode4(1234);
+		dynamic lIn = _ThroughWire(lOut, 7u);
+		lIn.Decode2();
+		JumpSyncEventReceive lFinish = JumpSyncEventHelper.Decode(lIn);
+
+		Assert.True(JumpSyncEventHelper.Run(lFinish, lPlayer, null));
+		Assert.Equal(JumpPlayer.GameOverState.TimeUp, lPlayer.aGameOverState);
+		lPlayer.SetGameOverState(JumpPlayer.GameOverState.FlameTouch);
+		JumpSyncEventHelper.Run(lFinish, lPlayer, null);
+		Assert.Equal(JumpPlayer.GameOverState.FlameTouch, lPlayer.aGameOverState);
+	}
 }
