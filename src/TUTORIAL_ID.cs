@@ -42,7 +42,7 @@ public enum TUTORIAL_ID
     TUTORIAL_V2_BE_CLEAR_3                   = 17,  // 세번째 클리어 시
     TUTORIAL_V2_BE_BOT_DIE                   = 18,  // 첫번째 봇 사망 시
     TUTORIAL_V2_BE_COMBO_10_FAIL_3RD         = 19,  // 3차플레이 중 콤보 유지 실패 시
-    TUTORIAL_V3_BE_MISSION_CLEAR_10          = 9998,// 랭크전 출석 미션 완료 10회
+    TUTORIAL_V3_BE_MISSION_CLEAR_10          = 9996,// 랭크전 출석 미션 완료 10회
     TUTORIAL_V3_BE_MISSION_CLEAR_20          = 9997,// 랭크전 출석 미션 완료 20회
 
 }

@@ -81,7 +81,7 @@ public class TutorialMission : MonoBehaviour
 
 
         // When only the 10-combo step is cleared, the session resumes at the 20-combo goal.
-        if ( lUserData.GetTempClearTutorialID( TUTORIAL_ID.TUTORIAL_BE_COMBOMISS_NO_PAUSE ) != 0)
+        if ( lUserData.GetTempClearTutorialID( TUTORIAL_ID.TUTORIAL_V3_BE_MISSION_CLEAR_10 ) != 0)
         {
             aGaugeIdx = 1;
             aCenterIdx = 1;
@@ -127,7 +127,7 @@ public class TutorialMission : MonoBehaviour
         }
         else if (aMaxCombo >= 10 && aGaugeIdx == 0)
         {
-            GameManager.main.vUserData.SetTempClearTutorialID(TUTORIAL_ID.TUTORIAL_BE_COMBOMISS_NO_PAUSE, true);
+            GameManager.main.vUserData.SetTempClearTutorialID(TUTORIAL_ID.TUTORIAL_V3_BE_MISSION_CLEAR_10, true);
             aGaugeState = TUTORIAL_MISSION_GAUGE_STATE.MISSION_INACTIVE;
             StartCoroutine(_ChangeGaugeMission(false, _FirstGaugeAction));
 

@@ -18,7 +18,7 @@ public partial class StandInServer
 		cNoCharacter = 602, cMaxUpgrade = 604, cNoFriend = 702, cBadFreeCharge = 801, cFreeChargeDate = 804, cNoGift = 901,
 		cQuest = 1103, cNoAcc = 3001, cCreateAcc = 3002, cBadAcc = 3004, cBadParts = 3005, cBadGacha = 3007,
 		cBoxCooltime = 4005, cBoxIdx = 4006, cNoShopItem = 8002, cLimitBuy = 8006, cInApp = 8007, cDailyReset = 9003;
-	static readonly int[] sTutorialIds = { 10, 11, 12, 13, 14, 15, 16, 17, 18, 19, 20, 21, 31, 40, 50, 61, 71, 81, 90, 9997, 9998, 9999, 10000, 20000, 30000, 30001 };
+	static readonly int[] sTutorialIds = { 10, 11, 12, 13, 14, 15, 16, 17, 18, 19, 20, 21, 31, 40, 50, 61, 71, 81, 90, 9996, 9997, 9998, 9999, 10000, 20000, 30000, 30001 };
 	static readonly int[] sMatchTutorialIds = { 10, 21, 31, 71, 81 };
 	static readonly string[] sMapTables = { "MapTableCSV" };
 	static readonly string[] sQuestTables = { "QuestCSV" };
