@@ -49,6 +49,11 @@ public class ButtonAlarmExecutor : MonoBehaviour, IGameAlarmExecutor
             }
             if(buttonMain != null)
             {
+                // A disabled ButtonMain runs no Update, so the sprite of the new state is set here.
+                if (data.aEnabled)
+                    buttonMain.OnButtonEnable();
+                else
+                    buttonMain.OnButtonDisable();
                 buttonMain.enabled = data.aEnabled;
             }
             if(pvpButton != null)
